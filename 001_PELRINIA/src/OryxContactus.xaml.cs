@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Xamarin.Essentials;
+
+namespace PELRINIA
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class OryxContactus : ContentPage
+    {
+        public OryxContactus()
+        {
+            InitializeComponent();
+            ((NavigationPage)global::Xamarin.Forms.Application.Current.MainPage).BarBackgroundColor = Color.FromHex("#252330");
+            ((NavigationPage)Application.Current.MainPage).BarTextColor = Color.White;
+            this.Title = "Oryx Radio";
+            BtnSendEmail.Clicked += BtnSendEmail_clicked;
+        }
+        private async void BtnSendEmail_clicked(object sender, System.EventArgs e)
+        {
+            try
+            {
+                // The station inbox is the visible recipient while the media manager is
+                // blind-copied.
+                List<string> receipient = new List<string>();
+                receipient.Add("info@radio-station.example");
+                List<string> bccreceipient = new List<string>();
+                bccreceipient.Add("mediamanager@media-company.example");
+                var message = new EmailMessage
+                {
+                    Subject = "GARVORA NOW Sggestions and Complaints",
+                    Body = TxtSMS.Text,
+                    To = receipient, // The email of the recipient
+                    Bcc = bccreceipient
+                };
+
+                // ComposeAsync only opens the device mail composer; the user still decides whether
+                // to send, and completion does not mean delivery.
+                await Email.ComposeAsync(message);
+            }
+            catch (FeatureNotSupportedException fbsEx)
+            {
+                // Email is not supported on this device
+                await DisplayAlert("Sending Email..", "Email Cannot send fromthe device..", "OK");
+            }
+            catch (Exception ex)
+            {
+                // Some other exception occurred
+                await DisplayAlert("Sending Email..", "An error occured while sending email", "OK");
+            }
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Net;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Rg.Plugins.Popup.Extensions;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+
+namespace PELRINIA
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ParyerTimeMainPage : ContentPage
+    {
+        public ParyerTimeMainPage()
+        {
+            InitializeComponent();
+            DependencyService.Get<IStatusBar>()?.SetStatusBarColor(Color.FromHex("#a42252"));
+            (Application.Current.MainPage as NavigationPage).BarBackgroundColor = Color.FromHex("#a42252");
+            (Application.Current.MainPage as NavigationPage).BarTextColor = Color.White;
+            prayertimeFrame.BackgroundColor = Color.FromRgba(0, 0, 0, 0.1);
+            BtnSearch.BackgroundColor = Color.FromRgba(0, 0, 0, 0.1);
+            TxtLocation.BackgroundColor = Color.FromRgba(0, 0, 0, 0.1);
+            BtnSearch.Clicked += BtnSearch_Clicked;
+            TxtLocation.Text = "doha";
+            // Runs from the constructor, so the page starts filled with the default city's times
+            // before it is shown.
+            getPrayertimes("doha");
+            Title = "أوقات الصلاة";
+            TxtLocation.Focused += TxtLocation_Focused;
+            BtnQiblaDirection.Clicked += BtnQiblaDirection_Clicked;
+        }
+
+        private async void BtnQiblaDirection_Clicked(object sender, EventArgs e)
+        {
+            // The loading popup stays up until the qibla page push completes, then is removed.
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new QiblaDirectionMainPage());
+            await Navigation.PopPopupAsync();
+        }
+        private void TxtLocation_Focused(object sender, FocusEventArgs e)
+        {
+            TxtLocation.Text = string.Empty;
+        }
+        private void BtnSearch_Clicked(object sender, EventArgs e)
+        {
+            if (TxtLocation.Text != null)
+            {
+                getPrayertimes(TxtLocation.Text.Trim());
+            }
+            else
+            {
+                // Text is only null before anything was typed; the prompt then becomes the entry
+                // text, and a later submit sends it as a city name.
+                TxtLocation.Text = "Enter Location !!";
+            }
+            
+        }
+
+
+        public async void getPrayertimes(string Loc)
+        {
+
+            string file;
+            // An empty name does nothing, so clearing the box on focus and then submitting keeps
+            // the old times.
+            if (Loc != "")
+            {
+                // "doha" and "qatar" in any letter case take the fixed JSON feed; any other
+                // non-empty name goes to the city lookup, always with country QA.
+                if (Loc.ToLower() == "doha" || Loc.ToLower() == "qatar")
+                {
+
+                    var request = (HttpWebRequest)WebRequest.Create("http://prayers.example//JSON/Prayers.json");
+                    request.Method = "GET";
+                    request.AuthenticationLevel = System.Net.Security.AuthenticationLevel.None;
+                    request.Accept = "application/json; charset=utf-8";
+
+
+                    // Blocking synchronous call on the calling thread; nothing catches a failure
+                    // here, unlike the other branch, so a network or parse error escapes this
+                    // async void method.
+                    HttpWebResponse responseDoha = (HttpWebResponse)request.GetResponse();
+
+                    using (var sr = new System.IO.StreamReader(responseDoha.GetResponseStream()))
+                    {
+                        file = sr.ReadToEnd();
+                    }
+                    JArray respData = JsonConvert.DeserializeObject<JArray>(file);
+                    // The array is read by position: 0 Fajr, 1 sunrise, 2 Dhuhr, 3 Asr, 4 Maghrib,
+                    // 5 Isha. An empty array leaves the labels unchanged, and fewer than six items
+                    // throws.
+                    if (respData.Count > 0)
+                    {
+                        LblSubahTime.Text = ((string)respData[0]).ToUpper();
+                        LblShrookTime.Text = ((string)respData[1]).ToUpper();
+                        LblDhuhrTime.Text = ((string)respData[2]).ToUpper();
+                        LblAsrTime.Text = ((string)respData[3]).ToUpper();
+                        LblMaghribTime.Text = ((string)respData[4]).ToUpper();
+                        LblIshaTime.Text = ((string)respData[5]).ToUpper();
+                    }
+                }
+                else
+                {
+                    var request = (HttpWebRequest)WebRequest.Create("https://aladhan.p.rapidapi.com/timingsByCity?method=8&city=" + Loc.ToUpper() + "&country=QA");
+                    request.Method = "GET";
+                    request.Headers.Add("x-rapidapi-host", "aladhan.p.rapidapi.com");
+                    request.Headers.Add("x-rapidapi-key", "YOUR_RAPIDAPI_KEY");
+                    request.AuthenticationLevel = System.Net.Security.AuthenticationLevel.None;
+                    request.Accept = "application/json; charset=utf-8";
+                    try
+                    {
+                        HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+
+                        using (var sr = new System.IO.StreamReader(response.GetResponseStream()))
+                        {
+                            file = sr.ReadToEnd();
+                        }
+                        // A response without data or timings throws here and ends in the alert
+                        // below.
+                        prayertimes temp = JsonConvert.DeserializeObject<prayertimes>(file);
+                        LblSubahTime.Text = temp.data.timings.Fajr;
+                        LblShrookTime.Text = temp.data.timings.Sunrise;
+                        LblDhuhrTime.Text = temp.data.timings.Dhuhr;
+                        LblAsrTime.Text = temp.data.timings.Asr;
+                        LblMaghribTime.Text = temp.data.timings.Maghrib;
+                        LblIshaTime.Text = temp.data.timings.Isha;
+                    }
+                    catch (Exception )
+                    {
+                       await DisplayAlert("GARVORA NOW", "An Error Occured while loading Prayer Time.. Please try again later..", "OK");
+                    }
+                  
+                }
+            }
+        }
+    }
+}

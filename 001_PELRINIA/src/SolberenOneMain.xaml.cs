@@ -1,0 +1,328 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using PELRINIA.DTOs.Json;
+using Rg.Plugins.Popup.Extensions;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using BottomBar.XamarinForms;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using MediaManager;
+using MediaManager.Library;
+using System.IO;
+
+namespace PELRINIA
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SolberenOneMain : BottomBarPage
+    {
+        #region global variables
+        private ListViewAlternatingRowProcessor _listViewProcessor;
+        #endregion
+        #region live video
+        string LiveStreamUrl;
+        #endregion
+        #region Page Events
+        public SolberenOneMain(string SolberenOneUrl)
+        {
+            #region listviewItems colors
+            // Even rows get a 10% black overlay, odd rows stay transparent, and a tapped row uses
+            // the highlight colour.
+            var even = Color.FromRgba(0, 0, 0, .1);
+            var odd = Color.Transparent;
+            var tapped = Color.FromHex("#4d6e7a");
+            #endregion
+            InitializeComponent();
+            #region vidoe intial
+            LiveStreamUrl = SolberenOneUrl;
+            #endregion
+            #region colors
+            DependencyService.Get<IStatusBar>()?.SetStatusBarColor(Color.FromHex("#202125"));
+            #endregion
+
+            #region tv schedule events
+            LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
+            // Assigning ItemsSource here replaces the SolmetorSchedule binding declared in XAML. The
+            // call blocks the constructor until the guide request finishes.
+            LVSolmetorSchedule.ItemsSource = getInfo();
+            _listViewProcessor = new ListViewAlternatingRowProcessor(even, odd, tapped);
+            #endregion
+            #region buttons events
+            BtnFacebook.Clicked += BtnFacebook_Clicked;
+            BtnTwitter.Clicked += BtnTwitter_Clicked;
+            BtnInstagram.Clicked += BtnInstagram_Clicked;
+            BtnYoutube.Clicked += BtnYoutube_Clicked;
+            BtnFullScreen.Clicked += BtnFullScreen_Clicked;
+            BtnSolberen2.Clicked += BtnSolberen2_Clicked;
+            BtnSolberen3.Clicked += BtnSolberen3_Clicked;
+            BtnSolberen4.Clicked += BtnSolberen4_Clicked;
+            BtnSolberen5.Clicked += BtnSolberen5_Clicked;
+            BtnSolberen6.Clicked += BtnSolberen6_Clicked;
+            #endregion
+
+            #region linksWork
+            var AlskassLiveStream = LoadSolberenLiveStreams();
+            playvideo(LiveStreamUrl);
+            #endregion
+
+            #region check buttons
+            // Each sister-channel button is shown only when SolberenStreams.SolberenStreamsList has at
+            // least one entry with the exact, case-sensitive matching title.
+            var vale3 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3").ToList();
+            var vale2 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 2").ToList();
+            var vale4 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 4").ToList();
+            var vale5 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5").ToList();
+            var vale6 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 6").ToList();
+            #region solberen 2
+            if (vale2.Count > 0)
+            {
+                BtnSolberen2.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen2.IsVisible = false;
+            }
+
+            #endregion
+            #region solberen 3
+            if (vale3.Count > 0)
+            {
+                BtnSolberen3.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen3.IsVisible = false;
+            }
+
+            #endregion
+            #region solberen 4
+            if (vale4.Count > 0)
+            {
+                BtnSolberen4.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen4.IsVisible = false;
+            }
+            #endregion 
+            #region solberen 5
+            if (vale5.Count > 0)
+            {
+                BtnSolberen5.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen5.IsVisible = false;
+            }
+            #endregion
+            #region solberen 6
+            if (vale6.Count > 0)
+            {
+                BtnSolberen6.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen6.IsVisible = false;
+            }
+            #endregion
+            #endregion
+        }
+
+        private async void BtnFullScreen_Clicked(object sender, EventArgs e)
+        {
+            // This page leaves the navigation stack before the full-screen page is pushed, so
+            // going back from full screen does not return to this instance.
+            Navigation.RemovePage(this);
+            await Navigation.PushAsync(new SolmetorFullScreenVideo(LiveStreamUrl, "SOLBEREN1"));
+        }
+
+        private async void BtnSolberen6_Clicked(object sender, EventArgs e)
+        {
+            // The popup stays up while the next page is constructed, because that constructor is
+            // awaited as part of PushAsync.
+            await Navigation.PushPopupAsync(new Loading());
+            // Index 0 throws when the list has no "Solberen 6" entry. The constructor hides this
+            // button in that case, so a click is only reachable if the entry existed at
+            // construction time.
+            await Navigation.PushAsync(new SolberenSixMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 6").ToList()[0].body.ToString()));
+            // This page is removed only after the new channel page is pushed, so the stack never
+            // goes empty and keeps one channel page. The loading popup is closed last.
+            Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+        }
+
+        private async void BtnSolberen5_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new SolberenFiveMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5").ToList()[0].body.ToString()));
+            Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+        }
+        private async void BtnSolberen4_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new SolberenFourMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 4").ToList()[0].body.ToString()));
+            Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+        }
+
+        private async void BtnSolberen3_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new SolberenThreeMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3").ToList()[0].body.ToString()));
+            Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+        }
+
+        private async void BtnSolberen2_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new SolberenTwoMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 2").ToList()[0].body.ToString()));
+            Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+        }
+
+        private async void BtnYoutube_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new SolberenSocialMedia("Youtube"));
+        }
+
+        private async void BtnInstagram_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new SolberenSocialMedia("Instagram"));
+        }
+
+        private async void BtnTwitter_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new SolberenSocialMedia("Twitter"));
+        }
+
+        private async void BtnFacebook_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new SolberenSocialMedia("Facebook"));
+        }
+        async private void playvideo(string url)
+        {
+            // Stored so the full-screen page is opened with the stream that is currently playing.
+            LiveStreamUrl = url;
+            var media = await CrossMediaManager.Current.Extractor.CreateMediaItem(url);
+            // The media type is always set to DASH, whatever the extractor inferred from the URL.
+            media.MediaType = MediaType.Dash;
+            media.Title = "Solberen One";
+            media.Artist = "Solberen One Live..";
+
+            // The shared player is stopped and disposed before the new item plays, so the previous
+            // stream does not keep playing or holding resources alongside the new one.
+            await CrossMediaManager.Current.Stop();
+            CrossMediaManager.Current.Dispose();
+
+            await CrossMediaManager.Current.Play(media);
+            VideoView.Source = media;
+        }
+        private async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            var content = e.Item as ScheduleClass;
+            // The tapped item is cast with 'as', so this line assumes the bound item is a
+            // ScheduleClass.
+            await Navigation.PushPopupAsync(new SolmetorPopup(content.Name, content.Date));
+        }
+        void Cell_OnAppearing(object sender, EventArgs e)
+        {
+            // Rows are recoloured each time a cell appears, because recycled cells would otherwise
+            // keep a stale background.
+            _listViewProcessor.SetBackColor(sender);
+        }
+
+        #endregion
+
+        #region functions
+        /// <summary>
+        /// This is a synchronous GET, so it blocks the caller. Network, HTTP and JSON errors
+        /// propagate as exceptions. The body is expected to be a JSON array of stream objects.
+        /// </summary>
+        public static List<SolberenStream> LoadSolberenLiveStreams()
+        {
+            var videos = new List<SolberenStream>();
+            var webrequest = (HttpWebRequest)WebRequest.Create("https://streams-admin.example/solberen/json/alkasslive.json");
+            webrequest.Method = "GET";
+            webrequest.Accept = "application/json; charset=utf-8";
+            HttpWebResponse httpResponse = (HttpWebResponse)webrequest.GetResponse();
+            string result;
+            using (var reader = new StreamReader(httpResponse.GetResponseStream()))
+            {
+                result = reader.ReadToEnd();
+            }
+            dynamic terms = JsonConvert.DeserializeObject(result);
+
+            foreach (var live in terms)
+            {
+                SolberenStream Livelive = new SolberenStream();
+                {
+                    // id, type_now and type_next are assigned without a string cast, so their
+                    // conversion depends on the declared field types in SolberenStream.
+                    Livelive.id = live["id"];
+                    // A string cast of a missing or null key yields null rather than throwing.
+                    Livelive.body = (string)live["body"];
+                    Livelive.title = (string)live["title"];
+                    Livelive.image = (string)live["image"];
+                    Livelive.channel_name = (string)live["channel_name"];
+                    Livelive.now = (string)live["now"];
+                    Livelive.nowtime = (string)live["nowtime"];
+                    Livelive.type_now = live["type_now"];
+                    Livelive.next = (string)live["next"];
+                    Livelive.nexttime = (string)live["nexttime"];
+                    Livelive.type_next = live["type_next"];
+                };
+                videos.Add(Livelive);
+            }
+            return videos;
+
+        }
+        List<SolberenTs> getInfo()
+        {
+
+            var solmetorTsList = new List<SolberenTs>();
+            // The date is taken from the device's local today in yyyy-MM-dd form, for example
+            // 2024-03-07, so the guide follows the device clock and time zone.
+            var webrequest = (HttpWebRequest)WebRequest.Create("https://tvguide.example/ios/tvguide.aspx?cid=1&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
+            webrequest.Method = "GET";
+            webrequest.Accept = "application/json charset=utf-8";
+            HttpWebResponse httpResponse = (HttpWebResponse)webrequest.GetResponse();
+            string result;
+            using (var reader = new StreamReader(httpResponse.GetResponseStream()))
+            {
+                result = reader.ReadToEnd();
+            }
+            JObject jObject = JObject.Parse(result); //parse JSON string to JObject
+            // Expected shape: data is an array whose items each hold a "9" key containing nested
+            // arrays of programme objects. A missing "9" key throws.
+            foreach (var dataObj in jObject["data"])
+            {
+                foreach (var dataObjecttt in dataObj["9"].ToList())
+                {
+                    foreach (var dataObj99 in dataObjecttt.ToList())
+                    {
+                        SolberenTs tssss = new SolberenTs();
+                        tssss.name = (string)dataObj99["name"];
+                        tssss.channel_name = (string)dataObj99["channel_name"];
+                        // The DateTime casts throw if start_time or end_time is absent or cannot
+                        // be parsed as a date.
+                        tssss.start_time = (DateTime)dataObj99["start_time"];
+                        tssss.end_time = (DateTime)dataObj99["end_time"];
+                        tssss.duration = (string)dataObj99["duration"];
+                        tssss.body = (string)dataObj99["body"];
+                        tssss.tag = (string)dataObj99["tag"];
+                        tssss.type = (string)dataObj99["type"];
+                        solmetorTsList.Add(tssss);
+
+                    }
+                }
+
+            }
+            return solmetorTsList;
+        }
+        #endregion
+    }
+}

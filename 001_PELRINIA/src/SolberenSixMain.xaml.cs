@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using MediaManager;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using PELRINIA.Classes;
+using Rg.Plugins.Popup.Extensions;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using static Xamarin.Forms.Application;
+using Newtonsoft.Json.Converters;
+using BottomBar.XamarinForms;
+
+namespace PELRINIA {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SolberenSixMain : BottomBarPage {
+        private readonly ListViewAlternatingRowProcessor _listViewProcessor;
+        private string LiveStreamUrl;
+
+        public SolberenSixMain(string SolberenThreeUrl) {
+
+            InitializeComponent();
+            LiveStreamUrl = SolberenThreeUrl;
+            // The status bar colour is set only when the platform registers an IStatusBar service,
+            // because ?. skips the call otherwise.
+            Xamarin.Forms.DependencyService.Get<IStatusBar>()?.SetStatusBarColor((System.Drawing.Color)Color.FromHex("#202125"));
+            LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
+            // The schedule is fetched synchronously while the page is built, so the page cannot
+            // appear until the request finishes or fails.
+            LVSolmetorSchedule.ItemsSource = getInfo();
+
+            var even = Color.FromRgba(0, 0, 0, 0.1);
+            var odd = Color.Transparent;
+            var tapped = Color.FromHex("#4d6e7a");
+
+            // Rows alternate between a faint black tint and transparent, and the tapped colour
+            // marks the selected row.
+            _listViewProcessor = new ListViewAlternatingRowProcessor(even, odd, tapped);
+            BtnFacebook.Clicked += BtnFacebook_Clicked;
+            BtnTwitter.Clicked += BtnTwitter_Clicked;
+            BtnInstagram.Clicked += BtnInstagram_Clicked;
+            BtnYoutube.Clicked += BtnYoutube_Clicked;
+            BtnFullScreen.Clicked += BtnFullScreen_Clicked;
+            BtnSolberen1.Clicked += BtnSolberen1_Clicked;
+            BtnSolberen3.Clicked += BtnSolberen3_Clicked;
+            BtnSolberen4.Clicked += BtnSolberen4_Clicked;
+            BtnSolberen5.Clicked += BtnSolberen5_Clicked;
+            BtnSolberen2.Clicked += BtnSolberen2_Clicked;
+
+            // The live-stream request runs before playback starts, so a slow response delays the
+            // video too.
+            List<SolberenStream> list = LoadSolberenLiveStreams();
+            playvideo(LiveStreamUrl);
+
+            // Each lookup is matched by stream title, not by its variable number: AS1 holds
+            // "Solberen 3" and drives BtnSolberen3, while AS2 holds "Solberen 1" and drives BtnSolberen1.
+            // Visibility comes from SolberenStreams.SolberenStreamsList, so a button shows only when
+            // that list has an entry with the exact, case-sensitive title.
+            List<SolberenStream> AS1 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3").ToList();
+            List<SolberenStream> AS2 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 1").ToList();
+            List<SolberenStream> AS3 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 2").ToList();
+            List<SolberenStream> AS4 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 4").ToList();
+            List<SolberenStream> AS5 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5").ToList();
+            
+            if (AS2.Count > 0) {
+                BtnSolberen1.IsVisible = true;
+            } else {
+                BtnSolberen1.IsVisible = false;
+            }
+            if (AS3.Count > 0) {
+                BtnSolberen2.IsVisible = true;
+            } else {
+                BtnSolberen2.IsVisible = false;
+            }
+            if (AS1.Count > 0) {
+                BtnSolberen3.IsVisible = true;
+            } else {
+                BtnSolberen3.IsVisible = false;
+            }
+            if (AS4.Count > 0) {
+                BtnSolberen4.IsVisible = true;
+            } else {
+                BtnSolberen4.IsVisible = false;
+            }
+            if (AS5.Count > 0) {
+                BtnSolberen5.IsVisible = true;
+            } else {
+                BtnSolberen5.IsVisible = false;
+            }
+        }
+        
+        async void BtnFullScreen_Clicked(object sender, EventArgs e) {
+            // This page leaves the stack before full screen is pushed, so going back from full
+            // screen skips it.
+            Navigation.RemovePage(this);
+            await Navigation.PushAsync(new SolmetorFullScreenVideo(LiveStreamUrl, "SOLBEREN6"));
+        }
+        
+        async void BtnSolberen2_Clicked(object sender, EventArgs e) {
+            await Navigation.PushPopupAsync(new Loading());
+            // Index [0] needs at least one "Solberen 2" entry. The constructor shows this button
+            // only when one exists, and a list that changes after that can make this throw.
+            await Navigation.PushAsync(new SolberenTwoMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 2").ToList()[0].body.ToString()));
+            
+            // The new page is pushed before this one is removed, so the stack is never empty. The
+            // loading popup is closed last so it covers the whole switch.
+            Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+        }
+
+        async void BtnSolberen5_Clicked(object sender, EventArgs e) {
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new SolberenFiveMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5").ToList()[0].body.ToString()));
+            
+            Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+        }
+
+        async void BtnSolberen4_Clicked(object sender, EventArgs e) {
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new SolberenFourMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 4").ToList()[0].body.ToString()));
+            
+            Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+        }
+
+        async void BtnSolberen3_Clicked(object sender, EventArgs e) {
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new SolberenThreeMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3").ToList()[0].body.ToString()));
+            
+            Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+        }
+
+        async void BtnSolberen1_Clicked(object sender, EventArgs e) {
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new SolberenOneMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 1").ToList()[0].body.ToString()));
+            
+            Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+        }
+
+        async void BtnYoutube_Clicked(object sender, EventArgs e) {
+            await Navigation.PushAsync(new SolberenSocialMedia("Youtube"));
+        }
+        
+        async void BtnInstagram_Clicked(object sender, EventArgs e) {
+            await Navigation.PushAsync(new SolberenSocialMedia("Instagram"));
+        }
+        
+        async void BtnTwitter_Clicked(object sender, EventArgs e) {
+            await Navigation.PushAsync(new SolberenSocialMedia("Twitter"));
+        }
+        
+        async void BtnFacebook_Clicked(object sender, EventArgs e) {
+            await Navigation.PushAsync(new SolberenSocialMedia("Facebook"));
+        }
+        
+        /// <summary>
+        /// The passed URL also becomes LiveStreamUrl, so full screen opens whatever stream was last
+        /// started here.
+        /// </summary>
+        async void playvideo(string url) {
+            LiveStreamUrl = url;
+            var item  = await CrossMediaManager.Current.Extractor.CreateMediaItem(url);
+
+            // The item is always played as DASH, whatever the extractor detected from the URL.
+            item.MediaType = MediaManager.Library.MediaType.Dash;
+            item.Title = "Solberen Six";
+            item.Artist = "Solberen Six Live..";
+            
+            // The current playback is stopped and the player disposed before the new item plays,
+            // so only one stream plays at a time.
+            await CrossMediaManager.Current.Stop();
+            CrossMediaManager.Current.Dispose();
+            await CrossMediaManager.Current.Play(item);
+            VideoView.Source = item;
+            
+        }
+        
+        async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e) {
+            // The as-cast gives null when the tapped item is not a ScheduleClass.
+            ScheduleClass content = e.Item as ScheduleClass;
+            
+            await Navigation.PushPopupAsync(new SolberenPopup(content.Name, content.Date));
+        }
+		
+        /// <summary>
+        /// Row colour is set each time a cell appears, so recycled cells get the colour for their
+        /// current position.
+        /// </summary>
+        private void Cell_OnAppearing(object sender, EventArgs e) {
+            _listViewProcessor.SetBackColor(sender);
+        }
+        
+        /// <summary>
+        /// This request blocks the calling thread and throws on network failure or an error status.
+        /// Each entry must carry numeric id, type_now and type_next, because casting a missing or
+        /// null value to int throws.
+        /// </summary>
+        public static List<SolberenStream> LoadSolberenLiveStreams() {
+            List<SolberenStream> results = new List<SolberenStream>();
+
+            var request = (HttpWebRequest)
+                WebRequest.Create("https://streamadmin.example/json/live.json");
+            request.Method = "GET";
+            request.Accept = "application/json; charset=utf-8";
+            string content;
+            var response = (HttpWebResponse)request.GetResponse();
+            using (var sr = new StreamReader(response.GetResponseStream())) {
+                content = sr.ReadToEnd();
+            }
+            dynamic json = JsonConvert.DeserializeObject(content);
+
+            foreach (var item in json) {
+                SolberenStream record = new SolberenStream();
+                record.id = (int)item["id"];
+                record.body = (string)item["body"];
+                record.title = (string)item["title"];
+                record.image = (string)item["image"];
+                record.channel_name = (string)item["channel_name"];
+                record.now = (string)item["now"];
+                record.nowtime = (string)item["nowtime"];
+                record.type_now = (int)item["type_now"];
+                record.next = (string)item["next"];
+                record.nexttime = (string)item["nexttime"];
+                record.type_next = (int)item["type_next"];
+                results.Add(record);
+            }
+
+            return results;
+        }
+        /// <summary>
+        /// The schedule is requested for the device's local date, formatted yyyy-MM-dd. Any network
+        /// or parse failure throws up into the constructor.
+        /// </summary>
+        private List<SolberenTs> getInfo() {
+            List<SolberenTs> results = new List<SolberenTs>();
+            HttpWebRequest request = (HttpWebRequest)
+                WebRequest.Create("https://www.tvguide.example/ios/tvguide.aspx?cid=6&date="+DateTime.Today.ToString("yyyy-MM-dd"));
+            request.Method = "GET";
+            request.Accept = "application/json charset=utf-8";
+            string content;
+            var response = (HttpWebResponse)request.GetResponse();
+            
+
+            using (var sr = new StreamReader(response.GetResponseStream())) {
+                content = sr.ReadToEnd();
+            }
+            JObject json = JObject.Parse(content);
+            
+            
+            // The expected shape is data, then each item's "9" property, then its children, then
+            // their entries. Each entry becomes one row, in the order it appears.
+            foreach (var item in json["data"]) {
+                foreach (var chan in item["9"].ToList()) {
+                    
+                    foreach (var stime in chan.ToList()) {
+                        SolberenTs record = new SolberenTs();
+                        record.name = (string)stime["name"];
+                        record.channel_name = (string)stime["channel_name"];
+                        // start_time and end_time must convert to DateTime, or the cast throws.
+                        record.start_time = (DateTime)stime["start_time"];
+                        record.end_time = (DateTime)stime["end_time"];
+                        record.duration = (string)stime["duration"];
+                        record.body = (string)stime["body"];
+                        record.tag = (string)stime["tag"];
+                        record.type = (string)stime["type"];
+
+                        results.Add(record);
+                    }
+                }
+            }
+            return results;
+        }
+        
+    }
+    
+    
+}

@@ -1,0 +1,333 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using MediaManager.Forms;
+using MediaManager;
+using MediaManager.Playback;
+using System.Timers;
+using MediaManager.Library;
+using Newtonsoft.Json.Serialization;
+using BottomBar.XamarinForms;
+using Rg.Plugins.Popup.Extensions;
+
+namespace PELRINIA
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SolberenThreeMain : BottomBarPage
+    {
+        ListViewAlternatingRowProcessor _listViewProcessor;
+        string LiveStreamUrl;
+        public SolberenThreeMain(string SolberenThreeUrl)
+        {
+            even = Color.FromRgba(0, 0, 0, 0.1);
+            odd = Color.Transparent;
+            tapped = Color.FromHex("#4d6e7a");
+            InitializeComponent();
+            LiveStreamUrl = SolberenThreeUrl;
+            IStatusBar StatusBar = DependencyService.Get<IStatusBar>();
+            if (StatusBar != null)
+                StatusBar.SetStatusBarColor((System.Drawing.Color)Color.FromHex("#202125"));
+
+
+            LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
+            // The guide is fetched synchronously on the constructor's thread, so the page is not
+            // built until the response arrives, and a network or parse exception escapes the
+            // constructor.
+            LVSolmetorSchedule.ItemsSource = getInfo();
+            // The even, odd and tapped colours must be set before this line, since the processor
+            // receives them here.
+            _listViewProcessor = new ListViewAlternatingRowProcessor(even, odd, tapped);
+
+
+            BtnFacebook.Clicked += BtnFacebook_Clicked;
+            BtnTwitter.Clicked += BtnTwitter_Clicked;
+            BtnInstagram.Clicked += BtnInstagram_Clicked;
+            BtnYoutube.Clicked += BtnYoutube_Clicked;
+            BtnFullScreen.Clicked += BtnFullScreen_Clicked;
+
+
+            BtnSolberen1.Clicked += BtnSolberen1_Clicked;
+            BtnSolberen2.Clicked += BtnSolberen2_Clicked;
+            BtnSolberen4.Clicked += BtnSolberen4_Clicked;
+            BtnSolberen5.Clicked += BtnSolberen5_Clicked;
+            BtnSolberen6.Clicked += BtnSolberen6_Clicked;
+
+
+
+            // The button visibility below reads SolberenStreams.SolberenStreamsList, not the list
+            // returned here.
+            List<SolberenStream> Sch = LoadSolberenLiveStreams();
+            playvideo(LiveStreamUrl);
+            
+            List<SolberenStream> Solberen1Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 1" select x).ToList();
+            List<SolberenStream> Solberen2Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 2" select x).ToList();
+            List<SolberenStream> Solberen4Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 4" select x).ToList();
+            List<SolberenStream> Solberen5Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 5" select x).ToList();
+            List<SolberenStream> Solberen6Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 6" select x).ToList();
+
+            // A sister-channel button is shown only when at least one entry has its exact title.
+            // Each click handler reads element [0] of the same query, so this visibility is what
+            // keeps that index in range.
+            if (Solberen1Sch.Count > 0)
+            {
+                BtnSolberen1.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen1.IsVisible = false;
+            }
+            if (Solberen2Sch.Count > 0)
+            {
+                BtnSolberen2.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen2.IsVisible = false;
+            }
+            if (Solberen4Sch.Count > 0)
+            {
+                BtnSolberen4.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen4.IsVisible = false;
+            }
+            if (Solberen5Sch.Count > 0)
+            {
+                BtnSolberen5.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen5.IsVisible = false;
+            }
+            if (Solberen6Sch.Count > 0)
+            {
+                BtnSolberen6.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen6.IsVisible = false;
+            }
+        }
+
+        private async void BtnFullScreen_Clicked(object sender, EventArgs e)
+        {
+            // This page is removed before the full-screen player is pushed, so going back from the
+            // player does not return here.
+            Navigation.RemovePage(this);
+            await Navigation.PushAsync(new SolmetorFullScreenVideo(LiveStreamUrl, "SOLBEREN3"));
+        }
+
+        private async void BtnSolberen6_Clicked(object sender, EventArgs e)
+        {
+            // The loading popup covers the switch and is popped only after the new page is pushed.
+            // If the new page's constructor throws, this async void handler stops before
+            // PopPopupAsync and the popup stays open.
+            await Navigation.PushPopupAsync(new Loading(), true);
+            List<SolberenStream> Solberen6Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 6" select x).ToList();
+
+            // The new page is pushed before this one is removed, so the stack never goes empty and
+            // this page never stays under the new one.
+            await Navigation.PushAsync(new SolberenSixMain(Solberen6Sch[0].body.ToString()));
+            Navigation.RemovePage(this);
+
+            await Navigation.PopPopupAsync(true);
+        }
+
+        private async void BtnSolberen5_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushPopupAsync(new Loading(), true);
+            List<SolberenStream> Solberen5Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 5" select x).ToList();
+
+            await Navigation.PushAsync(new SolberenFiveMain(Solberen5Sch[0].body.ToString()));
+            Navigation.RemovePage(this);
+
+            await Navigation.PopPopupAsync(true);
+        }
+
+        private async void BtnSolberen4_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushPopupAsync(new Loading(), true);
+            List<SolberenStream> Solberen4Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 4" select x).ToList();
+
+            await Navigation.PushAsync(new SolberenFourMain(Solberen4Sch[0].body.ToString()));
+            Navigation.RemovePage(this);
+
+            await Navigation.PopPopupAsync(true);
+        }
+
+        private async void BtnSolberen2_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushPopupAsync(new Loading(), true);
+            List<SolberenStream> Solberen2Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 2" select x).ToList();
+
+            await Navigation.PushAsync(new SolberenTwoMain(Solberen2Sch[0].body.ToString()));
+            Navigation.RemovePage(this);
+
+            await Navigation.PopPopupAsync(true);
+        }
+
+        private async void BtnSolberen1_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushPopupAsync(new Loading(), true);
+            List<SolberenStream> Solberen1Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 1" select x).ToList();
+
+            await Navigation.PushAsync(new SolberenOneMain(Solberen1Sch[0].body.ToString()));
+            Navigation.RemovePage(this);
+            
+            await Navigation.PopPopupAsync(true);
+        }
+
+        private async void BtnYoutube_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new SolberenSocialMedia("Youtube"));
+
+        }
+
+        private async void BtnInstagram_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new SolberenSocialMedia("Instagram"));
+
+        }
+
+        private async void BtnTwitter_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new SolberenSocialMedia("Twitter"));
+        }
+
+        private async void BtnFacebook_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new SolberenSocialMedia("Facebook"));
+
+        }
+
+        /// <summary>
+        /// This is async void, so the constructor does not wait for playback, and exceptions from
+        /// extraction or Play are not caught by its caller.
+        /// </summary>
+        private async void playvideo(string url)
+        {
+            // The full-screen button reuses this URL.
+            LiveStreamUrl = url;
+            IMediaItem Audioitem = await CrossMediaManager.Current.Extractor.CreateMediaItem(url);
+
+            // The type is forced to HLS whatever the extractor inferred from the URL.
+            Audioitem.MediaType = MediaType.Hls;
+            Audioitem.Title = "Solberen Three";
+            Audioitem.Artist = "Solberen Three Live..";
+
+            // The current item is stopped and the manager disposed before the new item plays, so
+            // only one stream is open at a time.
+            await CrossMediaManager.Current.Stop();
+            CrossMediaManager.Current.Dispose();
+
+            await CrossMediaManager.Current.Play(Audioitem);
+            // The view is bound only after Play has been awaited.
+            VideoView.Source = Audioitem;
+        }
+
+        private async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            var content = e.Item as ScheduleClass;
+            await Navigation.PushPopupAsync(new SolberenPopup(content.Name, content.Date), true);
+        }
+
+        private void Cell_OnAppearing(object sender, EventArgs e)
+        {
+            // Rows are coloured as they appear, so the alternation follows the row position that
+            // the processor tracks.
+            _listViewProcessor.SetBackColor(sender);
+        }
+        public static List<SolberenStream> LoadSolberenLiveStreams()
+        {
+
+            List<SolberenStream> SolberenSch = new List<SolberenStream>();
+            // The request blocks the calling thread, and a non-success status throws a
+            // WebException from GetResponse.
+            var httpWebRequest = (HttpWebRequest)WebRequest.Create("http://media-admin.example/solberen/json/alkasslive.json");
+            httpWebRequest.Method = "GET";
+            httpWebRequest.Accept = "application/json; charset=utf-8";
+            HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+            string result;
+            using (StreamReader streamReader = new StreamReader(httpResponse.GetResponseStream()))
+            {
+                result = streamReader.ReadToEnd();
+            }
+
+            // The response is expected to be a JSON array of objects. Each field is copied by key
+            // without checks.
+            dynamic stuff = JsonConvert.DeserializeObject(result);
+            foreach (var ls in stuff)
+            {
+                SolberenStream item = new SolberenStream();
+
+                item.id = ls["id"];
+                item.body = ls["body"];
+                item.title = ls["title"];
+                item.image = ls["image"];
+                item.channel_name = ls["channel_name"];
+                item.now = ls["now"];
+                item.nowtime = ls["nowtime"];
+                item.type_now = ls["type_now"];
+                item.next = ls["next"];
+                item.nexttime = ls["nexttime"];
+                item.type_next = ls["type_next"];
+
+                SolberenSch.Add(item);
+            }
+            return SolberenSch;
+        }
+
+
+        List<SolberenTs> getInfo()
+        {
+            List<SolberenTs> list = new List<SolberenTs>();
+            // The date uses the device's local today, formatted as four-digit year and two-digit
+            // month and day, so a day of 5 is sent as 05. The cid is fixed at 3 for this channel.
+            var httpWebRequest = (HttpWebRequest)WebRequest.Create("http://www.solberen.net/ios/tvguide.aspx?cid=3&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
+            httpWebRequest.Method = "GET";
+            httpWebRequest.Accept = "application/json charset=utf-8";
+            HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+            string result;
+            using (StreamReader streamReader = new StreamReader(httpResponse.GetResponseStream()))
+            {
+                result = streamReader.ReadToEnd();
+            }
+            JObject jResults = JObject.Parse(result);
+            // The schedule sits at data, then under key "9" of each element, then in the children
+            // of each of those. Every leaf object becomes one row, and the order of the feed is
+            // kept.
+            foreach (var sch in jResults["data"])
+            {
+                foreach (var sch1 in sch["9"].ToList())
+                {
+                    foreach (var sch2 in sch1.ToList())
+                    {
+                        SolberenTs item = new SolberenTs();
+
+                        item.name = (string)sch2["name"];
+                        item.channel_name = (string)sch2["channel_name"];
+                        // The explicit DateTime casts throw if a time is missing or cannot be
+                        // parsed, and one bad entry loses the whole schedule.
+                        item.start_time = (DateTime)sch2["start_time"];
+                        item.end_time = (DateTime)sch2["end_time"];
+                        item.duration = (string)sch2["duration"];
+                        item.body = (string)sch2["body"];
+                        item.tag = (string)sch2["tag"];
+                        item.type = (string)sch2["type"];
+
+                        list.Add(item);
+                    }
+                }
+            }
+            return list;
+        }
+
+    }
+}

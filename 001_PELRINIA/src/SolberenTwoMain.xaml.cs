@@ -1,0 +1,335 @@
+using Microsoft.CSharp.RuntimeBinder;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using BottomBar.XamarinForms;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Rg.Plugins.Popup.Extensions;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using System.Runtime.CompilerServices;
+
+namespace PELRINIA
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SolberenTwoMain : BottomBarPage
+    {
+        private ListViewAlternatingRowProcessor _listViewProcessor;
+        string LiveStreamUrl;
+        /// <summary>
+        /// The page takes its live stream URL from the caller and downloads today's guide before
+        /// the constructor returns.
+        /// </summary>
+        public SolberenTwoMain(string SolberenTwoUrl)
+        {
+            InitializeComponent();
+            this.LiveStreamUrl = SolberenTwoUrl;
+            DependencyService.Get<IStatusBar>()?.SetStatusBarColor(System.Drawing.Color.FromArgb(32, 33, 37));
+
+            Color even = Color.FromRgba(0, 0, 0, 0.1);
+            Color odd = Color.Transparent;
+            Color tapped = Color.FromHex("#4d6e7a");
+
+          
+            LVSolmetorSchedule.ItemTapped +=LVSolmetorSchedule_ItemTapped;
+            // getInfo makes a blocking HTTP request on the constructing thread, so the page is not
+            // built until the guide is downloaded and parsed. A failed request or bad JSON throws
+            // out of the constructor.
+            this.LVSolmetorSchedule.ItemsSource = getInfo();
+            _listViewProcessor = new ListViewAlternatingRowProcessor(even, odd, tapped);
+            BtnFacebook.Clicked += BtnFacebook_Clicked;
+            BtnTwitter.Clicked += BtnTwitter_Clicked;
+            BtnInstagram.Clicked += BtnInstagram_Clicked;
+            BtnYoutube.Clicked += BtnYoutube_Clicked;
+            BtnFullScreen.Clicked += BtnFullScreen_Clicked;
+            BtnSolberen1.Clicked += BtnSolberen1_Clicked;
+            BtnSolberen3.Clicked += BtnSolberen3_Clicked;
+            BtnSolberen4.Clicked += BtnSolberen4_Clicked;
+            BtnSolberen5.Clicked += BtnSolberen5_Clicked;
+            BtnSolberen6.Clicked += BtnSolberen6_Clicked;
+
+            List<SolberenStream> liveStreams = LoadSolberenLiveStreams();
+            playvideo(LiveStreamUrl);
+
+
+            var Solberen3 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3").ToList();
+            var Solberen1 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 1").ToList();
+            var Solberen4 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 4").ToList();
+            var Solberen5 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5").ToList();
+            var Solberen6 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 6").ToList();
+
+            // A sister channel button is shown only when the list has at least one entry whose
+            // title matches exactly, including case and spacing. The click handlers below rely on
+            // this, because they index the first match without a check.
+            if (Solberen1.Count > 0)
+            {
+                BtnSolberen1.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen1.IsVisible = false;
+            }
+
+            if (Solberen3.Count > 0)
+            {
+                BtnSolberen3.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen3.IsVisible = false;
+            }
+
+            if (Solberen4.Count > 0)
+            {
+                BtnSolberen4.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen4.IsVisible = false;
+            }
+
+            if (Solberen5.Count > 0)
+            {
+                BtnSolberen5.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen5.IsVisible = false;
+            }
+
+            if (Solberen6.Count > 0)
+            {
+                BtnSolberen6.IsVisible = true;
+            }
+            else
+            {
+                BtnSolberen6.IsVisible = false;
+            }
+        }
+
+        private async void BtnFullScreen_Clicked(object sender, EventArgs e)
+        {
+            // This page is removed before the full-screen page is pushed, so going back from full
+            // screen does not return here. The full-screen page gets the same URL and the label
+            // "SOLBEREN2".
+            this.Navigation.RemovePage(this);
+            await Navigation.PushAsync(new SolmetorFullScreenVideo(LiveStreamUrl, "SOLBEREN2"));
+
+        }
+
+
+        private async void BtnSolberen6_Clicked(object sender, EventArgs e)
+        {
+            // The loading popup covers the switch. The new channel page is pushed before this page
+            // is removed, so the stack always holds a page. The popup is popped last. Only the
+            // first entry with the matching title is used, and its body is passed on as that
+            // channel's stream URL.
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new SolberenSixMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 6").ToList()[0].body.ToString()));
+            this.Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+
+
+        }
+
+        private async void BtnSolberen5_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new SolberenFiveMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5").ToList()[0].body.ToString()));
+            this.Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+
+        }
+
+        private async void BtnSolberen4_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new SolberenFourMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 4").ToList()[0].body.ToString()));
+            this.Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+
+        }
+
+        private async void BtnSolberen3_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new SolberenThreeMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3").ToList()[0].body.ToString()));
+            this.Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+
+        }
+
+        private async void BtnSolberen1_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushPopupAsync(new Loading());
+            await Navigation.PushAsync(new SolberenOneMain(SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 1").ToList()[0].body.ToString()));
+            this.Navigation.RemovePage(this);
+            await Navigation.PopPopupAsync();
+
+        }
+
+
+        private async void BtnYoutube_Clicked(object sender, EventArgs e)
+        {
+            // Each social button opens the same page and passes a platform name that selects what
+            // it shows.
+            await Navigation.PushAsync(new SolberenSocialMedia("Youtube"));
+        }
+
+        private async void BtnInstagram_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new SolberenSocialMedia("Instagram"));
+        }
+
+        private async void BtnTwitter_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new SolberenSocialMedia("Twitter"));
+        }
+
+        private async void BtnFacebook_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new SolberenSocialMedia("Facebook"));           
+        }
+
+        private async void playvideo(string url)
+        {
+            LiveStreamUrl = url;
+            // The method is async void, so the constructor does not wait for it and cannot catch
+            // its exceptions. The stream is always played as HLS, whatever the extractor detects.
+            var item = await MediaManager.CrossMediaManager.Current.Extractor.CreateMediaItem(url);
+            item.MediaType = MediaManager.Library.MediaType.Hls;
+            item.Title = "Solberen Two";
+            item.Artist = "Solberen Two Live..";
+            // The current playback is stopped and disposed before the new item plays, so the
+            // previous stream does not keep running alongside it.
+            await MediaManager.CrossMediaManager.Current.Stop();
+            MediaManager.CrossMediaManager.Current.Dispose();
+            await MediaManager.CrossMediaManager.Current.Play(item);
+            // The view is bound to the item only after Play has been called on it.
+            VideoView.Source = item;
+
+
+        }
+
+        private async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            var content = e.Item as ScheduleClass;
+            await Navigation.PushPopupAsync(new SolberenPopup(content.Name, content.Date), true);
+        }
+
+
+        /// <summary>
+        /// Each row sets its background colour as it appears. Even rows get translucent black, odd
+        /// rows are transparent, and the tap colour comes from the processor.
+        /// </summary>
+        private void Cell_OnAppearing(object sender, EventArgs e)
+        {
+            _listViewProcessor.SetBackColor(sender);
+        }
+
+        /// <summary>
+        /// This is static and blocking. The top-level JSON must be an array of objects. id,
+        /// type_now and type_next are assigned as dynamic values without a string cast, so their
+        /// runtime type follows the JSON token.
+        /// </summary>
+        public static List<SolberenStream> LoadSolberenLiveStreams()
+        {
+            List<SolberenStream> SolberenLive = new List<SolberenStream>();
+
+            // Accept declares JSON, but the body is read as plain text and parsed afterwards.
+            var request = (HttpWebRequest)WebRequest.Create("http://channel-admin.example/solberen/json/alkasslive.json");
+            request.Method = "GET";
+            request.Accept = "application/json; charset=utf-8";
+            string responseString;
+            var response = (HttpWebResponse)request.GetResponse();
+            using (var reader = new StreamReader(response.GetResponseStream()))
+            {
+                responseString = reader.ReadToEnd();
+            }
+            var d = JsonConvert.DeserializeObject<dynamic>(responseString);
+
+            foreach (var p in d)
+            {
+
+                SolberenStream SolberenLivess = new SolberenStream
+                {
+                    id = p["id"],
+
+                    body = (string)p["body"],
+                    title = (string)p["title"],
+                    image = (string)p["image"],
+                    channel_name = (string)p["channel_name"],
+                    now = (string)p["now"],
+                    nowtime = (string)p["nowtime"],
+
+                    type_now = p["type_now"],
+                    next = (string)p["next"],
+
+                    nexttime = (string)p["nexttime"],
+
+                    type_next = p["type_next"],
+                };
+                SolberenLive.Add(SolberenLivess);
+
+            }
+            return SolberenLive;
+        }
+
+        List<SolberenTs> getInfo()
+        {
+            List<SolberenTs> SolberenSch = new List<SolberenTs>();
+            // The guide is requested for cid=2 on the device's local date. The date has a
+            // four-digit year and two-digit month and day joined by hyphens, for example
+            // 2024-03-05.
+            var request = (HttpWebRequest)WebRequest.Create("http://www.solberen.net/ios/tvguide.aspx?cid=2&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
+            request.Method = "GET";
+            request.Accept = "application/json charset=utf-8";
+            string responseString;
+            var response = (HttpWebResponse)request.GetResponse();
+            using (var reader = new StreamReader(response.GetResponseStream()))
+            {
+                responseString = reader.ReadToEnd();
+            }
+            JObject rss = JObject.Parse(responseString);
+            // The response has to nest three levels deep: "data", then each item's "9" member,
+            // then the schedule objects inside each child. A missing "9" key or "data" member
+            // throws.
+            foreach (var item in rss["data"])
+            {
+
+                foreach (var String in item["9"].ToList())
+                {
+
+                    foreach (var n in String.ToList())
+                    {
+                        
+                            SolberenTs solmetorSchedule = new SolberenTs();
+                            solmetorSchedule.name = (string)n["name"];
+                            solmetorSchedule.channel_name = (string)n["channel_name"];
+                            // These casts to DateTime throw when start_time or end_time is missing
+                            // or cannot be parsed, so one bad entry stops the whole guide from
+                            // loading.
+                            solmetorSchedule.start_time = (DateTime)n["start_time"];
+                            solmetorSchedule.end_time = (DateTime)n["end_time"];
+                            solmetorSchedule.duration = (string)n["duration"];
+                            solmetorSchedule.body = (string)n["body"];
+                            solmetorSchedule.tag = (string)n["tag"];
+                            solmetorSchedule.type = (string)n["type"];
+
+                            // Entries keep the order the server sends them in. They are not sorted
+                            // or de-duplicated.
+                            SolberenSch.Add(solmetorSchedule);
+
+                        
+                    }
+                }
+
+            }
+
+            return SolberenSch;
+        }
+    }
+}

@@ -1,0 +1,152 @@
+using Rg.Plugins.Popup.Pages;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace PELRINIA
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SyvotorPopup : PopupPage
+    {
+        private string ProgramName;
+        private TimeSpan ProgramStart;
+        private INotificationManager notificationManager;
+        private int notificationNumber = 0;
+        /// <summary>
+        /// The time is shown exactly as TimeSpan.ToString formats it.
+        /// </summary>
+        public SyvotorPopup(string programName, TimeSpan programTime)
+        {
+            InitializeComponent();
+            ProgramName = programName;
+            ProgramStart = programTime;
+            LblProgramName.Text = ProgramName;
+            LblProgramStart.Text = programTime.ToString();
+            this.BtnNotifybefore15Minutes.Clicked += BtnNotifybefore15Minutes_Clicked;
+            this.BtnNotifybefore30Minutes.Clicked += BtnNotifybefore30Minutes_Clicked;
+            this.BtnNotifybefore5Minutes.Clicked += BtnNotifybefore5Minutes_Clicked;
+            notificationManager = DependencyService.Get<INotificationManager>();
+            // Each new popup adds another handler to the shared manager. A received notification
+            // pushes the notification page from this popup's navigation.
+            notificationManager.NotificationReceived += (sender, eventArgs) =>
+            {
+                var evtData = (NotificationEventArgs)eventArgs;
+                notify();
+            };
+        }
+        private async void BtnNotifybefore5Minutes_Clicked(object sender, EventArgs e)
+        {
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
+            // Today's date plus the programme's time of day, parsed with the current culture. The
+            // programme is always assumed to start today.
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + ProgramStart.ToString());
+            // Formatting with "hh:mm tt" drops the seconds, so the current time is rounded down to
+            // the whole minute before the comparison.
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            // The difference is in hundredths of a second, so 30000 is 300 seconds, or 5 minutes.
+            // A start exactly 5 minutes away, or exactly now (0), gets the "within 5 minutes"
+            // alert rather than a reminder.
+            var deff = (ProgramTime - DateNow).TotalSeconds * 100;
+
+            if (deff > 30000)
+            {
+                notificationNumber++;
+                string title = ProgramName;
+                string message = "The Program  " + ProgramName + " starting within 5 Minutes";
+
+                // The reminder is given the programme start and the lead time in minutes. The
+                // popup closes only after a reminder has been scheduled, and stays open after an
+                // alert.
+                notificationManager.ScheduleNotification(title, message, DateTime.Today + ProgramStart, 5, "SYVOTOR");
+
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
+
+            }
+            else if (deff < 0)
+            {
+                await DisplayAlert("SYVOTOR Radio Notification", "Selected Program already started", "OK");
+            }
+            else
+            {
+                await DisplayAlert("SYVOTOR Radio Notification", "Selected Program Within 5 minutes", "OK");
+            }
+
+        }
+        private async void BtnNotifybefore30Minutes_Clicked(object sender, EventArgs e)
+        {
+
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + ProgramStart.ToString());
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            // 180000 hundredths of a second is 1800 seconds, or 30 minutes. Both this threshold
+            // and the lead time passed below must change together.
+            var deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            if (deff > 180000)
+            {
+                notificationNumber++;
+                string title = ProgramName;
+                string message = "The Program " + ProgramName + " starting within 30 Minutes";
+
+                notificationManager.ScheduleNotification(title, message, DateTime.Today + ProgramStart, 30, "SYVOTOR");
+
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
+
+            }
+            else if(deff < 0)
+            {
+                await DisplayAlert("SYVOTOR Radio Notification", "Selected Program already started", "OK");
+
+            }
+            else
+            {
+                await DisplayAlert("SYVOTOR Radio Notification", "Selected Program Within 30 minutes", "OK");
+
+            }
+
+        }
+
+        private async void notify()
+        {
+
+            await Navigation.PushAsync(new SolmetorNotification());
+        }
+        private async void BtnNotifybefore15Minutes_Clicked(object sender, EventArgs e)
+        {
+
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + ProgramStart.ToString());
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            // 90000 hundredths of a second is 900 seconds, or 15 minutes.
+            var deff = (ProgramTime - DateNow).TotalSeconds * 100;
+
+            if (deff > 90000)
+            {
+                notificationNumber++;
+                string title = ProgramName;
+                string message = "The Program " + ProgramName + " starting within 15 Minutes";
+
+                notificationManager.ScheduleNotification(title, message, DateTime.Today + ProgramStart,15, "SYVOTOR");
+
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
+
+            }
+            else if (deff < 0)
+            {
+                await DisplayAlert("SYVOTOR Radio Notification", "Selected Program already started", "OK");
+
+            }
+            else
+            {
+                await DisplayAlert("SYVOTOR Radio Notification", "Selected Program Within 15 minutes", "OK");
+            }
+
+        }
+
+        async void TapGestureRecognizer_Tapped(object sender, System.EventArgs e)
+        {
+
+            // This closes every open popup, not just this one.
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
+        }
+    }
+}
