@@ -581,7 +581,7 @@ namespace PELRINIA
             if (FullScreenRequested)
             {
 
-              await  Navigation.PushModalAsync(new SolmetorFullScreenVideo(ChannelNameUrl, ChannelName, true, IsLive, selectedPoster.title, CCurrentEpisode.Description, selectedPoster,GNextEpisode ,CCurrentEpisode ,GPreviousEpisode ,CurrentSeason, MediaManager.CrossMediaManager.Current.Position ,Trailer ));
+              await  Navigation.PushModalAsync(new SolmetorFullScreenVideoContent(ChannelNameUrl, ChannelName, true, IsLive, selectedPoster.title, CCurrentEpisode.Description, selectedPoster,GNextEpisode ,CCurrentEpisode ,GPreviousEpisode ,CurrentSeason, MediaManager.CrossMediaManager.Current.Position ,Trailer ));
 
             }
         }

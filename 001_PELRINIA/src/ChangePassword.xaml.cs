@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PELRINIA
 {
-    [XamlFilePath("ChangePassword.xaml")]
     public partial class ChangePassword : PopupPage
     {
         public ChangePassword()

@@ -85,6 +85,17 @@ namespace PELRINIA
             }
         }
 
+		/// <summary>
+		/// Picking a device from the list casts this popup's URL to it.
+		/// </summary>
+		private void DeviceList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+		{
+			if (e.SelectedItem == null)
+				return;
+			ChromecastControle.SelectedCastDevice = (IReceiver)e.SelectedItem;
+			StartCastCommand.Execute(null);
+		}
+
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();

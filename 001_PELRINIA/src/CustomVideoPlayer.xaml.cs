@@ -282,7 +282,7 @@ namespace PELRINIA
 
 
         }
-        private void MediaManager_PositionChanged(object sender, PositionChangedEventArgs e)
+        private void MediaManager_PositionChanged(object sender, MediaManager.Playback.PositionChangedEventArgs e)
         {
 
             // Position events can arrive off the UI thread, so all control updates go through the

@@ -1,15 +1,4 @@
-using PELRINIA.Auth;
-using PELRINIA.Config;
-using PELRINIA.DatabaseServices;
-using PELRINIA.Episodes;
-using PELRINIA.Files;
 using PELRINIA.Models;
-using PELRINIA.PreLoadImage;
-using PELRINIA.SeriesCharacters;
-using PELRINIA.SeriesPublishers;
-using PELRINIA.SystemEvents;
-using PELRINIA.UserAuth;
-using PELRINIA.VersionUpdate;
 using System.Net.Sockets;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -23,14 +12,8 @@ using Plugin.DeviceOrientation;
 
 namespace PELRINIA
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Home : ContentPage
     {
-        public Home()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Returning true consumes the back press, so the hardware back button never closes the app
         /// from the home screen.

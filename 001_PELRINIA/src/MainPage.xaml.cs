@@ -6,7 +6,7 @@ using System.Net;
 using System.Net.Http;
 using System.Xml;
 using System.Collections.Generic;
-using PELRINIA.Services;
+using PELRINIA.services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Rg.Plugins.Popup.Extensions;

@@ -16,6 +16,7 @@ namespace PELRINIA
     public partial class OryxMainPage : BottomBarPage
     {
         private ListViewAlternatingRowProcessor _listViewProcessor;
+        Color even, odd, tapped;
 
         public OryxMainPage()
         {
@@ -31,7 +32,8 @@ namespace PELRINIA
 
             InitializeComponent();
 
-            BtnYoutube.Clicked += BtnFacebook_Clicked;
+            BtnFacebook.Clicked += BtnFacebook_Clicked;
+            BtnYoutube.Clicked += BtnYoutube_Clicked;
             BtnInstagram.Clicked += BtnInstagram_Clicked;
             BtnTwitter.Clicked += BtnTwitter_Clicked;
             BtnAboutUs.Clicked += BtnAboutUs_Clicked;
@@ -150,6 +152,11 @@ namespace PELRINIA
         private async void BtnFacebook_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushAsync(new OryxSocialMedia("Facebook"));
+        }
+
+        private async void BtnYoutube_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new OryxSocialMedia("Youtube"));
         }
 
         private void Cell_OnAppearing(object sender, EventArgs e)

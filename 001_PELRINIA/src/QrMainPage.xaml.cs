@@ -15,6 +15,7 @@ namespace PELRINIA
     public partial class QrMainPage
     {
         private ListViewAlternatingRowProcessor _listViewProcessor;
+        Color even, odd, tapped;
 
         private double width = 0;
         private double height = 0;

@@ -20,6 +20,7 @@ namespace PELRINIA
     public partial class QurMainPage
     {   
         private readonly ListViewAlternatingRowProcessor _listViewProcessor;
+        Color even, odd, tapped;
         double width;
         double height;
 
@@ -47,7 +48,7 @@ namespace PELRINIA
 
              
 
-            BtnYoutube.Clicked += new System.EventHandler(BtnFacebook_Clicked); 
+            BtnYoutube.Clicked += new System.EventHandler(BtnYoutube_Clicked); 
 
             BtnInstagram.Clicked += new System.EventHandler(BtnInstagram_Clicked);
 
@@ -243,6 +244,11 @@ namespace PELRINIA
         private async void BtnFacebook_Clicked(object sender, EventArgs e)
         {
                 await this.Navigation.PushAsync(new QrSocialMedia("Facebook")); 
+        }
+
+        private async void BtnYoutube_Clicked(object sender, EventArgs e)
+        {
+                await this.Navigation.PushAsync(new QrSocialMedia("Youtube"));
         }
 
         private void Cell_OnAppearing(object sender, EventArgs e)

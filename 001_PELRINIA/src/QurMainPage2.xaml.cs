@@ -10,7 +10,6 @@ using MediaManager.Library;
 using PELRINIA.Models;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
-using PELRINIA.Helpers;
 namespace PELRINIA
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -23,9 +22,7 @@ namespace PELRINIA
         public QurMainPage2()
         {
             InitializeComponent();
-            // BtnYoutube is wired to the Facebook handler, so tapping it opens the "Facebook"
-            // social media page.
-            BtnYoutube.Clicked += BtnFacebook_Clicked;
+            BtnYoutube.Clicked += BtnYoutube_Clicked;
             BtnInstagram.Clicked += BtnInstagram_Clicked;
             BtnTwitter.Clicked += BtnTwitter_Clicked;
             BtnWhatsapp.Clicked += BtnWhatsapp_Clicked;
@@ -131,6 +128,10 @@ namespace PELRINIA
         {
 
             await Navigation.PushAsync(new QrSocialMedia("Facebook"));
+        }
+        private async void BtnYoutube_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new QrSocialMedia("Youtube"));
         }
     }
 }

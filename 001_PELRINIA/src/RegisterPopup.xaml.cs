@@ -1,8 +1,9 @@
+using System;
+using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
 using PELRINIA.Models;
-using PELRINIA.Language;
 using PELRINIA.Renderers;
 using FFImageLoading.Svg.Forms;
 using Xamarin.CommunityToolkit.Effects;
@@ -15,6 +16,52 @@ namespace PELRINIA
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RegisterPopup : PopupPage
     {
+        // The views InitializeComponent builds in code; there is no XAML behind this popup.
+        Image btnclose;
+        StackLayout SignupStack, FrmMobile;
+        Frame FrmError, FrmSelectCode, FrmEmail;
+        Label LblError, SelectedCountryName, SelectedCountryDialCode, DateTo;
+        ImageEntry TxtName, TxtLastName, TxtMobile, TxtEmail, TxtPassword, TxtConfirmPassword;
+        FlexLayout FrmLoginwith;
+        RadioButton RdbMobile, RdbEmail;
+        SvgCachedImage SelectCountryFlag;
+        DatePicker TxtDateOfBirth;
+        Button BtnSubmit;
+
+        public RegisterPopup()
+        {
+            InitializeComponent();
+        }
+
+        private async void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
+        {
+            await Navigation.PopPopupAsync();
+        }
+
+        private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            await Navigation.PushPopupAsync(new SelectCountryPopUp("Register"));
+        }
+
+        private void RdbMobile_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            FrmMobile.IsVisible = RdbMobile.IsChecked;
+            FrmEmail.IsVisible = !RdbMobile.IsChecked;
+        }
+
+        private void RdbEmail_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            FrmEmail.IsVisible = RdbEmail.IsChecked;
+            FrmMobile.IsVisible = !RdbEmail.IsChecked;
+        }
+
+        /// <summary>
+        /// No sign-up endpoint exists in this app, so submitting does nothing (as ChangePassword's).
+        /// </summary>
+        private void BtnSubmit_Clicked(object sender, EventArgs e)
+        {
+        }
+
         /// <summary>
         /// Builds the popup in code; RdbEmail starts checked and FrmMobile hidden, so e-mail entry
         /// shows first.

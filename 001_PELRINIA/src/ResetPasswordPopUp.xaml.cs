@@ -15,6 +15,130 @@ namespace PELRINIA
 {
 	public partial class ResetPasswordPopUp : PopupPage
     {
+        /// <summary>
+        /// Answer of the reset request that sent the code; the code itself is kept to check the
+        /// one the user types.
+        /// </summary>
+        string TOKEN;
+        string SentOtp;
+
+        public ResetPasswordPopUp()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Sends a new code to the e-mail (or the phone number with its dial code) once the
+        /// server knows it, then moves to the code step.
+        /// </summary>
+        private async void BtnSendOtp_Clicked(object sender, EventArgs e)
+        {
+            HideError();
+            string sendto = RdbMobile.IsChecked ? SelectedCountryDialCode.Text + TxtMobile.Text : TxtEmail.Text;
+            if (string.IsNullOrWhiteSpace(RdbMobile.IsChecked ? TxtMobile.Text : TxtEmail.Text))
+            {
+                ShowError(RdbMobile.IsChecked ? "الرجاء ادخال رقم الجوال" : "الرجاء ادخال البريد الإلكتروني");
+                return;
+            }
+            BtnSendOtp.IsVisible = false;
+            try
+            {
+                bool exists = RdbMobile.IsChecked ? await MobileExists(sendto) : await EmailExists(sendto);
+                if (!exists)
+                {
+                    ShowError(RdbMobile.IsChecked ? "رقم الجوال غير مسجل" : "البريد الإلكتروني غير مسجل");
+                    return;
+                }
+                SentOtp = GenerateOtp();
+                if (await sendEmails(SentOtp, sendto))
+                {
+                    FrmOTP.IsVisible = true;
+                    FrmSelectCode.IsVisible = false;
+                    FrmMobile.IsVisible = false;
+                    FrmEmail.IsVisible = false;
+                }
+                else
+                {
+                    ShowError("تعذر ارسال رمز التفعيل");
+                }
+            }
+            catch (Exception ex)
+            {
+                ShowError(ex.Message);
+            }
+            finally
+            {
+                BtnSendOtp.IsVisible = true;
+            }
+        }
+
+        private void BtnVerifyCode_Clicked(object sender, EventArgs e)
+        {
+            HideError();
+            if (string.IsNullOrWhiteSpace(TxtCode.Text))
+            {
+                ShowError("الرجاء ادخال رمز التفعيل");
+                return;
+            }
+            if (TxtCode.Text != SentOtp)
+            {
+                ShowError("رمز التفعيل غير صحيح");
+                return;
+            }
+            FrmOTP.IsVisible = false;
+            FrmPassword.IsVisible = true;
+        }
+
+        /// <summary>
+        /// Checks the new password; the code shows no request that stores it.
+        /// </summary>
+        private void BtnSubmit_Clicked(object sender, EventArgs e)
+        {
+            HideError();
+            if (string.IsNullOrWhiteSpace(TxtPassword.Text))
+                ShowError("الرجاء ادخال كلمة المرور");
+            else if (string.IsNullOrWhiteSpace(TxtConfirmPassword.Text))
+                ShowError("الرجاء تأكيد كلمة المرور");
+            else if (TxtPassword.Text != TxtConfirmPassword.Text)
+                ShowError("كلمة المرور غير متطابقة");
+            else if (!IsStrongPassword(TxtPassword.Text))
+                ShowError("كلمة المرور ضعيفة");
+        }
+
+        private async void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
+        {
+            await Navigation.PopPopupAsync();
+        }
+
+        private void ShowError(string error)
+        {
+            FrmError.IsVisible = true;
+            LblError.Text = error;
+        }
+
+        private void HideError()
+        {
+            FrmError.IsVisible = false;
+            LblError.Text = " ";
+        }
+
+        /// <summary>
+        /// Keeps the plus sign and the digits (Arabic-Indic ones as 0-9), dropping spaces and
+        /// other marks.
+        /// </summary>
+        protected string ConvertToRegularPhoneNumber(string mobile)
+        {
+            var sb = new StringBuilder();
+            foreach (char c in mobile ?? "")
+            {
+                if (c == '+')
+                    sb.Append(c);
+                else if (char.IsDigit(c))
+                    sb.Append((int)char.GetNumericValue(c));
+            }
+            return sb.ToString();
+        }
+
         protected async Task<bool> sendEmails(string OTP, string sendto)
         {
             try

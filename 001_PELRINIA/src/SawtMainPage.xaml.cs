@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using System.Collections.Generic;
 using BottomBar.XamarinForms;
 
-using PELRINIA.ViewModels;
 using System.Net.NetworkInformation;
 using System.IO;
 using MediaManager;

@@ -186,10 +186,9 @@ namespace PELRINIA
 
         private async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            // If the tapped item is not a ScheduleClass, content is null and the next line throws.
             // The list's ItemsSource holds SolberenTs items.
-            var content = e.Item as ScheduleClass;
-            await Navigation.PushPopupAsync(new SolberenPopup(content.Name, content.Date));
+            var content = e.Item as SolberenTs;
+            await Navigation.PushPopupAsync(new SolberenPopup(content.name, content.start_time));
         }
 
         private void Cell_OnAppearing(object sender, EventArgs e)
@@ -239,7 +238,7 @@ namespace PELRINIA
 
             // The date is the device's local today, formatted as yyyy-MM-dd, so the guide follows
             // the phone's date rather than the channel's.
-            var httpWebRequest3 = (HttpWebRequest)WebRequest.Create("http://tvguide.example/ios/tvguide.aspx?cid=4&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
+            var httpWebRequest3 = (HttpWebRequest)WebRequest.Create("http://tvguide.example/ios/tvguide.aspx?cid=5&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
             httpWebRequest3.Method = "GET";
             httpWebRequest3.Accept = "application/json charset=utf-8";
             string text3;

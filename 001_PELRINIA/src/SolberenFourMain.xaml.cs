@@ -217,9 +217,9 @@ namespace PELRINIA
 
         private async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            // Tapped items that are not ScheduleClass give null here.
-            ScheduleClass content = e.Item as ScheduleClass;
-            await Navigation.PushPopupAsync(new SolberenPopup(content.Name, content.Date));
+            // Tapped items that are not SolberenTs give null here.
+            SolberenTs content = e.Item as SolberenTs;
+            await Navigation.PushPopupAsync(new SolberenPopup(content.name, content.start_time));
         }
 
         void Cell_OnAppearing(object sender, EventArgs e)

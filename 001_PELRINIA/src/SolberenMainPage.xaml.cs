@@ -19,6 +19,7 @@ namespace PELRINIA
     public partial class SolberenMainPage : BottomBarPage
     {
         private ListViewAlternatingRowProcessor _listViewProcessor;
+        Color even, odd, tapped;
         private string LiveStreamUrl;
         private List<SolberenStream> alkassonlinestreams;
         public SolberenMainPage()
@@ -341,9 +342,9 @@ namespace PELRINIA
         }
         private async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var content = e.Item as ScheduleClass;
+            var content = e.Item as SolberenTs;
             // The popup receives the tapped item's name and date, and it is pushed with animation.
-            await this.Navigation.PushPopupAsync(new SolberenPopup(content.Name, content.Date), true);
+            await this.Navigation.PushPopupAsync(new SolberenPopup(content.name, content.start_time), true);
         }
         private void Cell_OnAppearing(object sender, EventArgs e)
         {

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PELRINIA.DTOs.Json;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
@@ -223,10 +222,10 @@ namespace PELRINIA
         }
         private async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var content = e.Item as ScheduleClass;
+            var content = e.Item as SolberenTs;
             // The tapped item is cast with 'as', so this line assumes the bound item is a
-            // ScheduleClass.
-            await Navigation.PushPopupAsync(new SolmetorPopup(content.Name, content.Date));
+            // SolberenTs.
+            await Navigation.PushPopupAsync(new SolberenPopup(content.name, content.start_time));
         }
         void Cell_OnAppearing(object sender, EventArgs e)
         {

@@ -6,7 +6,6 @@ using System.Net;
 using MediaManager;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PELRINIA.Classes;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -182,10 +181,10 @@ namespace PELRINIA {
         }
         
         async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e) {
-            // The as-cast gives null when the tapped item is not a ScheduleClass.
-            ScheduleClass content = e.Item as ScheduleClass;
+            // The as-cast gives null when the tapped item is not a SolberenTs.
+            SolberenTs content = e.Item as SolberenTs;
             
-            await Navigation.PushPopupAsync(new SolberenPopup(content.Name, content.Date));
+            await Navigation.PushPopupAsync(new SolberenPopup(content.name, content.start_time));
         }
 		
         /// <summary>

@@ -22,6 +22,7 @@ namespace PELRINIA
     public partial class SolberenThreeMain : BottomBarPage
     {
         ListViewAlternatingRowProcessor _listViewProcessor;
+        Color even, odd, tapped;
         string LiveStreamUrl;
         public SolberenThreeMain(string SolberenThreeUrl)
         {
@@ -234,8 +235,8 @@ namespace PELRINIA
 
         private async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var content = e.Item as ScheduleClass;
-            await Navigation.PushPopupAsync(new SolberenPopup(content.Name, content.Date), true);
+            var content = e.Item as SolberenTs;
+            await Navigation.PushPopupAsync(new SolberenPopup(content.name, content.start_time), true);
         }
 
         private void Cell_OnAppearing(object sender, EventArgs e)

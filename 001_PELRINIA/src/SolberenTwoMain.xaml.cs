@@ -216,8 +216,8 @@ namespace PELRINIA
 
         private async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var content = e.Item as ScheduleClass;
-            await Navigation.PushPopupAsync(new SolberenPopup(content.Name, content.Date), true);
+            var content = e.Item as SolberenTs;
+            await Navigation.PushPopupAsync(new SolberenPopup(content.name, content.start_time), true);
         }
 
 

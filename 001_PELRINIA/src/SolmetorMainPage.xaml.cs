@@ -17,6 +17,7 @@ namespace PELRINIA
 	{
 		string LiveStreamUrl;
 		ListViewAlternatingRowProcessor _listViewProcessor;
+		Color even, odd, tapped;
 		public SolmetorMainPage()
 		{
 			odd = Color.Transparent;
@@ -157,9 +158,9 @@ namespace PELRINIA
 			//---Adding base URL
 			items.ForEach(X => X.ImgURL = "http://assets.example/" + X.ImgURL);
 
-			DateTime today = DateTime.Parse("2019-01-03T07:00:00");
-			// Entries are matched on calendar day only, ignoring time. For example, 2019-01-03
-			// 23:30 matches and 2019-01-04 00:10 does not. Matches are then sorted by start time.
+			DateTime today = DateTime.Today;
+			// Entries are matched on calendar day only, ignoring time. Matches are then sorted by
+			// start time.
 			scheduleitems = items.Where(x => x.Date.ToString("dd/MM/yyyy") == today.ToString("dd/MM/yyyy")).OrderBy(z => z.Date).ToList();
 
 			return scheduleitems;

@@ -17,6 +17,7 @@ namespace PELRINIA
     public partial class UrduMainPage : BottomBarPage
     {
         ListViewAlternatingRowProcessor _listViewProcessor;
+        Color even, odd, tapped;
         double width = 0;
         double height = 0;
         public UrduMainPage()

@@ -11,5 +11,6 @@ namespace PELRINIA.Renderers
         /// </summary>
         void SendNotification(string title, string message, DateTime? notifyTime = null);
         void ReceiveNotification(string title, string message);
+        void ScheduleNotification(string title, string message, DateTime start, int minutesBefore, string channel);
     }
 }

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace PELRINIA
+{
+    public class CustomEntry : Entry
+    {
+    }
+}

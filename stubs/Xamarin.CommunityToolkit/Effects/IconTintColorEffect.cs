@@ -1,0 +1,15 @@
+// Stand-in for Xamarin.CommunityToolkit's IconTintColorEffect: the tint an image or button icon asks for (kept on the view; no screen draws it).
+using Xamarin.Forms;
+
+namespace Xamarin.CommunityToolkit.Effects
+{
+    public static class IconTintColorEffect
+    {
+        public static readonly BindableProperty TintColorProperty =
+            BindableProperty.CreateAttached("TintColor", typeof(Color), typeof(IconTintColorEffect), Color.Default);
+
+        public static Color GetTintColor(BindableObject view) => (Color)view.GetValue(TintColorProperty);
+
+        public static void SetTintColor(BindableObject view, Color value) => view.SetValue(TintColorProperty, value);
+    }
+}

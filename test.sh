@@ -1,0 +1,8 @@
+#!/usr/bin/env bash
+# Builds the app, the stand-ins and the tests, starts the stations' server stand-in, points the
+# app at it (http_proxy, https_proxy, SSL_CERT_FILE) and runs the tests.
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build PELRINIA.sln -nologo -v q
+source ./server.sh
+dotnet test tests/PELRINIA.Tests/PELRINIA.Tests.csproj --no-build -nologo "$@"
