@@ -11,7 +11,8 @@
 //                 (qmcadmin.example/xmlfiles/androidlatestversion.xml). Without it the environment variable
 //                 STUB_LATEST_VERSION is used, and without that data/app/androidlatestversion.xml (1, the
 //                 versionCode in the app's manifest, so no update alert). Any other value makes the station
-//                 list offer an update.
+//                 list offer an update. A test may change it while the server runs:
+//                 http://server.stub/latest-version?value=N (no value: back to the one it started with).
 //
 // Plain http arrives as proxy requests with absolute URIs ("GET http://host/path HTTP/1.1"). https arrives as
 // "CONNECT host:443": answered "200 Connection established", then TLS with a certificate for that host made on
@@ -147,7 +148,10 @@ static class Program
         ["www.tv-guide.example/ios/tvguide.aspx"] = TvGuide,
         ["www.solberen.net/ios/tvguide.aspx"] = TvGuide,
         ["aladhan.p.rapidapi.com/timingsByCity"] = PrayerTimesByCity,
+        // The stand-in's own setting, for tests: the latest version served from now on (none: back to the start's).
+        ["server.stub/latest-version"] = q => { LatestVersion = q.TryGetValue("value", out var v) && v != "" ? v : StartVersion; return Html(200, "ok"); },
     };
+    static string StartVersion;
 
     static async Task<int> Main(string[] args)
     {
@@ -158,6 +162,7 @@ static class Program
         }
         LatestVersion = args.Length > 1 ? args[1] : Environment.GetEnvironmentVariable("STUB_LATEST_VERSION");
         if (string.IsNullOrWhiteSpace(LatestVersion)) LatestVersion = null;
+        StartVersion = LatestVersion;
         Ca = X509Certificate2.CreateFromPemFile(Path.Combine(Home, "ca.pem"), Path.Combine(Home, "ca.key"));
 
         var listener = new TcpListener(IPAddress.Loopback, port);
