@@ -167,6 +167,8 @@ namespace Launcher
                     break;
                 case Image image:
                     parts.Add("[" + ImageOf(image.Source) + "]");
+                    if (image.IsAnimationPlaying)
+                        parts.Add("(animating)");
                     break;
                 case InputView input:
                     parts.Add(Quote(input.Text ?? ""));
@@ -261,7 +263,9 @@ namespace Launcher
         }
 
         static string ViewText(View view) =>
-            view == null ? "" : string.Join(" | ", Visible(view).Select(TextOf).Where(t => !string.IsNullOrEmpty(t)).Select(t => t.Replace("\r", "").Replace("\n", "\\n")));
+            view == null ? "" : string.Join(" | ", Visible(view).Select(TextOf)
+                .Concat(Visible(view).OfType<Image>().Select(i => ImageOf(i.Source)).Where(f => f != null).Select(f => "[" + f + "]"))
+                .Where(t => !string.IsNullOrEmpty(t)).Select(t => t.Replace("\r", "").Replace("\n", "\\n")));
 
         static List<string> RowTexts(CollectionView collection)
         {

@@ -30,13 +30,13 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         /// <summary>The thread that runs (or last ran) the loop: Android's main thread.</summary>
-        public Thread Thread { get; private set; }
+        internal Thread Thread { get; private set; }
 
         /// <summary>Runs after every piece of work, as the platform's chance to catch up with what the app changed.</summary>
         internal Action AfterEachItem { get; set; }
 
         /// <summary>async void methods started on the loop and not finished yet.</summary>
-        public int PendingAsyncVoids => Volatile.Read(ref pendingAsyncVoids);
+        internal int PendingAsyncVoids => Volatile.Read(ref pendingAsyncVoids);
 
         /// <summary>Exceptions nothing in the app caught (on Android these would crash it); taken away by TakeErrors.</summary>
         public IReadOnlyList<Exception> TakeErrors()
@@ -76,10 +76,10 @@ namespace Xamarin.Forms.Platform.Android
 
         public override void OperationCompleted() => Interlocked.Decrement(ref pendingAsyncVoids);
 
-        public void BeginInvoke(Action action) => Post(_ => action(), null);
+        internal void BeginInvoke(Action action) => Post(_ => action(), null);
 
         /// <summary>Device.StartTimer: calls back on the loop every interval while the callback returns true.</summary>
-        public void StartTimer(TimeSpan interval, Func<bool> callback)
+        internal void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             lock (gate)
                 timers.Add(new LoopTimer { Due = clock.Elapsed + interval, Interval = interval, Callback = callback });

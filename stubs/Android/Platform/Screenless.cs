@@ -91,7 +91,7 @@ namespace Xamarin.Forms.Platform.Android
         /// Brings the pages up to date with what is on screen: every page that can be shown is platform-enabled,
         /// pages no longer shown get Disappearing (front first), pages newly shown get Appearing (back first).
         /// </summary>
-        public void Refresh()
+        internal void Refresh()
         {
             if (refreshing || Application?.MainPage == null)
                 return;
@@ -141,6 +141,14 @@ namespace Xamarin.Forms.Platform.Android
                 navigation.Pushed += (s, e) => Refresh();
                 navigation.Popped += (s, e) => Refresh();
                 navigation.PoppedToRoot += (s, e) => Refresh();
+                // As Android's renderer does: a popped page leaves the stack once the pop has been drawn, on a later
+                // turn of the loop, so a push made meanwhile (RemovePage(this) then Navigation.PushAsync) waits for it.
+                ((INavigationPageController)navigation).PopRequested += (s, e) =>
+                {
+                    var drawn = new System.Threading.Tasks.TaskCompletionSource<bool>();
+                    Loop.BeginInvoke(() => drawn.SetResult(true));
+                    e.Task = drawn.Task;
+                };
                 navigation.PropertyChanged += (s, e) =>
                 {
                     if (e.PropertyName == NavigationPage.CurrentPageProperty.PropertyName)

@@ -25,7 +25,7 @@ namespace Rg.Plugins.Popup.Services
                 if (stack.Contains(page))
                     throw new InvalidOperationException("The page is already in the popup stack.");
                 if (page.Parent == null)
-                    page.Parent = Application.Current;
+                    page.Parent = Application.Current.MainPage;
                 page.IsPlatformEnabled = true;
                 stack.Add(page);
                 page.SendAppearing();
