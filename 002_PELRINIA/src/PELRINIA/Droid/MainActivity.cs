@@ -47,6 +47,7 @@ namespace PELRINIA.Droid
             // it.
             PreventLinkerFromStrippingCommonLocalizationReferences();
             CachedImageRenderer.Init(true);
+            new Xamarin.CommunityToolkit.Initializer.XCTInitCaller().CallInit();
             LoadApplication(new App());
 #pragma warning disable 0618
             // Together with KeepScreenOn, the screen wakes when the activity shows and does not
