@@ -5,4 +5,9 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build PELRINIA.sln -nologo -v q
 source ./server.sh
-dotnet test tests/PELRINIA.Tests/PELRINIA.Tests.csproj --no-build -nologo "$@"
+out=$(mktemp)
+status=0
+dotnet test tests/PELRINIA.Tests/PELRINIA.Tests.csproj --no-build -nologo "$@" | tee "$out" || status=$?
+sed -n 's/.*Failed: *\([0-9]*\), Passed: *\([0-9]*\).*/\2 passed, \1 failed/p' "$out" | tail -n 1
+rm -f "$out"
+exit $status
