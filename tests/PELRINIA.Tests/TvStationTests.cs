@@ -141,6 +141,7 @@ namespace PELRINIA.Tests
                 var back = phone.Do("back");
                 Assert.StartsWith("stack: MainPage > قناة قطر2\n", back);
                 Assert.Contains("[orientation] Portrait", back);
+                Assert.EndsWith("[player] playing http://streams.example/live/solmetor2/manifest.mpd (Dash, Qatar Television2)", back.TrimEnd());
             }
         }
 

@@ -12,8 +12,10 @@ namespace MediaManager.Media
     internal sealed class MediaExtractor : IMediaExtractor
     {
         // The stream type is read from the url's ending (.mpd is DASH, .m3u8 is HLS).
-        public Task<IMediaItem> CreateMediaItem(string url)
+        public async Task<IMediaItem> CreateMediaItem(string url)
         {
+            // Like the device's extractor, which opens the stream first, the item arrives on a later turn.
+            await Task.Yield();
             IMediaItem item = new MediaItem(url);
             string path = url ?? "";
             int query = path.IndexOfAny(new[] { '?', '#' });
@@ -24,7 +26,7 @@ namespace MediaManager.Media
                 item.MediaType = MediaType.Dash;
             else if (path.EndsWith(".m3u8"))
                 item.MediaType = MediaType.Hls;
-            return Task.FromResult(item);
+            return item;
         }
     }
 }
