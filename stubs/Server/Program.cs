@@ -13,6 +13,8 @@
 //                 versionCode in the app's manifest, so no update alert). Any other value makes the station
 //                 list offer an update. A test may change it while the server runs:
 //                 http://server.stub/latest-version?value=N (no value: back to the one it started with).
+//                 Likewise http://server.stub/solberen-live?titles=Solberen 2,Solberen 5 leaves only those
+//                 channels in SOLBEREN's live list (no titles: the whole list).
 //
 // Plain http arrives as proxy requests with absolute URIs ("GET http://host/path HTTP/1.1"). https arrives as
 // "CONNECT host:443": answered "200 Connection established", then TLS with a certificate for that host made on
@@ -150,7 +152,10 @@ static class Program
         ["aladhan.p.rapidapi.com/timingsByCity"] = PrayerTimesByCity,
         // The stand-in's own setting, for tests: the latest version served from now on (none: back to the start's).
         ["server.stub/latest-version"] = q => { LatestVersion = q.TryGetValue("value", out var v) && v != "" ? v : StartVersion; return Html(200, "ok"); },
+        // The same, for SOLBEREN's live list: only the titles given, comma-separated (none: the whole list).
+        ["server.stub/solberen-live"] = q => { LiveTitles = q.TryGetValue("titles", out var t) && t != "" ? t.Split(',') : null; return Html(200, "ok"); },
     };
+    static string[] LiveTitles;
     static string StartVersion;
 
     static async Task<int> Main(string[] args)
@@ -281,7 +286,8 @@ static class Program
         string key = host + path;
 
         if (Computed.TryGetValue(key, out var compute)) return compute(query);
-        if (Files.TryGetValue(key, out var file) || Files.TryGetValue(key + "/", out file)) return DataFile(file);
+        if (Files.TryGetValue(key, out var file) || Files.TryGetValue(key + "/", out file))
+            return file == "solberen/live.json" && LiveTitles != null ? SolberenLive() : DataFile(file);
         foreach (var folder in Folders)
         {
             if (!key.StartsWith(folder.Key, StringComparison.OrdinalIgnoreCase)) continue;
@@ -337,6 +343,10 @@ static class Program
     static Reply Json(int status, JsonNode node) => new Reply(status, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(node.ToJsonString()));
 
     static Reply Html(int status, string html) => new Reply(status, "text/html; charset=utf-8", Encoding.UTF8.GetBytes(html));
+
+    // SOLBEREN's live list holding only the channels set through server.stub/solberen-live.
+    static Reply SolberenLive() =>
+        Json(200, new JsonArray(ReadJson("solberen/live.json").AsArray().Where(c => LiveTitles.Contains((string)c["title"])).Select(c => c.DeepClone()).ToArray()));
 
     // The latest Android build number: the data file, or the value given to the server.
     static Reply LatestVersionFile()

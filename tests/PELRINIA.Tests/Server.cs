@@ -19,5 +19,14 @@ namespace PELRINIA.Tests
             using (var client = new HttpClient())
                 client.GetStringAsync("http://server.stub/latest-version?value=" + value).Wait();
         }
+
+        /// <summary>
+        /// SOLBEREN's live list holds only these channel titles from now on; null gives the whole list.
+        /// </summary>
+        public static void SetSolberenChannels(params string[] titles)
+        {
+            using (var client = new HttpClient())
+                client.GetStringAsync("http://server.stub/solberen-live?titles=" + (titles == null ? "" : string.Join(",", titles))).Wait();
+        }
     }
 }

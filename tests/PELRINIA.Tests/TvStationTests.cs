@@ -169,6 +169,29 @@ namespace PELRINIA.Tests
         }
 
         [Fact]
+        public void SolberenHubWithoutOnlinePlaysTheFirstListedChannelAndHidesTheMissingOnes()
+        {
+            Server.SetSolberenChannels("Solberen 2", "Solberen 3", "Solberen 5");
+            try
+            {
+                using (var phone = Phone.Start())
+                {
+                    var hub = phone.Do("tap BtnSolberen");
+                    Assert.Contains("[player] playing http://streams.example/live/solberen/two/playlist.m3u8 ", hub);
+                    Assert.Contains("WvCurrentPrograms url=http://admin.example/channel/two/now.aspx", hub);
+                    foreach (var n in new[] { 2, 3, 5 })
+                        Assert.Contains("ImageButton BtnSolberen" + n + " ", hub);
+                    foreach (var n in new[] { 1, 4, 6 })
+                        Assert.DoesNotContain("BtnSolberen" + n + " ", hub);
+                }
+            }
+            finally
+            {
+                Server.SetSolberenChannels(null);
+            }
+        }
+
+        [Fact]
         public void SolberenHubScheduleIsTodaysOnlineGuideAndARowOpensItsReminder()
         {
             using (var phone = Phone.Start())
