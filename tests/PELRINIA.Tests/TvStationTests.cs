@@ -64,7 +64,7 @@ namespace PELRINIA.Tests
         }
 
         [Fact]
-        public void SolmetorScheduleListsTodaysEntriesInTimeOrder()
+        public void SolmetorScheduleListsTodaysEntriesInTimeOrderInAlternatingColours()
         {
             using (var phone = Phone.Start())
             {
@@ -76,7 +76,9 @@ namespace PELRINIA.Tests
                     Assert.Contains(" | " + At(i) + " | ", Row(schedule, i));
                     Assert.Contains(" | [http://assets.example/images/programs/", Row(schedule, i));
                 }
+                Assert.Contains("    colours: #19000000 #00FFFFFF #19000000 #00FFFFFF ", schedule);
                 Assert.Contains("popup: SolmetorPopup", phone.Do("pick LVSolmetorSchedule 3"));
+                Assert.Contains("    colours: #19000000 #00FFFFFF #19000000 #FF4D6E7A #19000000 ", phone.Do("tap CloseImage"));
             }
         }
 

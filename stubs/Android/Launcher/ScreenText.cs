@@ -154,6 +154,7 @@ namespace Launcher
             if (name != null)
                 parts.Add(name);
             var rows = new List<string>();
+            var colours = new List<Color>();
             switch (element)
             {
                 case Label _:
@@ -193,7 +194,9 @@ namespace Launcher
                     parts.Add("(running)");
                     break;
                 case ListView list:
-                    rows = Rows(list).Select(r => RowText(r.Cell)).ToList();
+                    var cells = Rows(list).Select(r => r.Cell).ToList();
+                    rows = cells.Select(RowText).ToList();
+                    colours = cells.Select(c => (c as ViewCell)?.View?.BackgroundColor ?? Color.Default).ToList();
                     parts.Add("(" + rows.Count + " rows)");
                     break;
                 case CollectionView collection:
@@ -215,6 +218,9 @@ namespace Launcher
             text.AppendLine("  " + string.Join(" ", parts));
             for (var i = 0; i < rows.Count; i++)
                 text.AppendLine("    " + i + ": " + rows[i]);
+            // The rows' own background colours, where the app gives them one.
+            if (colours.Any(c => !c.IsDefault))
+                text.AppendLine("    colours: " + string.Join(" ", colours.Select(c => c.IsDefault ? "-" : c.ToHex())));
         }
 
         /// <summary>A ListView's rows as (group, index in group, cell); each row's cell appears, as it would scrolling into view.</summary>
