@@ -3,6 +3,8 @@
 # app at it (http_proxy, https_proxy, SSL_CERT_FILE) and runs the tests.
 set -euo pipefail
 cd "$(dirname "$0")"
+# The tests read dates and times as the invariant culture writes them.
+export LC_ALL=C.UTF-8
 dotnet build PELRINIA.sln -nologo -v q
 source ./server.sh
 out=$(mktemp)

@@ -8,12 +8,6 @@ namespace FFImageLoading.Forms
         public static readonly BindableProperty LoadingPlaceholderProperty =
             BindableProperty.Create(nameof(LoadingPlaceholder), typeof(ImageSource), typeof(CachedImage));
 
-        public static readonly BindableProperty ErrorPlaceholderProperty =
-            BindableProperty.Create(nameof(ErrorPlaceholder), typeof(ImageSource), typeof(CachedImage));
-
-        public static readonly BindableProperty TransformPlaceholdersProperty =
-            BindableProperty.Create(nameof(TransformPlaceholders), typeof(bool?), typeof(CachedImage));
-
         public static readonly BindableProperty FadeAnimationForCachedImagesProperty =
             BindableProperty.Create(nameof(FadeAnimationForCachedImages), typeof(bool?), typeof(CachedImage));
 
@@ -21,18 +15,6 @@ namespace FFImageLoading.Forms
         {
             get => (ImageSource)GetValue(LoadingPlaceholderProperty);
             set => SetValue(LoadingPlaceholderProperty, value);
-        }
-
-        public ImageSource ErrorPlaceholder
-        {
-            get => (ImageSource)GetValue(ErrorPlaceholderProperty);
-            set => SetValue(ErrorPlaceholderProperty, value);
-        }
-
-        public bool? TransformPlaceholders
-        {
-            get => (bool?)GetValue(TransformPlaceholdersProperty);
-            set => SetValue(TransformPlaceholdersProperty, value);
         }
 
         public bool? FadeAnimationForCachedImages

@@ -19,6 +19,7 @@ namespace PELRINIA.Tests
             using (var phone = Phone.Start())
             {
                 var list = phone.Screen();
+                Assert.Contains("[status bar] #8e2645", list);
                 foreach (var button in StationButtons)
                     Assert.Contains("ImageButton " + button + " ", list);
                 Assert.Contains("url=http://www.newschannel.example/latestnewsvideo/", phone.Do("tap BtnTvNews"));

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using System.Reflection;
 using System.Threading;
 using Android.App;
@@ -36,6 +38,30 @@ namespace Launcher
         /// <summary>True once the app has gone: `quit`, or back with nothing to go back to.</summary>
         public bool IsClosed => quit || activity.IsFinishing;
 
+        /// <summary>The phone's network switch: what Connectivity reports, and whether requests get anywhere.</summary>
+        static void SwitchNetwork(NetworkAccess access)
+        {
+            PhoneNetwork.Online = access == NetworkAccess.Internet;
+            HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = PhoneNetwork.Instance;
+            Connectivity.SetNetworkAccess(access);
+        }
+
+        /// <summary>
+        /// The way out of the phone: online, the machine's proxy settings; offline, a closed port on
+        /// this machine, so requests fail as they do with no network.
+        /// </summary>
+        sealed class PhoneNetwork : IWebProxy
+        {
+            public static readonly PhoneNetwork Instance = new PhoneNetwork();
+            public static bool Online = true;
+            static readonly IWebProxy machine = HttpClient.DefaultProxy;
+            static readonly Uri nowhere = new Uri("http://127.0.0.1:9");
+
+            public ICredentials Credentials { get; set; }
+            public Uri GetProxy(Uri destination) => Online ? machine.GetProxy(destination) : nowhere;
+            public bool IsBypassed(Uri host) => Online && machine.IsBypassed(host);
+        }
+
         /// <summary>Starts the app as Android does, lets it settle and returns the running phone.</summary>
         public static Phone Start(bool offline = false)
         {
@@ -43,7 +69,7 @@ namespace Launcher
             Trace.Listeners.Add(phone.traces);
             // A fresh phone: no popups left from an earlier run, and the network as asked.
             PopupNavigation.Instance.PopAllAsync(false);
-            Connectivity.SetNetworkAccess(offline ? NetworkAccess.None : NetworkAccess.Internet);
+            SwitchNetwork(offline ? NetworkAccess.None : NetworkAccess.Internet);
             var previous = SynchronizationContext.Current;
             try
             {
@@ -186,10 +212,10 @@ namespace Launcher
                     wait = TimeSpan.FromSeconds(seconds);
                     return null;
                 case "offline":
-                    Connectivity.SetNetworkAccess(NetworkAccess.None);
+                    SwitchNetwork(NetworkAccess.None);
                     return null;
                 case "online":
-                    Connectivity.SetNetworkAccess(NetworkAccess.Internet);
+                    SwitchNetwork(NetworkAccess.Internet);
                     return null;
                 case "quit":
                     quit = true;
