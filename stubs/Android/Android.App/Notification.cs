@@ -24,7 +24,6 @@ namespace Android.App
         public string Id { get; }
         public string Name { get; }
         public NotificationImportance Importance { get; }
-        public string Description { get; set; }
     }
 
     public class Notification
@@ -76,10 +75,14 @@ namespace Android.App
             channels[channel.Id] = channel;
         }
 
-        /// <summary>Shows the notification: the phone's notification shade is one trace line here.</summary>
+        /// <summary>
+        /// Shows the notification (the phone's notification shade is one trace line here); as on
+        /// Android, one on a channel that was never created is dropped.
+        /// </summary>
         public void Notify(int id, Notification notification)
         {
-            Trace.WriteLine("[notification] " + notification.Title + ": " + notification.Text);
+            if (channels.ContainsKey(notification.ChannelId))
+                Trace.WriteLine("[notification] " + notification.Title + ": " + notification.Text);
         }
     }
 }
