@@ -171,7 +171,7 @@ namespace PELRINIA.Tests
         }
 
         [Fact]
-        public void SolberenHubWithoutOnlinePlaysTheFirstListedChannelAndHidesTheMissingOnes()
+        public void SolberenWithoutOnlinePlaysTheFirstListedChannelAndHidesTheMissingOnes()
         {
             Server.SetSolberenChannels("Solberen 2", "Solberen 3", "Solberen 5");
             try
@@ -185,6 +185,11 @@ namespace PELRINIA.Tests
                         Assert.Contains("ImageButton BtnSolberen" + n + " ", hub);
                     foreach (var n in new[] { 1, 4, 6 })
                         Assert.DoesNotContain("BtnSolberen" + n + " ", hub);
+                    var two = phone.Do("tap BtnSolberen2");
+                    foreach (var n in new[] { 3, 5 })
+                        Assert.Contains("ImageButton BtnSolberen" + n + " ", two);
+                    foreach (var n in new[] { 1, 4, 6 })
+                        Assert.DoesNotContain("BtnSolberen" + n + " ", two);
                 }
             }
             finally
