@@ -1,6 +1,6 @@
 // Stand-in for the stations' servers: one HTTP proxy on 127.0.0.1 that answers every host and path the
-// app requests, from the data files under data/ (copied beside the program), computing the answer where
-// the request carries input (a channel id and date, a city).
+// app requests, from the data files under data/ (copied beside the program), building each station's schedule
+// from its programme list and computing the answer where the request carries input (a channel id and date, a city).
 //
 //   dotnet run --project stubs/Server -- PORT [LATEST_VERSION]
 //
@@ -75,32 +75,27 @@ static class Program
         ["www.channel.example/site/default.aspx"] = "solberen/website.html",
         // Qatar Radio
         ["station-admin.example/xmlfiles/qrlive.xml"] = "qr/qrlive.xml",
-        ["station-site.example/xml/ts.xml"] = "qr/ts.xml",
         ["station-admin.example/qr/currentprogram.aspx"] = "qr/currentprogram.html",
         ["station-admin.example/qr/programs.aspx"] = "qr/programs.html",
         ["station-admin.example/radio/aboutus.aspx"] = "qr/aboutus.html",
         // Quran Radio, Quran Radio 2
         ["content-host.example/xmlfiles/qurlive.xml"] = "qur/qurlive.xml",
-        ["station-site.example/json/ts.json"] = "qur/ts.json",
         ["content-host.example/qur/currentprogram.aspx"] = "qur/currentprogram.html",
         ["content-host.example/qur/programs.aspx"] = "qur/programs.html",
         ["media-admin.example/qur/aboutus.aspx"] = "qur/aboutus.html",
         ["stream-admin.example/xmlfiles/qur2live.xml"] = "qur2/qur2live.xml",
         // SYVOTOR Radio
         ["radio-admin.example/xmlfiles/qbslive.xml"] = "syvotor/qbslive.xml",
-        ["radio-admin.example/syvotor/json/qbsts.json"] = "syvotor/qbsts.json",
         ["radio-admin.example/syvotor/currentprogram.aspx"] = "syvotor/currentprogram.html",
         ["radio-admin.example/syvotor/programs.aspx"] = "syvotor/programs.html",
         ["mediaadmin.example/station/aboutus.aspx"] = "syvotor/aboutus.html",
         // ORYX Radio
         ["admin.example/xmlfiles/live.xml"] = "oryx/live.xml",
-        ["station.example/json/ts.json"] = "oryx/ts.json",
         ["admin.example/station/currentprogram.aspx"] = "oryx/currentprogram.html",
         ["admin.example/station/programs.aspx"] = "oryx/programs.html",
         ["mediaadmin.example/radio/aboutus.aspx"] = "oryx/aboutus.html",
         // Urdu Radio
         ["radio-admin.example/xmlfiles/urdulive.xml"] = "urdu/urdulive.xml",
-        ["radio-admin.example/urdu/json/urduts.json"] = "urdu/urduts.json",
         ["radio-admin.example/urdu/currentprogram.aspx"] = "urdu/currentprogram.html",
         ["radio-admin.example/urdu/programs.aspx"] = "urdu/programs.html",
         ["admin.example/urdu/aboutus.aspx"] = "urdu/aboutus.html",
@@ -144,6 +139,12 @@ static class Program
     {
         ["qmcadmin.example/xmlfiles/androidlatestversion.xml"] = q => LatestVersionFile(),
         ["feeds.example/json/ts.json"] = q => SolmetorWeek(),
+        ["station-site.example/xml/ts.xml"] = q => QatarRadioWeek(),
+        // the radio stations' JSON schedules: each station's file and the names its feed gives the start and end times
+        ["station-site.example/json/ts.json"] = q => RadioWeek("qur/ts.json", "Timing", null),
+        ["radio-admin.example/syvotor/json/qbsts.json"] = q => RadioWeek("syvotor/qbsts.json", "TimingStart", "TimingEnd"),
+        ["station.example/json/ts.json"] = q => RadioWeek("oryx/ts.json", "TimingStart", "TimingEnd"),
+        ["radio-admin.example/urdu/json/urduts.json"] = q => RadioWeek("urdu/urduts.json", "TimingStart", "TimingEnd"),
         ["www.channel.example/ios/tvguide.aspx"] = TvGuide,
         ["tvguide.example/ios/tvguide.aspx"] = TvGuide,
         ["www.tvguide.example/ios/tvguide.aspx"] = TvGuide,
@@ -358,32 +359,78 @@ static class Program
         return new Reply(200, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(doc.OuterXml));
     }
 
-    // SOLMETOR's ts.json: the weekly grid, each weekday's entries dated on that day of the current week (Sunday first).
+    // Every schedule is a programme every 30 minutes from 00:00 to 23:30, cycling through the station's list.
+    const int Slots = 48;
+
+    static TimeSpan Slot(int slot) => TimeSpan.FromMinutes(30 * slot);
+
+    static string Time(TimeSpan time) => time.ToString(@"hh\:mm\:ss", CultureInfo.InvariantCulture);
+
+    // SOLMETOR's ts.json: the week built from its programmes, each weekday's entries dated on that day of the current
+    // week (Sunday first) and listed latest first.
     static Reply SolmetorWeek()
     {
-        var grid = ReadJson("solmetor/schedule.json");
+        var programmes = ReadJson("solmetor/schedule.json").AsArray();
         DateTime sunday = DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek);
         var week = new JsonArray();
         for (int day = 0; day < 7; day++)
         {
-            foreach (var entry in grid[day.ToString()].AsArray())
+            for (int slot = Slots - 1; slot >= 0; slot--)
             {
-                var start = sunday.AddDays(day).Add(TimeSpan.Parse((string)entry["Time"], CultureInfo.InvariantCulture));
+                var programme = programmes[(day * Slots + slot) % programmes.Count];
+                var start = sunday.AddDays(day).Add(Slot(slot));
                 week.Add(new JsonObject
                 {
-                    ["Name"] = (string)entry["Name"],
+                    ["Name"] = (string)programme["Name"],
                     ["Date"] = start.ToString("yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture),
-                    ["ImgURL"] = (string)entry["ImgURL"],
-                    ["Description"] = (string)entry["Description"],
+                    ["ImgURL"] = (string)programme["ImgURL"],
+                    ["Description"] = (string)programme["Description"],
                 });
             }
         }
         return Json(200, week);
     }
 
-    // SOLBEREN's guide for ?cid=C&date=yyyy-MM-dd: channel C's daily grid on that date, shaped as the pages read it,
-    // {"data":[{"9":[[programme, ...]]}]} (every page reads the key "9", whichever cid it asks). An unknown cid has
-    // no programmes; a missing or malformed date is a 400.
+    // A radio station's JSON schedule: the week built from its programmes, each entry given its Id, Day (0 = Sunday)
+    // and its times of day under the names the station's feed uses (the last one of a day ends at 23:59:00),
+    // listed latest first.
+    static Reply RadioWeek(string file, string startName, string endName)
+    {
+        var programmes = ReadJson(file).AsArray();
+        var week = new JsonArray();
+        for (int i = 7 * Slots - 1; i >= 0; i--)
+        {
+            var entry = new JsonObject { ["Id"] = i + 1 };
+            foreach (var field in programmes[i % programmes.Count].AsObject()) entry[field.Key] = field.Value.DeepClone();
+            entry["Day"] = i / Slots;
+            entry[startName] = Time(Slot(i % Slots));
+            if (endName != null) entry[endName] = i % Slots == Slots - 1 ? "23:59:00" : Time(Slot(i % Slots + 1));
+            week.Add(entry);
+        }
+        return Json(200, week);
+    }
+
+    // Qatar Radio's ts.xml: the week built from its programmes, each <T> given its Id, Day (0 = Sunday) and Timing.
+    static Reply QatarRadioWeek()
+    {
+        var doc = new XmlDocument();
+        doc.Load(DataPath("qr/ts.xml"));
+        var programmes = doc.SelectNodes("/ArrayOfT/T").Cast<XmlNode>().ToList();
+        foreach (var programme in programmes) doc.DocumentElement.RemoveChild(programme);
+        for (int i = 0; i < 7 * Slots; i++)
+        {
+            var entry = programmes[i % programmes.Count].CloneNode(true);
+            entry.PrependChild(doc.CreateElement("Id")).InnerText = (i + 1).ToString(CultureInfo.InvariantCulture);
+            entry.AppendChild(doc.CreateElement("Day")).InnerText = (i / Slots).ToString(CultureInfo.InvariantCulture);
+            entry.AppendChild(doc.CreateElement("Timing")).InnerText = Time(Slot(i % Slots));
+            doc.DocumentElement.AppendChild(entry);
+        }
+        return new Reply(200, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(doc.OuterXml));
+    }
+
+    // SOLBEREN's guide for ?cid=C&date=yyyy-MM-dd: channel C's day on that date built from its programmes, shaped as the
+    // pages read it, {"data":[{"9":[[programme, ...]]}]} (every page reads the key "9", whichever cid it asks). An
+    // unknown cid has no programmes; a missing or malformed date is a 400.
     static Reply TvGuide(Dictionary<string, string> query)
     {
         if (!query.TryGetValue("date", out var dateText) ||
@@ -394,21 +441,22 @@ static class Program
         var channel = ReadJson("solberen/guide.json")[cid ?? ""];
         if (channel != null)
         {
-            var grid = channel["programmes"].AsArray();
-            for (int i = 0; i < grid.Count; i++)
+            var list = channel["programmes"].AsArray();
+            for (int slot = 0; slot < Slots; slot++)
             {
-                var start = date.Add(TimeSpan.Parse((string)grid[i]["time"], CultureInfo.InvariantCulture));
-                var end = i + 1 < grid.Count ? date.Add(TimeSpan.Parse((string)grid[i + 1]["time"], CultureInfo.InvariantCulture)) : date.AddDays(1);
+                var programme = list[slot % list.Count];
+                var start = date.Add(Slot(slot));
+                var end = date.Add(Slot(slot + 1));
                 programmes.Add(new JsonObject
                 {
-                    ["name"] = (string)grid[i]["name"],
+                    ["name"] = (string)programme["name"],
                     ["channel_name"] = (string)channel["channel_name"],
                     ["start_time"] = start.ToString("yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture),
                     ["end_time"] = end.ToString("yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture),
-                    ["duration"] = (end - start).ToString(@"hh\:mm\:ss", CultureInfo.InvariantCulture),
-                    ["body"] = (string)grid[i]["body"],
-                    ["tag"] = (string)grid[i]["tag"],
-                    ["type"] = (string)grid[i]["type"],
+                    ["duration"] = Time(end - start),
+                    ["body"] = (string)programme["body"],
+                    ["tag"] = (string)programme["tag"],
+                    ["type"] = (string)programme["type"],
                 });
             }
         }
