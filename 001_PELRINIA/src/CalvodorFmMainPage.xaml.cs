@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Xml;
 using MediaManager;
 using MediaManager.Library;
@@ -81,25 +82,31 @@ namespace PELRINIA
             }
         }
 
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             base.OnAppearing();
             // The button shows the pause icon here because loadAudio starts playback as the page
             // appears, overriding the play icon set in the markup.
             BtnPlayPause.Source = "pause2.png";
-            loadAudio();
+            try
+            {
+                await loadAudio();
+            }
+            catch (Exception)
+            {
+            }
         }
 
-        private async void loadAudio()
+        private async Task loadAudio()
         {
             CrossMediaManager.Current.ClearQueueOnPlay = true;
             CrossMediaManager.Current.KeepScreenOn = true;
             XmlDocument xmldoc = new XmlDocument();
-            // The list is fetched synchronously on the UI thread each time the page appears, so a
-            // slow or failed request stalls or faults the page before any await is reached.
-            using (XmlReader reader = XmlReader.Create("http://radio.example/xmlfiles/live.xml", new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore }))
+            // The list is fetched off the UI thread each time the page appears; a failed request
+            // ends in OnAppearing's catch, and nothing plays.
+            using (XmlReader reader = await Task.Run(() => XmlReader.Create("http://radio.example/xmlfiles/live.xml", new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore })))
             {
-                xmldoc.Load(reader);
+                await Task.Run(() => xmldoc.Load(reader));
             }
 
             List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
@@ -114,18 +121,17 @@ namespace PELRINIA
                 Qtvurl.Add(ls);
             }
 
-            // Only the first matched node is used; an empty list throws here, and since loadAudio
-            // is async void the exception is not caught by any caller.
+            // Only the first matched node is used; an empty list throws here, into OnAppearing's
+            // catch.
             var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(Qtvurl[0].url.ToString());
             item.AlbumImage = new Image() { Source = "ico_quranradio.png" };
             item.Title = "Station Radio 88 FM Live..";
             item.Artist = "Station Radio";
             item.MediaType = MediaType.Audio;
 
-            // The current session is stopped and disposed before the new item plays, so
-            // reappearing the page restarts the stream instead of queueing it.
+            // The current session is stopped before the new item plays, so reappearing the page
+            // restarts the stream instead of queueing it.
             await CrossMediaManager.Current.Stop();
-            CrossMediaManager.Current.Dispose();
 
             await CrossMediaManager.Current.Play(item);
 

@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Http;
 using System.Xml;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using PELRINIA.services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -137,12 +138,12 @@ namespace PELRINIA
                 // DTDs are refused and no resolver is set, so the downloaded file cannot pull in
                 // external entities or other documents.
                 var readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
-                using (var reader = XmlReader.Create(
-             "http://qmcadmin.example/xmlfiles/androidlatestversion.xml", readerSettings))
+                using (var reader = await Task.Run(() => XmlReader.Create(
+             "http://qmcadmin.example/xmlfiles/androidlatestversion.xml", readerSettings)))
                 {
-                    // The file is fetched synchronously on whatever thread runs this method, so a
-                    // slow server delays the work that follows.
-                    xmldoc.Load(reader);
+                    // The file is fetched off the UI thread, so a slow server does not hold up the
+                    // station list.
+                    await Task.Run(() => xmldoc.Load(reader));
                 }
                 List<AndroidVersion> AndroidVersion = new List<AndroidVersion>();
 

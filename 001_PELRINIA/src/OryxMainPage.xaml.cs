@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net;
 using System.Xml;
 using BottomBar.XamarinForms;
@@ -42,7 +43,7 @@ namespace PELRINIA
             LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
             // ItemsSource is set only after InitializeComponent has created the list. This
             // replaces the XAML binding.
-            LVSolmetorSchedule.ItemsSource = getInfo();
+            loadSchedule();
             BtnWhatsApp.Clicked += BtnWhatsApp_Clicked;
         }
         private double width = 0;
@@ -65,14 +66,20 @@ namespace PELRINIA
             OryxTransmission content = e.Item as OryxTransmission;
             await Navigation.PushPopupAsync(new OryxPopUp(content.Title, content.TimingStart), true);
         }
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             base.OnAppearing();
             // The icon shows "pause" because loadAudio starts playback on every appearance.
             BtnPlayPause.Source = "pausewhite.png";
-            loadAudio();
+            try
+            {
+                await loadAudio();
+            }
+            catch (Exception)
+            {
+            }
         }
-        private async void loadAudio()
+        private async Task loadAudio()
         {
             CrossMediaManager.Current.ClearQueueOnPlay = true;
             CrossMediaManager.Current.KeepScreenOn = true;
@@ -82,8 +89,9 @@ namespace PELRINIA
             xmldoc.XmlResolver = null;
             // Only the first "T" child under the root is read. "/ArrayOfT" matches the root
             // element alone, so the list holds at most one URL. If the root is not "ArrayOfT", the
-            // list is empty and Qtvurl[0] throws.
-            xmldoc.Load("http://admin.example/xmlfiles/live.xml");
+            // list is empty and Qtvurl[0] throws, into OnAppearing's catch. The feed is fetched off
+            // the UI thread.
+            await Task.Run(() => xmldoc.Load("http://admin.example/xmlfiles/live.xml"));
             List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
             XmlNodeList Tnode = xmldoc.SelectNodes("/ArrayOfT");
             foreach (XmlNode node in Tnode)
@@ -100,10 +108,9 @@ namespace PELRINIA
             item.Title = "Sample Station Live..";
             item.Artist = "Sample Station";
             item.MediaType = MediaManager.Library.MediaType.Dash;
-            // The current session is stopped and disposed before the new item is played, so
-            // re-entering the page starts the stream afresh rather than queuing it.
+            // The current session is stopped before the new item is played, so re-entering the
+            // page starts the stream afresh rather than queuing it.
             await CrossMediaManager.Current.Stop();
-            CrossMediaManager.Current.Dispose();
             await CrossMediaManager.Current.Play(item);
         }
         private void BtnPlayPause_Clicked(object sender, EventArgs e)
@@ -163,6 +170,21 @@ namespace PELRINIA
         {
             _listViewProcessor.SetBackColor(sender);
         }
+        /// <summary>
+        /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
+        /// it arrives; a failed request leaves the list empty.
+        /// </summary>
+        private async void loadSchedule()
+        {
+            try
+            {
+                LVSolmetorSchedule.ItemsSource = await Task.Run(() => getInfo());
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         private List<OryxTransmission> getInfo()
         {
             List<OryxTransmission> mMyInfo = new List<OryxTransmission>();
@@ -205,7 +227,7 @@ namespace PELRINIA
             }
             catch (Exception ex)
             {
-                throw new Exception(ex.Message);
+                // Without the chat app the link cannot open, and the tap does nothing.
             }
         }
     }

@@ -42,14 +42,10 @@ namespace PELRINIA
 
             notificationManager = DependencyService.Get<INotificationManager>();
 
-            // This handler is attached on every construction of the pop-up, so each instance adds
-            // another subscriber to the shared manager.
-            notificationManager.NotificationReceived += (sender, eventArgs) =>
-            {
-                var evtData = (NotificationEventArgs)eventArgs;
-
-                notify();
-            };
+            // A fired reminder opens the notification page once, on the app's navigation. Taking
+            // the shared handler off first keeps it added once however many popups are opened.
+            notificationManager.NotificationReceived -= SolmetorNotification.OnNotificationReceived;
+            notificationManager.NotificationReceived += SolmetorNotification.OnNotificationReceived;
         }
 
         #region Remind Before 5 Minutes
@@ -140,12 +136,6 @@ namespace PELRINIA
             }
         }
 
-        private async void notify()
-        {
-            // This push goes through this page's Navigation, not the pop-up navigation service
-            // used elsewhere in this class.
-            await Navigation.PushAsync(new SolmetorNotification());
-        }
 
         #endregion Remind Before 30 Minutes
 

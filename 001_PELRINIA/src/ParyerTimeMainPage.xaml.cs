@@ -22,8 +22,8 @@ namespace PELRINIA
             TxtLocation.BackgroundColor = Color.FromRgba(0, 0, 0, 0.1);
             BtnSearch.Clicked += BtnSearch_Clicked;
             TxtLocation.Text = "doha";
-            // Runs from the constructor, so the page starts filled with the default city's times
-            // before it is shown.
+            // Runs from the constructor, so the page fills with the default city's times as soon
+            // as they arrive.
             getPrayertimes("doha");
             Title = "أوقات الصلاة";
             TxtLocation.Focused += TxtLocation_Focused;
@@ -76,27 +76,33 @@ namespace PELRINIA
                     request.Accept = "application/json; charset=utf-8";
 
 
-                    // Blocking synchronous call on the calling thread; nothing catches a failure
-                    // here, unlike the other branch, so a network or parse error escapes this
-                    // async void method.
-                    HttpWebResponse responseDoha = (HttpWebResponse)request.GetResponse();
+                    // The request does not hold up the UI thread; as in the other branch, a network
+                    // or parse error ends in the alert below.
+                    try
+                    {
+                        HttpWebResponse responseDoha = (HttpWebResponse)await request.GetResponseAsync();
 
-                    using (var sr = new System.IO.StreamReader(responseDoha.GetResponseStream()))
-                    {
-                        file = sr.ReadToEnd();
+                        using (var sr = new System.IO.StreamReader(responseDoha.GetResponseStream()))
+                        {
+                            file = sr.ReadToEnd();
+                        }
+                        JArray respData = JsonConvert.DeserializeObject<JArray>(file);
+                        // The array is read by position: 0 Fajr, 1 sunrise, 2 Dhuhr, 3 Asr, 4 Maghrib,
+                        // 5 Isha. An empty array leaves the labels unchanged, and fewer than six items
+                        // throws.
+                        if (respData.Count > 0)
+                        {
+                            LblSubahTime.Text = ((string)respData[0]).ToUpper();
+                            LblShrookTime.Text = ((string)respData[1]).ToUpper();
+                            LblDhuhrTime.Text = ((string)respData[2]).ToUpper();
+                            LblAsrTime.Text = ((string)respData[3]).ToUpper();
+                            LblMaghribTime.Text = ((string)respData[4]).ToUpper();
+                            LblIshaTime.Text = ((string)respData[5]).ToUpper();
+                        }
                     }
-                    JArray respData = JsonConvert.DeserializeObject<JArray>(file);
-                    // The array is read by position: 0 Fajr, 1 sunrise, 2 Dhuhr, 3 Asr, 4 Maghrib,
-                    // 5 Isha. An empty array leaves the labels unchanged, and fewer than six items
-                    // throws.
-                    if (respData.Count > 0)
+                    catch (Exception )
                     {
-                        LblSubahTime.Text = ((string)respData[0]).ToUpper();
-                        LblShrookTime.Text = ((string)respData[1]).ToUpper();
-                        LblDhuhrTime.Text = ((string)respData[2]).ToUpper();
-                        LblAsrTime.Text = ((string)respData[3]).ToUpper();
-                        LblMaghribTime.Text = ((string)respData[4]).ToUpper();
-                        LblIshaTime.Text = ((string)respData[5]).ToUpper();
+                       await DisplayAlert("GARVORA NOW", "An Error Occured while loading Prayer Time.. Please try again later..", "OK");
                     }
                 }
                 else
@@ -109,7 +115,7 @@ namespace PELRINIA
                     request.Accept = "application/json; charset=utf-8";
                     try
                     {
-                        HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                        HttpWebResponse response = (HttpWebResponse)await request.GetResponseAsync();
 
                         using (var sr = new System.IO.StreamReader(response.GetResponseStream()))
                         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Linq;
 using Rg.Plugins.Popup.Extensions;
@@ -36,7 +37,7 @@ namespace PELRINIA
             BtnPlayPause.Clicked += BtnPlayPause_Clicked;
             BtnSendSMS.Clicked += BtnSendSMS_Clicked;
             LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
-            LVSolmetorSchedule.ItemsSource = getInfo();
+            loadSchedule();
         }
 
         protected override void OnSizeAllocated(double width, double height)
@@ -82,14 +83,20 @@ namespace PELRINIA
                 new QrPopup(content.Title, content.Timing), true);
         }
 
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             base.OnAppearing();
             BtnPlayPause.Source = "vpause.png";
-            loadAudio();
+            try
+            {
+                await loadAudio();
+            }
+            catch (Exception)
+            {
+            }
         }
 
-        private async void loadAudio()
+        private async Task loadAudio()
         {
             MediaManager.CrossMediaManager.Current.ClearQueueOnPlay = true;
             MediaManager.CrossMediaManager.Current.KeepScreenOn = true;
@@ -99,7 +106,7 @@ namespace PELRINIA
             XmlDocument xmldoc = new XmlDocument();
             {
                 xmldoc.XmlResolver = null;
-                xmldoc.Load(url);
+                await Task.Run(() => xmldoc.Load(url));
             }
 
             List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
@@ -123,7 +130,6 @@ namespace PELRINIA
             item.MediaType = MediaManager.Library.MediaType.Dash;
 
             await MediaManager.CrossMediaManager.Current.Stop();
-            MediaManager.CrossMediaManager.Current.Dispose();
             await MediaManager.CrossMediaManager.Current.Play(item);
         }
 
@@ -172,6 +178,21 @@ namespace PELRINIA
         private void Cell_OnAppearing(object sender, EventArgs e)
         {
             _listViewProcessor.SetBackColor(sender);
+        }
+
+        /// <summary>
+        /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
+        /// it arrives; a failed request leaves the list empty.
+        /// </summary>
+        private async void loadSchedule()
+        {
+            try
+            {
+                LVSolmetorSchedule.ItemsSource = await Task.Run(() => getInfo());
+            }
+            catch (Exception)
+            {
+            }
         }
 
         private List<QrTransmission> getInfo()

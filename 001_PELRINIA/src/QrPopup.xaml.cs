@@ -1,5 +1,6 @@
 using Rg.Plugins.Popup.Services;
 using System;
+using System.Globalization;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -26,26 +27,23 @@ namespace PELRINIA
             BtnNotifybefore5Minutes.Clicked += BtnNotifybefore5Minutes_Clicked;
             // The manager comes from the platform's DependencyService registration.
             notificationManager = DependencyService.Get<INotificationManager>();
-            // Any notification the manager raises while this popup exists opens the
-            // SolmetorNotification page, whatever its content.
-            notificationManager.NotificationReceived += (sender, eventArgs) =>
-            {
-                var evtData = (NotificationEventArgs)eventArgs;
-                notify();
-            };
+            // A fired reminder opens the notification page once, on the app's navigation. Taking
+            // the shared handler off first keeps it added once however many popups are opened.
+            notificationManager.NotificationReceived -= SolmetorNotification.OnNotificationReceived;
+            notificationManager.NotificationReceived += SolmetorNotification.OnNotificationReceived;
         }
 
         private async void BtnNotifybefore5Minutes_Clicked(object sender, EventArgs e)
         {
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
             // Only the hour and minute of ProgramStart are kept and placed on today's date, so the
             // program's own date and seconds play no part in the comparison.
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
             // Now is cut to the minute in the same way, so both sides compare at minute precision.
             // A start at the current minute gives 0 and falls to the "within" message, not
             // "already started".
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // The difference is seconds times 100, so each threshold is minutes × 60 × 100. Here
             // 30000 is 300 seconds, which is 5 minutes.
             var deff = (ProgramTime - DateNow).TotalSeconds * 100;
@@ -72,10 +70,10 @@ namespace PELRINIA
         }
         private async void BtnNotifybefore30Minutes_Clicked(object sender, EventArgs e)
         {
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             var deff = (ProgramTime - DateNow).TotalSeconds * 100;
             // 180000 / 100 = 1800 seconds, which is 30 minutes.
             if (deff > 180000)
@@ -95,16 +93,12 @@ namespace PELRINIA
                 await DisplayAlert("Qatar Radio Notification", "Selected Program Within 30 minutes", "OK");
             }
         }
-        private async  void notify()
-        {
-            await this.Navigation.PushAsync(new SolmetorNotification());
-        }
         private async void BtnNotifybefore15Minutes_Clicked(object sender, EventArgs e)
         {
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
-            DateTime ProgramTime =Convert.ToDateTime( TodayDate + " " + time);
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+            DateTime ProgramTime =Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
              var deff =(ProgramTime - DateNow).TotalSeconds * 100;
             // 90000 / 100 = 900 seconds, which is 15 minutes.
             if (deff>90000)

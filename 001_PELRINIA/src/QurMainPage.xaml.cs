@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net;
 using System.Xml;
 using BottomBar.XamarinForms;
@@ -68,7 +69,7 @@ namespace PELRINIA
 
             LVSolmetorSchedule.ItemTapped += new System.EventHandler<Xamarin.Forms.ItemTappedEventArgs>(LVSolmetorSchedule_ItemTapped);
 
-            LVSolmetorSchedule.ItemsSource = getInfo();
+            loadSchedule();
         }
         
         private void BtnWhatsapp_Clicked(object sender, EventArgs e)
@@ -88,7 +89,7 @@ namespace PELRINIA
             }
             catch(Exception ex)
             {
-                throw new Exception(ex.Message);
+                // Without the chat app the link cannot open, and the tap does nothing.
             }
         }
 
@@ -144,7 +145,7 @@ namespace PELRINIA
 
         }
 
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             base.OnAppearing();
 
@@ -152,10 +153,16 @@ namespace PELRINIA
             // to enter.
             BtnPlayPause.Source = "pausewhite.png";
 
-            loadAudio();
+            try
+            {
+                await loadAudio();
+            }
+            catch (Exception)
+            {
+            }
        }
 
-        private async void loadAudio()
+        private async Task loadAudio()
         {
      
 
@@ -166,8 +173,8 @@ namespace PELRINIA
 
                 XmlDocument xmldoc = new XmlDocument();
                 var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore };
-                using (var reader = XmlReader.Create("http://content-host.example/xmlfiles/qurlive.xml", settings))
-                    xmldoc.Load(reader);
+                using (var reader = await Task.Run(() => XmlReader.Create("http://content-host.example/xmlfiles/qurlive.xml", settings)))
+                    await Task.Run(() => xmldoc.Load(reader));
                 List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
 
                 // Each node matching the root ArrayOfT yields one entry taken from its first T
@@ -181,7 +188,7 @@ namespace PELRINIA
                 }
 
                 // Only the first entry is used. If no ArrayOfT node matched, Qtvurl is empty and
-                // indexing throws.
+                // indexing throws, into OnAppearing's catch.
                 var liveStreamingUrL = Qtvurl[0].url.ToString();
                 var item2 = await CrossMediaManager.Current.Extractor.CreateMediaItem(liveStreamingUrL);
                 item2.AlbumImage = new Xamarin.Forms.Image() { Source = "ico_quranradio.png" };
@@ -190,11 +197,9 @@ namespace PELRINIA
                 item2.Artist = "Quran Radio";
                 item2.MediaType = MediaType.Dash;  
 
-                // Stop and dispose the current player before playing the new item. loadAudio runs
-                // on every OnAppearing, so returning to this page restarts the stream.
+                // Stop the current player before playing the new item. loadAudio runs on every
+                // OnAppearing, so returning to this page restarts the stream.
                 await CrossMediaManager.Current.Stop();
-
-                CrossMediaManager.Current.Dispose();
 
                 await CrossMediaManager.Current.Play(item2);
             
@@ -256,13 +261,27 @@ namespace PELRINIA
             _listViewProcessor.SetBackColor(sender);
         }
 
+        /// <summary>
+        /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
+        /// it arrives; a failed request leaves the list empty.
+        /// </summary>
+        private async void loadSchedule()
+        {
+            try
+            {
+                LVSolmetorSchedule.ItemsSource = await Task.Run(() => getInfo());
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         private List<QurTransmission> getInfo()
         {
             List<QurTransmission> xValues = new List<QurTransmission>();
 
-            // This runs synchronously from the constructor. The page is not built until the
-            // schedule downloads, and any network or parse exception propagates out of the
-            // constructor.
+            // This runs off the UI thread from loadSchedule, and any network or parse exception
+            // ends in its catch.
             var request = WebRequest.CreateHttp("http://station-site.example/json/ts.json");
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";

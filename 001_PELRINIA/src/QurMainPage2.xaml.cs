@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Xml;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -53,26 +54,25 @@ namespace PELRINIA
             try
             {
                 // Shows the pause icon before loading because loadAudio ends by starting playback;
-                // loadAudio is not awaited, so errors after its first await do not reach this
-                // catch.
+                // loadAudio is awaited, so its errors end in this catch.
                 BtnPlayPause.Source = "pausewhite.png";
-                loadAudio();
+                await loadAudio();
             }
             catch (Exception)
             {
             }
         }
 
-        private async void loadAudio()
+        private async Task loadAudio()
         {
             // ClearQueueOnPlay makes Play(item) replace whatever the player already holds, so
             // returning to the page does not queue a second stream.
             CrossMediaManager.Current.ClearQueueOnPlay = true;
             CrossMediaManager.Current.KeepScreenOn = true;
             XmlDocument xmldoc = new XmlDocument();
-            using (XmlReader reader = XmlReader.Create("http://stream-admin.example/xmlfiles/qur2live.xml", new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit }))
+            using (XmlReader reader = await Task.Run(() => XmlReader.Create("http://stream-admin.example/xmlfiles/qur2live.xml", new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit })))
             {
-                xmldoc.Load(reader);
+                await Task.Run(() => xmldoc.Load(reader));
             }
             List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
             // Selects only the root ArrayOfT element, so the loop runs at most once and the first
@@ -92,10 +92,9 @@ namespace PELRINIA
             item.Title = "Quran Radio 2 Live..";
             item.Artist = "Quran Radio 2";
             item.MediaType = MediaType.Dash;
-            // Stops and disposes the current player before playing, so a stream started earlier
-            // does not keep playing alongside the new one.
+            // Stops the current player before playing, so a stream started earlier does not keep
+            // playing alongside the new one.
             await CrossMediaManager.Current.Stop();
-            CrossMediaManager.Current.Dispose();
             await CrossMediaManager.Current.Play(item);
         }
         private void BtnWhatsapp_Clicked(object sender, EventArgs e)
@@ -113,7 +112,7 @@ namespace PELRINIA
             }
             catch (Exception ex)
             {
-                throw new Exception(ex.Message);
+                // Without the chat app the link cannot open, and the tap does nothing.
             }
         }
         private async void BtnTwitter_Clicked(object sender, EventArgs e)

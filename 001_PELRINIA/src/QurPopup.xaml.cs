@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -26,24 +27,22 @@ namespace PELRINIA
             BtnNotifybefore30Minutes.Clicked += BtnNotifybefore30Minutes_Clicked;
             BtnNotifybefore5Minutes.Clicked += BtnNotifybefore5Minutes_Clicked;
             notificationManager = DependencyService.Get<INotificationManager>();
-            // Any notification the manager receives opens the notification page from this popup.
-            notificationManager.NotificationReceived += (sender, eventArgs) =>
-            {
-                var evtData = (NotificationEventArgs)eventArgs;
-                notify();
-            };
+            // A fired reminder opens the notification page once, on the app's navigation. Taking
+            // the shared handler off first keeps it added once however many popups are opened.
+            notificationManager.NotificationReceived -= SolmetorNotification.OnNotificationReceived;
+            notificationManager.NotificationReceived += SolmetorNotification.OnNotificationReceived;
 
         }
 
         private async void BtnNotifybefore5Minutes_Clicked(object sender, EventArgs e)
         {
            
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
-            // Convert.ToDateTime reads this text with the current culture, so the month/day order
-            // is parsed the way that culture reads it.
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+            // The text is written and read back in the invariant culture, so its month/day order
+            // holds whatever the device's culture.
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // Only the date and the hour and minute are kept, so both times sit on today's date
             // and whole minutes, and seconds never count. The gap is in seconds times 100, so
             // 30000 means 300 s, which is 5 minutes. A 14:00 start checked at 13:52 gives 480 s,
@@ -78,10 +77,10 @@ namespace PELRINIA
         private async void BtnNotifybefore30Minutes_Clicked(object sender, EventArgs e)
         {
            
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // 180000 / 100 = 1800 s, which is 30 minutes. A start 20 minutes away gives 120000 and
             // gets the "within 30 minutes" alert.
             double deff = (ProgramTime - DateNow).TotalSeconds * 100;
@@ -105,17 +104,12 @@ namespace PELRINIA
                 }
             }
         }
-        private async void notify()
-        {
-            // The page is pushed on this popup's own Navigation.
-            await this.Navigation.PushAsync(new SolmetorNotification());
-        }
         private async void BtnNotifybefore15Minutes_Clicked(object sender, EventArgs e)
         {
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // 90000 / 100 = 900 s, which is 15 minutes.
             double deff =(ProgramTime - DateNow).TotalSeconds * 100;
             if (deff >  90000)

@@ -2,6 +2,7 @@ using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using BottomBar.XamarinForms;
 
 using System.Net.NetworkInformation;
@@ -86,18 +87,24 @@ namespace PELRINIA
             }
         }
 
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             // The button shows pause before loading starts because playback is expected to begin
             // automatically.
             BtnPlayPause.Source = ImageSource.FromFile("pause2.png");
             base.OnAppearing();
 
-            loadAudio();
+            try
+            {
+                await loadAudio();
+            }
+            catch (Exception)
+            {
+            }
 
         }
 
-        private async void loadAudio()
+        private async Task loadAudio()
         {
             // With this set, playing a new item replaces the queue instead of appending to it.
             CrossMediaManager.Current.ClearQueueOnPlay = true;
@@ -107,11 +114,11 @@ namespace PELRINIA
             //load live streaming url
             XmlDocument xmldoc = new XmlDocument();
             XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore };
-            // This fetches the feed synchronously on the caller's thread each time the page
-            // appears; a network failure throws out of this async void method.
-            using (XmlReader reader = XmlReader.Create("http://streams.example/xmlfiles/live.xml", settings))
+            // This fetches the feed off the UI thread each time the page appears; a network
+            // failure ends in OnAppearing's catch.
+            using (XmlReader reader = await Task.Run(() => XmlReader.Create("http://streams.example/xmlfiles/live.xml", settings)))
             {
-                xmldoc.Load(reader);
+                await Task.Run(() => xmldoc.Load(reader));
             }
 
             List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
@@ -128,18 +135,17 @@ namespace PELRINIA
 
                 Qtvurl.Add(ls);
             }
-            // Only the first parsed entry is used; an empty list makes this index throw, and since
-            // loadAudio is async void the exception is not caught here.
+            // Only the first parsed entry is used; an empty list makes this index throw, into
+            // OnAppearing's catch.
             var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(Qtvurl[0].url.ToString());
             item.AlbumImage = new Image() { Source = "ico_quranradio.png" };
             item.Title = "Coastal Voice Radio Live..";
             item.Artist = "Coastal Voice Radio";
             item.MediaType = MediaManager.Library.MediaType.Audio;
 
-            // The current playback is stopped and the player disposed before playing the new item,
-            // so reappearing restarts the stream instead of layering a second one.
+            // The current playback is stopped before playing the new item, so reappearing
+            // restarts the stream instead of layering a second one.
             await CrossMediaManager.Current.Stop();
-            CrossMediaManager.Current.Dispose();
 
             await CrossMediaManager.Current.Play(item);
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net;
 using MediaManager;
 using MediaManager.Library;
@@ -20,8 +21,9 @@ namespace PELRINIA
         string LiveStreamUrl;
 
         /// <summary>
-        /// Construction blocks until both web requests finish, and any network or JSON error is
-        /// thrown from here, so the page is never created.
+        /// Construction blocks until the live-stream request finishes; the guide is fetched off
+        /// the UI thread. A network error leaves the lists empty; a JSON error in the live-stream
+        /// feed is thrown from here, so the page is never created.
         /// </summary>
         public SolberenFiveMain(string SolberenFiveUrlstring)
         {
@@ -39,7 +41,7 @@ namespace PELRINIA
             LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
             // Assigning ItemsSource here replaces the SolmetorSchedule binding declared in the XAML.
             // Rows keep the feed's order.
-            LVSolmetorSchedule.ItemsSource = getInfo();
+            loadSchedule();
             // Cell_OnAppearing reads this field. Cells only appear after the constructor returns,
             // so it is set before the first use.
             _listViewProcessor = new ListViewAlternatingRowProcessor(even, odd, tapped);
@@ -93,9 +95,9 @@ namespace PELRINIA
 
         private async void BtnFullScreen_Clicked(object sender, EventArgs e)
         {
-            // This page is removed before the push, so going back from fullscreen skips it.
-            Navigation.RemovePage(this);
+            // This page is removed after the push, so going back from fullscreen skips it.
             await Navigation.PushAsync(new SolmetorFullScreenVideo(LiveStreamUrl, "SOLBEREN5"));
+            Navigation.RemovePage(this);
         }
 
 
@@ -175,10 +177,9 @@ namespace PELRINIA
             mediaItem.MediaType = MediaType.Hls;
             mediaItem.Title = "Solberen Five";
             mediaItem.Artist = "Solberen Five Live..";
-            // Playback is stopped and the shared player disposed before the new item plays, so the
-            // previous channel's stream does not keep running.
+            // Playback is stopped before the new item plays, so the previous channel's stream does
+            // not keep running.
             await CrossMediaManager.Current.Stop();; 
-            CrossMediaManager.Current.Dispose(); ;
             await CrossMediaManager.Current.Play(mediaItem);
             // The view is bound only after Play has been issued on the shared player.
             VideoView.Source = mediaItem;
@@ -208,9 +209,16 @@ namespace PELRINIA
             httpWebRequest3.Method = "GET";
             httpWebRequest3.Accept = "application/json; charset=utf-8";
             string text3;
-            using (var streamReader2 = new StreamReader(((HttpWebResponse)httpWebRequest3.GetResponse()).GetResponseStream()))
+            try
             {
-                text3 = streamReader2.ReadToEnd();
+                using (var streamReader2 = new StreamReader(((HttpWebResponse)httpWebRequest3.GetResponse()).GetResponseStream()))
+                {
+                    text3 = streamReader2.ReadToEnd();
+                }
+            }
+            catch (Exception)
+            {
+                return datas;
             }
             var expandoObject = JsonConvert.DeserializeObject<dynamic>(text3);
             foreach (var value in expandoObject)
@@ -232,6 +240,21 @@ namespace PELRINIA
             }
             return datas;
         }
+        /// <summary>
+        /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
+        /// it arrives; a failed request leaves the list empty.
+        /// </summary>
+        private async void loadSchedule()
+        {
+            try
+            {
+                LVSolmetorSchedule.ItemsSource = await Task.Run(() => getInfo());
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         List<SolberenTs> getInfo()
         {
             var items = new List<SolberenTs>();

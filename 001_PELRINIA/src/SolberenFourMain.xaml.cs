@@ -13,6 +13,7 @@ using System.Net.Http;
 using System.Net;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Button = Xamarin.Forms.Button;
 using System.IO;
 using MediaManager.Queue;
@@ -42,9 +43,9 @@ namespace PELRINIA
             
             LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
 
-            // The schedule is fetched synchronously during construction, so the page is not built
-            // until the guide request completes or throws.
-            LVSolmetorSchedule.ItemsSource = getInfo();
+            // The schedule is fetched off the UI thread, so the page is built without waiting for
+            // the guide request.
+            loadSchedule();
             
             
 
@@ -121,10 +122,10 @@ namespace PELRINIA
 
         private async void BtnFullScreen_Clicked(object sender, EventArgs e)
         {
-            // This page is removed before the full-screen page is pushed, so going back from full
+            // This page is removed once the full-screen page is pushed, so going back from full
             // screen does not return to this instance.
-            this.Navigation.RemovePage(this);
             await this.Navigation.PushAsync(new SolmetorFullScreenVideo(LiveStreamUrl, "SOLBEREN4"));
+            this.Navigation.RemovePage(this);
         }
 
         private async void BtnSolberen6_Clicked(object sender, EventArgs e)
@@ -207,10 +208,9 @@ namespace PELRINIA
             item.MediaType = MediaManager.Library.MediaType.Dash;
             item.Title = "Solberen Four";
             item.Artist = "Solberen Four Live..";
-            // The shared player is stopped and disposed before the new item is played, so the item
-            // starts on a player that holds no earlier stream.
+            // The shared player is stopped before the new item is played, so the item starts on a
+            // player that holds no earlier stream.
             await CrossMediaManager.Current.Stop();
-            CrossMediaManager.Current.Dispose();
             await CrossMediaManager.Current.Play(item);
             this.VideoView.Source = item;
         }
@@ -238,11 +238,18 @@ namespace PELRINIA
             request.Accept = "application/json; charset=utf-8";
             String text;
             // Synchronous call that blocks until the response arrives; network or HTTP errors
-            // throw out to the caller, which here is the page constructor.
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            using (var sr = new StreamReader(response.GetResponseStream()))
+            // give an empty list.
+            try
             {
-                text = sr.ReadToEnd();
+                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using (var sr = new StreamReader(response.GetResponseStream()))
+                {
+                    text = sr.ReadToEnd();
+                }
+            }
+            catch (Exception)
+            {
+                return Streams;
             }
             // The response must be a top-level JSON array; each element becomes one SolberenStream
             // in the order received.
@@ -268,6 +275,21 @@ namespace PELRINIA
                 Streams.Add(Stream);
             }
             return Streams;
+        }
+
+        /// <summary>
+        /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
+        /// it arrives; a failed request leaves the list empty.
+        /// </summary>
+        private async void loadSchedule()
+        {
+            try
+            {
+                LVSolmetorSchedule.ItemsSource = await Task.Run(() => getInfo());
+            }
+            catch (Exception)
+            {
+            }
         }
 
         private List<SolberenTs> getInfo()

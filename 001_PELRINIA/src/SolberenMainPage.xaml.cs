@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -33,9 +34,9 @@ namespace PELRINIA
             IStatusBar statusBar = DependencyService.Get<IStatusBar>();
             statusBar?.SetStatusBarColor(Color.FromHex("#202125"));
             LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
-            // The schedule is also downloaded synchronously while the page is being built, and it
-            // covers only the current day.
-            LVSolmetorSchedule.ItemsSource = getInfo();
+            // The schedule is downloaded off the UI thread while the page opens, and it covers only
+            // the current day.
+            loadSchedule();
             // Cell_OnAppearing uses this processor to colour each row as it appears, alternating
             // the even and odd colours.
             _listViewProcessor = new ListViewAlternatingRowProcessor(even, odd, tapped);
@@ -51,8 +52,8 @@ namespace PELRINIA
             BtnSolberen5.Clicked += BtnSolberen5_Clicked;
             BtnSolberen6.Clicked += BtnSolberen6_Clicked;
             // This fetch runs synchronously, so the page is not built until the live-stream JSON
-            // has been downloaded. The same list instance is handed to SolberenStreams and
-            // SolberenChannelList.
+            // has been downloaded; without it the list is empty. The same list instance is handed
+            // to SolberenStreams and SolberenChannelList.
             alkassonlinestreams = LoadSolberenLiveStreams();
             SolberenStreams.SolberenStreamsList = alkassonlinestreams;
             // The stream list must be loaded first (line 50), because loadvideo filters it.
@@ -101,11 +102,11 @@ namespace PELRINIA
         }
         async void BtnFullScreen_Clicked(object sender, EventArgs e)
         {
-            // This page is taken off the navigation stack before the full-screen page is pushed,
+            // This page is taken off the navigation stack once the full-screen page is pushed,
             // so going back does not return to this instance. The full-screen page receives the
             // url that playvideo recorded.
-            Navigation.RemovePage(this);
             await Navigation.PushAsync(new SolmetorFullScreenVideo(LiveStreamUrl, "SOLBEREN"));
+            Navigation.RemovePage(this);
 
         }
 
@@ -194,11 +195,10 @@ namespace PELRINIA
             item.MediaType = MediaManager.Library.MediaType.Hls;
             item.Title = "Solberen Online";
             item.Artist = "Solberen Online Live..";
-            // The current session is stopped and disposed before the new item plays, so the
-            // earlier stream does not keep running. loadvideo sets ClearQueueOnPlay, which makes
-            // Play replace the queue.
+            // The current session is stopped before the new item plays, so the earlier stream
+            // does not keep running. loadvideo sets ClearQueueOnPlay, which makes Play replace the
+            // queue.
             await CrossMediaManager.Current.Stop();
-            CrossMediaManager.Current.Dispose();
             await CrossMediaManager.Current.Play(item);
             VideoView.Source = item;
         }
@@ -377,10 +377,17 @@ namespace PELRINIA
             requestData.Method = "GET";
             requestData.Accept = "application/json; charset=utf-8";
             string content;
-            var response = (HttpWebResponse)requestData.GetResponse();
-            using (var sr = new StreamReader(response.GetResponseStream()))
+            try
             {
-                content = sr.ReadToEnd();
+                var response = (HttpWebResponse)requestData.GetResponse();
+                using (var sr = new StreamReader(response.GetResponseStream()))
+                {
+                    content = sr.ReadToEnd();
+                }
+            }
+            catch (Exception)
+            {
+                return alkassonlinestreams;
             }
             // The response is expected to be a top-level JSON array with one object per stream.
             // Each listed field is copied into a SolberenStream in the order the server returns
@@ -404,6 +411,21 @@ namespace PELRINIA
                 alkassonlinestreams.Add(s);
             }
             return alkassonlinestreams;
+        }
+
+        /// <summary>
+        /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
+        /// it arrives; a failed request leaves the list empty.
+        /// </summary>
+        private async void loadSchedule()
+        {
+            try
+            {
+                LVSolmetorSchedule.ItemsSource = await Task.Run(() => getInfo());
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>

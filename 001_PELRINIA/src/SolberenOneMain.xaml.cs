@@ -4,6 +4,7 @@ using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net;
 using BottomBar.XamarinForms;
 using Xamarin.Forms;
@@ -43,9 +44,9 @@ namespace PELRINIA
 
             #region tv schedule events
             LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
-            // Assigning ItemsSource here replaces the SolmetorSchedule binding declared in XAML. The
-            // call blocks the constructor until the guide request finishes.
-            LVSolmetorSchedule.ItemsSource = getInfo();
+            // Assigning ItemsSource replaces the SolmetorSchedule binding declared in XAML. The
+            // guide is requested off the UI thread, so the constructor does not wait for it.
+            loadSchedule();
             _listViewProcessor = new ListViewAlternatingRowProcessor(even, odd, tapped);
             #endregion
             #region buttons events
@@ -131,10 +132,10 @@ namespace PELRINIA
 
         private async void BtnFullScreen_Clicked(object sender, EventArgs e)
         {
-            // This page leaves the navigation stack before the full-screen page is pushed, so
+            // This page leaves the navigation stack once the full-screen page is pushed, so
             // going back from full screen does not return to this instance.
-            Navigation.RemovePage(this);
             await Navigation.PushAsync(new SolmetorFullScreenVideo(LiveStreamUrl, "SOLBEREN1"));
+            Navigation.RemovePage(this);
         }
 
         private async void BtnSolberen6_Clicked(object sender, EventArgs e)
@@ -212,10 +213,9 @@ namespace PELRINIA
             media.Title = "Solberen One";
             media.Artist = "Solberen One Live..";
 
-            // The shared player is stopped and disposed before the new item plays, so the previous
-            // stream does not keep playing or holding resources alongside the new one.
+            // The shared player is stopped before the new item plays, so the previous stream does
+            // not keep playing alongside the new one.
             await CrossMediaManager.Current.Stop();
-            CrossMediaManager.Current.Dispose();
 
             await CrossMediaManager.Current.Play(media);
             VideoView.Source = media;
@@ -238,8 +238,8 @@ namespace PELRINIA
 
         #region functions
         /// <summary>
-        /// This is a synchronous GET, so it blocks the caller. Network, HTTP and JSON errors
-        /// propagate as exceptions. The body is expected to be a JSON array of stream objects.
+        /// This is a synchronous GET, so it blocks the caller. Network and HTTP errors give an
+        /// empty list; JSON errors propagate as exceptions. The body is expected to be a JSON array of stream objects.
         /// </summary>
         public static List<SolberenStream> LoadSolberenLiveStreams()
         {
@@ -247,11 +247,18 @@ namespace PELRINIA
             var webrequest = (HttpWebRequest)WebRequest.Create("https://streams-admin.example/solberen/json/alkasslive.json");
             webrequest.Method = "GET";
             webrequest.Accept = "application/json; charset=utf-8";
-            HttpWebResponse httpResponse = (HttpWebResponse)webrequest.GetResponse();
             string result;
-            using (var reader = new StreamReader(httpResponse.GetResponseStream()))
+            try
             {
-                result = reader.ReadToEnd();
+                HttpWebResponse httpResponse = (HttpWebResponse)webrequest.GetResponse();
+                using (var reader = new StreamReader(httpResponse.GetResponseStream()))
+                {
+                    result = reader.ReadToEnd();
+                }
+            }
+            catch (Exception)
+            {
+                return videos;
             }
             dynamic terms = JsonConvert.DeserializeObject(result);
 
@@ -279,6 +286,21 @@ namespace PELRINIA
             return videos;
 
         }
+        /// <summary>
+        /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
+        /// it arrives; a failed request leaves the list empty.
+        /// </summary>
+        private async void loadSchedule()
+        {
+            try
+            {
+                LVSolmetorSchedule.ItemsSource = await Task.Run(() => getInfo());
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         List<SolberenTs> getInfo()
         {
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using Rg.Plugins.Popup.Animations;
 using Xamarin.Forms;
@@ -30,14 +31,10 @@ namespace PELRINIA
             BtnNotifybefore5Minutes.Clicked += BtnNotifybefore5Minutes_Clicked;
 
             notificationManager = DependencyService.Get<INotificationManager>();
-            // Each popup instance adds its own handler to the manager from DependencyService.
-            // Every popup built so far reacts to a received reminder by opening the notifications
-            // page.
-            notificationManager.NotificationReceived += (sender, eventArgs) =>
-            {
-                var evtData = (NotificationEventArgs)eventArgs;
-                notify();
-            };
+            // A fired reminder opens the notification page once, on the app's navigation. Taking
+            // the shared handler off first keeps it added once however many popups are opened.
+            notificationManager.NotificationReceived -= SolmetorNotification.OnNotificationReceived;
+            notificationManager.NotificationReceived += SolmetorNotification.OnNotificationReceived;
         }
 
         private async void BtnNotifybefore5Minutes_Clicked(object sender, EventArgs e)
@@ -45,10 +42,10 @@ namespace PELRINIA
             // Both times are rebuilt from today's date plus an "hh:mm tt" time, so seconds are
             // dropped and the programme's own date is ignored. The difference is always a whole
             // number of minutes.
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             TimeSpan ts = ProgramTime - DateNow;
             // ts.TotalSeconds is scaled by 100, so the threshold below is 300 seconds: 30000 / 100
             // = 300 s = 5 minutes. A gap of exactly 5 minutes is rejected with the "within 5
@@ -85,10 +82,10 @@ namespace PELRINIA
 
         private async void BtnNotifybefore30Minutes_Clicked(object sender, EventArgs e)
         {
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             TimeSpan ts = ProgramTime - DateNow;
             // Same scaling as the 5-minute handler: 180000 / 100 = 1800 s = 30 minutes.
             double deff = ts.TotalSeconds * 100;
@@ -120,18 +117,13 @@ namespace PELRINIA
 
         }
 
-        private async void notify()
-        {
-
-            await Navigation.PushAsync(new SolmetorNotification());
-        }
 
         private async void BtnNotifybefore15Minutes_Clicked(object sender, EventArgs e)
         {
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             TimeSpan ts = ProgramTime - DateNow;
             double deff = ts.TotalSeconds * 100;
             // Same scaling as the 5-minute handler: 90000 / 100 = 900 s = 15 minutes.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net;
 using MediaManager;
 using Newtonsoft.Json;
@@ -27,9 +28,9 @@ namespace PELRINIA {
             // because ?. skips the call otherwise.
             Xamarin.Forms.DependencyService.Get<IStatusBar>()?.SetStatusBarColor((System.Drawing.Color)Color.FromHex("#202125"));
             LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
-            // The schedule is fetched synchronously while the page is built, so the page cannot
-            // appear until the request finishes or fails.
-            LVSolmetorSchedule.ItemsSource = getInfo();
+            // The schedule is fetched off the UI thread, so the page appears without waiting for
+            // the request.
+            loadSchedule();
 
             var even = Color.FromRgba(0, 0, 0, 0.1);
             var odd = Color.Transparent;
@@ -92,10 +93,10 @@ namespace PELRINIA {
         }
         
         async void BtnFullScreen_Clicked(object sender, EventArgs e) {
-            // This page leaves the stack before full screen is pushed, so going back from full
+            // This page leaves the stack once full screen is pushed, so going back from full
             // screen skips it.
-            Navigation.RemovePage(this);
             await Navigation.PushAsync(new SolmetorFullScreenVideo(LiveStreamUrl, "SOLBEREN6"));
+            Navigation.RemovePage(this);
         }
         
         async void BtnSolberen2_Clicked(object sender, EventArgs e) {
@@ -171,10 +172,9 @@ namespace PELRINIA {
             item.Title = "Solberen Six";
             item.Artist = "Solberen Six Live..";
             
-            // The current playback is stopped and the player disposed before the new item plays,
-            // so only one stream plays at a time.
+            // The current playback is stopped before the new item plays, so only one stream plays
+            // at a time.
             await CrossMediaManager.Current.Stop();
-            CrossMediaManager.Current.Dispose();
             await CrossMediaManager.Current.Play(item);
             VideoView.Source = item;
             
@@ -196,7 +196,8 @@ namespace PELRINIA {
         }
         
         /// <summary>
-        /// This request blocks the calling thread and throws on network failure or an error status.
+        /// This request blocks the calling thread; a network failure or an error status gives an
+        /// empty list.
         /// Each entry must carry numeric id, type_now and type_next, because casting a missing or
         /// null value to int throws.
         /// </summary>
@@ -208,9 +209,13 @@ namespace PELRINIA {
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
             string content;
-            var response = (HttpWebResponse)request.GetResponse();
-            using (var sr = new StreamReader(response.GetResponseStream())) {
-                content = sr.ReadToEnd();
+            try {
+                var response = (HttpWebResponse)request.GetResponse();
+                using (var sr = new StreamReader(response.GetResponseStream())) {
+                    content = sr.ReadToEnd();
+                }
+            } catch (Exception) {
+                return results;
             }
             dynamic json = JsonConvert.DeserializeObject(content);
 
@@ -233,8 +238,18 @@ namespace PELRINIA {
             return results;
         }
         /// <summary>
+        /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
+        /// it arrives; a failed request leaves the list empty.
+        /// </summary>
+        private async void loadSchedule() {
+            try {
+                LVSolmetorSchedule.ItemsSource = await Task.Run(() => getInfo());
+            } catch (Exception) {
+            }
+        }
+        /// <summary>
         /// The schedule is requested for the device's local date, formatted yyyy-MM-dd. Any network
-        /// or parse failure throws up into the constructor.
+        /// or parse failure throws up into loadSchedule, which leaves the list empty.
         /// </summary>
         private List<SolberenTs> getInfo() {
             List<SolberenTs> results = new List<SolberenTs>();

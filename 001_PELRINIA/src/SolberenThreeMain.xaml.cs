@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -37,10 +38,9 @@ namespace PELRINIA
 
 
             LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
-            // The guide is fetched synchronously on the constructor's thread, so the page is not
-            // built until the response arrives, and a network or parse exception escapes the
-            // constructor.
-            LVSolmetorSchedule.ItemsSource = getInfo();
+            // The guide is fetched off the UI thread, so the page is built without waiting for the
+            // response, and a network or parse exception leaves the list empty.
+            loadSchedule();
             // The even, odd and tapped colours must be set before this line, since the processor
             // receives them here.
             _listViewProcessor = new ListViewAlternatingRowProcessor(even, odd, tapped);
@@ -119,10 +119,10 @@ namespace PELRINIA
 
         private async void BtnFullScreen_Clicked(object sender, EventArgs e)
         {
-            // This page is removed before the full-screen player is pushed, so going back from the
+            // This page is removed once the full-screen player is pushed, so going back from the
             // player does not return here.
-            Navigation.RemovePage(this);
             await Navigation.PushAsync(new SolmetorFullScreenVideo(LiveStreamUrl, "SOLBEREN3"));
+            Navigation.RemovePage(this);
         }
 
         private async void BtnSolberen6_Clicked(object sender, EventArgs e)
@@ -223,10 +223,9 @@ namespace PELRINIA
             Audioitem.Title = "Solberen Three";
             Audioitem.Artist = "Solberen Three Live..";
 
-            // The current item is stopped and the manager disposed before the new item plays, so
-            // only one stream is open at a time.
+            // The current item is stopped before the new item plays, so only one stream is open
+            // at a time.
             await CrossMediaManager.Current.Stop();
-            CrossMediaManager.Current.Dispose();
 
             await CrossMediaManager.Current.Play(Audioitem);
             // The view is bound only after Play has been awaited.
@@ -250,15 +249,22 @@ namespace PELRINIA
 
             List<SolberenStream> SolberenSch = new List<SolberenStream>();
             // The request blocks the calling thread, and a non-success status throws a
-            // WebException from GetResponse.
+            // WebException from GetResponse, which gives an empty list.
             var httpWebRequest = (HttpWebRequest)WebRequest.Create("http://media-admin.example/solberen/json/alkasslive.json");
             httpWebRequest.Method = "GET";
             httpWebRequest.Accept = "application/json; charset=utf-8";
-            HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
             string result;
-            using (StreamReader streamReader = new StreamReader(httpResponse.GetResponseStream()))
+            try
             {
-                result = streamReader.ReadToEnd();
+                HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                using (StreamReader streamReader = new StreamReader(httpResponse.GetResponseStream()))
+                {
+                    result = streamReader.ReadToEnd();
+                }
+            }
+            catch (Exception)
+            {
+                return SolberenSch;
             }
 
             // The response is expected to be a JSON array of objects. Each field is copied by key
@@ -285,6 +291,21 @@ namespace PELRINIA
             return SolberenSch;
         }
 
+
+        /// <summary>
+        /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
+        /// it arrives; a failed request leaves the list empty.
+        /// </summary>
+        private async void loadSchedule()
+        {
+            try
+            {
+                LVSolmetorSchedule.ItemsSource = await Task.Run(() => getInfo());
+            }
+            catch (Exception)
+            {
+            }
+        }
 
         List<SolberenTs> getInfo()
         {

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net;
 using BottomBar.XamarinForms;
 using Newtonsoft.Json;
@@ -20,8 +21,8 @@ namespace PELRINIA
         private ListViewAlternatingRowProcessor _listViewProcessor;
         string LiveStreamUrl;
         /// <summary>
-        /// The page takes its live stream URL from the caller and downloads today's guide before
-        /// the constructor returns.
+        /// The page takes its live stream URL from the caller and downloads today's guide off the
+        /// UI thread, without holding up the constructor.
         /// </summary>
         public SolberenTwoMain(string SolberenTwoUrl)
         {
@@ -35,10 +36,9 @@ namespace PELRINIA
 
           
             LVSolmetorSchedule.ItemTapped +=LVSolmetorSchedule_ItemTapped;
-            // getInfo makes a blocking HTTP request on the constructing thread, so the page is not
-            // built until the guide is downloaded and parsed. A failed request or bad JSON throws
-            // out of the constructor.
-            this.LVSolmetorSchedule.ItemsSource = getInfo();
+            // getInfo makes a blocking HTTP request, so loadSchedule runs it off the UI thread. A
+            // failed request or bad JSON leaves the list empty.
+            loadSchedule();
             _listViewProcessor = new ListViewAlternatingRowProcessor(even, odd, tapped);
             BtnFacebook.Clicked += BtnFacebook_Clicked;
             BtnTwitter.Clicked += BtnTwitter_Clicked;
@@ -112,11 +112,11 @@ namespace PELRINIA
 
         private async void BtnFullScreen_Clicked(object sender, EventArgs e)
         {
-            // This page is removed before the full-screen page is pushed, so going back from full
+            // This page is removed once the full-screen page is pushed, so going back from full
             // screen does not return here. The full-screen page gets the same URL and the label
             // "SOLBEREN2".
-            this.Navigation.RemovePage(this);
             await Navigation.PushAsync(new SolmetorFullScreenVideo(LiveStreamUrl, "SOLBEREN2"));
+            this.Navigation.RemovePage(this);
 
         }
 
@@ -203,10 +203,9 @@ namespace PELRINIA
             item.MediaType = MediaManager.Library.MediaType.Hls;
             item.Title = "Solberen Two";
             item.Artist = "Solberen Two Live..";
-            // The current playback is stopped and disposed before the new item plays, so the
-            // previous stream does not keep running alongside it.
+            // The current playback is stopped before the new item plays, so the previous stream
+            // does not keep running alongside it.
             await MediaManager.CrossMediaManager.Current.Stop();
-            MediaManager.CrossMediaManager.Current.Dispose();
             await MediaManager.CrossMediaManager.Current.Play(item);
             // The view is bound to the item only after Play has been called on it.
             VideoView.Source = item;
@@ -231,7 +230,8 @@ namespace PELRINIA
         }
 
         /// <summary>
-        /// This is static and blocking. The top-level JSON must be an array of objects. id,
+        /// This is static and blocking; network and HTTP errors give an empty list. The top-level
+        /// JSON must be an array of objects. id,
         /// type_now and type_next are assigned as dynamic values without a string cast, so their
         /// runtime type follows the JSON token.
         /// </summary>
@@ -244,10 +244,17 @@ namespace PELRINIA
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
             string responseString;
-            var response = (HttpWebResponse)request.GetResponse();
-            using (var reader = new StreamReader(response.GetResponseStream()))
+            try
             {
-                responseString = reader.ReadToEnd();
+                var response = (HttpWebResponse)request.GetResponse();
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    responseString = reader.ReadToEnd();
+                }
+            }
+            catch (Exception)
+            {
+                return SolberenLive;
             }
             var d = JsonConvert.DeserializeObject<dynamic>(responseString);
 
@@ -276,6 +283,21 @@ namespace PELRINIA
 
             }
             return SolberenLive;
+        }
+
+        /// <summary>
+        /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
+        /// it arrives; a failed request leaves the list empty.
+        /// </summary>
+        private async void loadSchedule()
+        {
+            try
+            {
+                LVSolmetorSchedule.ItemsSource = await Task.Run(() => getInfo());
+            }
+            catch (Exception)
+            {
+            }
         }
 
         List<SolberenTs> getInfo()

@@ -3,6 +3,7 @@ using MediaManager.Library;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Xml;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -61,19 +62,19 @@ namespace PELRINIA
         private async void BtnFullScreen_Clicked(object sender, EventArgs e)
         {
 
-            // This page is removed before the full-screen page is pushed, so back navigation from
+            // This page is removed once the full-screen page is pushed, so back navigation from
             // full screen skips it.
-            Navigation.RemovePage(this);
             // LiveStreamUrl stays null until loadvideo has read the XML, so a tap before then
             // passes null.
             await Navigation.PushAsync(new SolmetorFullScreenVideo(LiveStreamUrl, "SOLMETOR2"));
+            Navigation.RemovePage(this);
         }
 
 
 
         /// <summary>
-        /// This is async void and is started from the constructor without being awaited, so an
-        /// exception here is not caught by the caller.
+        /// This is async void and is started from the constructor without being awaited, so its
+        /// failures end in its own catch, and nothing plays.
         /// </summary>
         protected async void loadvideo()
         {
@@ -81,38 +82,43 @@ namespace PELRINIA
             CrossMediaManager.Current.KeepScreenOn = true;
 
 
-            XmlDocument xmldoc = new XmlDocument();
-            XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore };
-            using (XmlReader reader = XmlReader.Create("http://streams.example/xmlfiles/solmetor2live.xml", settings))
+            try
             {
-                xmldoc.Load(reader);
-            }
-            List<SolmetorStreamingLive> qtvurl = new List<SolmetorStreamingLive>();
-            XmlNodeList Tnode = xmldoc.SelectNodes("/ArrayOfT");
+                XmlDocument xmldoc = new XmlDocument();
+                XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore };
+                using (XmlReader reader = await Task.Run(() => XmlReader.Create("http://streams.example/xmlfiles/solmetor2live.xml", settings)))
+                {
+                    await Task.Run(() => xmldoc.Load(reader));
+                }
+                List<SolmetorStreamingLive> qtvurl = new List<SolmetorStreamingLive>();
+                XmlNodeList Tnode = xmldoc.SelectNodes("/ArrayOfT");
 
-            foreach (XmlNode node in Tnode)
+                foreach (XmlNode node in Tnode)
+                {
+                    var ts = new SolmetorStreamingLive();
+
+                    // SelectSingleNode returns null when a matched node has no T child, so reading
+                    // InnerText then throws.
+                    ts.url = node.SelectSingleNode("T").InnerText;
+                    qtvurl.Add(ts);
+                }
+                // Only the first matching node's url is used; if the XML has no /ArrayOfT node the
+                // list is empty and this indexing throws.
+                LiveStreamUrl = qtvurl[0].url.ToString();
+                var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(LiveStreamUrl);
+                item.MediaType = MediaType.Dash;
+                item.Title = "Qatar Television2";
+                item.Artist = "SOLMETOR 2 Live..";
+
+                // The current playback is stopped before the new item plays; with ClearQueueOnPlay
+                // set, the queue holds only this stream.
+                await CrossMediaManager.Current.Stop();
+                await CrossMediaManager.Current.Play(item);
+                VideoView.Source = item;
+            }
+            catch (Exception)
             {
-                var ts = new SolmetorStreamingLive();
-
-                // SelectSingleNode returns null when a matched node has no T child, so reading
-                // InnerText then throws.
-                ts.url = node.SelectSingleNode("T").InnerText;
-                qtvurl.Add(ts);
             }
-            // Only the first matching node's url is used; if the XML has no /ArrayOfT node the
-            // list is empty and this indexing throws.
-            LiveStreamUrl = qtvurl[0].url.ToString();
-            var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(LiveStreamUrl);
-            item.MediaType = MediaType.Dash;
-            item.Title = "Qatar Television2";
-            item.Artist = "SOLMETOR 2 Live..";
-
-            // The current playback is stopped and disposed before the new item plays; with
-            // ClearQueueOnPlay set, the queue holds only this stream.
-            await CrossMediaManager.Current.Stop();
-            CrossMediaManager.Current.Dispose();
-            await CrossMediaManager.Current.Play(item);
-            VideoView.Source = item;
 
 
         }

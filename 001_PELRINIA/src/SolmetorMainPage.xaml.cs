@@ -7,6 +7,7 @@ using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net;
 using System.Xml;
 using Xamarin.Forms;
@@ -34,9 +35,9 @@ namespace PELRINIA
 			BtnYoutube.Clicked += BtnYoutube_Clicked;
 
 			LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped; ;
-			// The schedule is downloaded synchronously inside the constructor. The page is not
-			// built until the request and parsing finish, and any network error surfaces here.
-			LVSolmetorSchedule.ItemsSource = getInfo();
+			// The schedule is downloaded off the UI thread; the list fills when it arrives, and a
+			// network error leaves it empty.
+			loadSchedule();
 			// Cells call the processor in Cell_OnAppearing, so it must exist before rows are
 			// rendered. The colours it uses are set at the top of the constructor.
 			_listViewProcessor = new ListViewAlternatingRowProcessor(even, odd, tapped);
@@ -72,21 +73,27 @@ namespace PELRINIA
 			await Navigation.PushAsync(new SolmetorSocialMedia("Facebook"));
 		}
 
-		protected override void OnAppearing()
+		protected override async void OnAppearing()
 		{
 			// This runs on every appearance, so the feed is fetched and playback restarts each
 			// time the tab page is shown.
-			loadvideo();
+			try
+			{
+				await loadvideo();
+			}
+			catch (Exception)
+			{
+			}
 			base.OnAppearing();
 
 		}
 
 		private async void BtnFullScreen_Clicked(object sender, EventArgs e)
         {
-			// This page is taken off the stack before the full-screen page is pushed. Going back
+			// This page is taken off the stack once the full-screen page is pushed. Going back
 			// from full screen therefore does not return here.
-			Navigation.RemovePage(this);
 			await Navigation.PushAsync(new SolmetorFullScreenVideo(LiveStreamUrl, "SOLMETOR"));
+			Navigation.RemovePage(this);
 			
 		}
 
@@ -100,12 +107,12 @@ namespace PELRINIA
 		{
 			await Navigation.PushAsync(new SolmetorAboutUs());
 		}
-		protected async void loadvideo()
+		protected async Task loadvideo()
 		{
 			CrossMediaManager.Current.ClearQueueOnPlay = true;
 			CrossMediaManager.Current.KeepScreenOn = true;
 			XmlDocument xmldoc = new XmlDocument();
-			xmldoc.Load("http://feeds.example/xmlfiles/qtvlive.xml");
+			await Task.Run(() => xmldoc.Load("http://feeds.example/xmlfiles/qtvlive.xml"));
 
 			List<SolmetorStreamingLive> qtvurl = new List<SolmetorStreamingLive>();
 			// This path selects only the root element, so the loop runs at most once and reads
@@ -119,7 +126,7 @@ namespace PELRINIA
 			}
 
 			// Only the first stream URL is used. If the feed has no matching root, the list is
-			// empty and indexing it throws.
+			// empty and indexing it throws, into OnAppearing's catch.
 			LiveStreamUrl = qtvurl[0].url.ToString();
 			var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(LiveStreamUrl);
 			item.MediaType = MediaType.Dash;
@@ -128,12 +135,26 @@ namespace PELRINIA
 
 			// The previous playback is stopped before the new item is played.
 			await CrossMediaManager.Current.Stop();
-			CrossMediaManager.Current.Dispose();
 			await CrossMediaManager.Current.Play(item);
 			VideoView.Source = item;
 
 
 
+		}
+
+		/// <summary>
+		/// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
+		/// it arrives; a failed request leaves the list empty.
+		/// </summary>
+		private async void loadSchedule()
+		{
+			try
+			{
+				LVSolmetorSchedule.ItemsSource = await Task.Run(() => getInfo());
+			}
+			catch (Exception)
+			{
+			}
 		}
 
 		List<ScheduleClass> getInfo()

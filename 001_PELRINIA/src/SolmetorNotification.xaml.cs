@@ -1,3 +1,4 @@
+using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -10,6 +11,15 @@ namespace PELRINIA
         {
             // Must run first; the stackLayout field stays null until this builds the XAML.
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Opens this page on the app's navigation when a reminder fires. The reminder popups add
+        /// this one handler to the notification manager once, so each reminder opens one page.
+        /// </summary>
+        public static async void OnNotificationReceived(object sender, EventArgs eventArgs)
+        {
+            await Application.Current.MainPage.Navigation.PushAsync(new SolmetorNotification());
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Services;
@@ -27,30 +28,24 @@ namespace PELRINIA
             BtnNotifybefore5Minutes.Clicked += BtnNotifybefore5Minutes_Clicked;
 
             notificationManager = DependencyService.Get<INotificationManager>();
-            // Every reminder that fires while this popup exists pushes the notification page
-            // through notify(). The cast assumes the manager always raises NotificationEventArgs.
-            notificationManager.NotificationReceived += (object sender, EventArgs eventArgs) =>
-            {
-                NotificationEventArgs evtArgs = (NotificationEventArgs)eventArgs;
-               
-
-                notify();
-
-            };
+            // A fired reminder opens the notification page once, on the app's navigation. Taking
+            // the shared handler off first keeps it added once however many popups are opened.
+            notificationManager.NotificationReceived -= SolmetorNotification.OnNotificationReceived;
+            notificationManager.NotificationReceived += SolmetorNotification.OnNotificationReceived;
         }
 
         private async void BtnNotifybefore5Minutes_Clicked(object sender, EventArgs e)
         {
 
          
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
             // Only the programme's clock time to the minute is kept, and it is put on today's
             // date. A start that falls on another day is therefore compared as if it were today.
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
             // Now is cut to the minute in the same way, so seconds on either side never change the
             // result.
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // deff is the gap in seconds times 100. With the start at 20:10 and now 20:00, the gap
             // is 600 s and deff is 60000.
             var deff = (ProgramTime - DateNow).TotalSeconds * 100;
@@ -88,10 +83,10 @@ namespace PELRINIA
         private async void BtnNotifybefore30Minutes_Clicked(object sender, EventArgs e)
         {
 
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             var deff = (ProgramTime - DateNow).TotalSeconds * 100;
 
             // 180000 is 1800 s, which is 30 minutes.
@@ -119,18 +114,13 @@ namespace PELRINIA
 
 
 
-        async  void notify()
-        {                      
-            // This uses the popup's own Navigation stack, not PopupNavigation.
-            await Navigation.PushAsync(new SolmetorNotification());
-        }
 
         private async void BtnNotifybefore15Minutes_Clicked(object sender, EventArgs e)
         {           
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
-            DateTime DateNow =  Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
+            DateTime DateNow =  Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             var deff = (ProgramTime - DateNow).TotalSeconds * 100;
                     
             // 90000 is 900 s, which is 15 minutes. The scaling matches the 5 and 30 minute

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using BottomBar.XamarinForms;
 using MediaManager;
@@ -43,7 +44,7 @@ namespace PELRINIA
             BtnSendSMS.Clicked += BtnSendSMS_Clicked;
             LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
 
-            LVSolmetorSchedule.ItemsSource = getInfo();
+            loadSchedule();
 
         }
 
@@ -83,16 +84,22 @@ namespace PELRINIA
            await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new SyvotorPopup(content.Title, content.TimingStart));
         }
 
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             base.OnAppearing();
             // The icon is reset to pause because loadAudio starts playback here without waiting
             // for the user.
             BtnPlayPause.Source = "pause2.png";
-            loadAudio();
+            try
+            {
+                await loadAudio();
+            }
+            catch (Exception)
+            {
+            }
         }
 
-        async void loadAudio()
+        async Task loadAudio()
         {
             // Each Play call replaces the queue, so repeated loads never stack up copies of the
             // stream.
@@ -101,9 +108,9 @@ namespace PELRINIA
 
             XmlDocument xmldoc = new XmlDocument();
             XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null };
-            using (XmlReader xmlReader = XmlReader.Create("http://radio-admin.example/xmlfiles/qbslive.xml", settings))
+            using (XmlReader xmlReader = await Task.Run(() => XmlReader.Create("http://radio-admin.example/xmlfiles/qbslive.xml", settings)))
             {
-                xmldoc.Load(xmlReader);
+                await Task.Run(() => xmldoc.Load(xmlReader));
             }
 
             List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
@@ -118,7 +125,7 @@ namespace PELRINIA
             }
 
             // Only the first parsed entry is played; this throws when the XML held no matching
-            // node, and the async void method gives the caller no way to catch it.
+            // node, into OnAppearing's catch.
             var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(Qtvurl[0].url.ToString());
             item.Title = "SYVOTOR Radio Live..";
             item.Artist = "SYVOTOR Radio";
@@ -127,7 +134,6 @@ namespace PELRINIA
             // The current stream is stopped before the new item plays, because OnAppearing runs
             // this again on every return to the page.
             await CrossMediaManager.Current.Stop();
-            CrossMediaManager.Current.Dispose();
             await CrossMediaManager.Current.Play(item);
         }
 
@@ -192,6 +198,21 @@ namespace PELRINIA
             await Navigation.PushAsync(new SyvotorSocialMedia("Facebook"));
         }
 
+        /// <summary>
+        /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
+        /// it arrives; a failed request leaves the list empty.
+        /// </summary>
+        private async void loadSchedule()
+        {
+            try
+            {
+                LVSolmetorSchedule.ItemsSource = await Task.Run(() => getInfo());
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         private List<SyvotorTransmission> getInfo()
         {
 
@@ -201,8 +222,8 @@ namespace PELRINIA
             var request = WebRequest.CreateHttp("http://radio-admin.example/syvotor/json/qbsts.json");
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
-            // This is a synchronous network call made from the constructor, so page creation
-            // blocks until the schedule arrives and throws if the request fails.
+            // This runs off the UI thread from loadSchedule, and a failed request throws into its
+            // catch.
             var httpResponse = (HttpWebResponse)request.GetResponse();
 
             using (var reader = new System.IO.StreamReader(httpResponse.GetResponseStream()))

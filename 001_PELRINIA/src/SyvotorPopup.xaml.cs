@@ -1,5 +1,6 @@
 using Rg.Plugins.Popup.Pages;
 using System;
+using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -26,23 +27,20 @@ namespace PELRINIA
             this.BtnNotifybefore30Minutes.Clicked += BtnNotifybefore30Minutes_Clicked;
             this.BtnNotifybefore5Minutes.Clicked += BtnNotifybefore5Minutes_Clicked;
             notificationManager = DependencyService.Get<INotificationManager>();
-            // Each new popup adds another handler to the shared manager. A received notification
-            // pushes the notification page from this popup's navigation.
-            notificationManager.NotificationReceived += (sender, eventArgs) =>
-            {
-                var evtData = (NotificationEventArgs)eventArgs;
-                notify();
-            };
+            // A fired reminder opens the notification page once, on the app's navigation. Taking
+            // the shared handler off first keeps it added once however many popups are opened.
+            notificationManager.NotificationReceived -= SolmetorNotification.OnNotificationReceived;
+            notificationManager.NotificationReceived += SolmetorNotification.OnNotificationReceived;
         }
         private async void BtnNotifybefore5Minutes_Clicked(object sender, EventArgs e)
         {
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            // Today's date plus the programme's time of day, parsed with the current culture. The
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            // Today's date plus the programme's time of day, parsed in the invariant culture. The
             // programme is always assumed to start today.
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + ProgramStart.ToString());
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + ProgramStart.ToString(), CultureInfo.InvariantCulture);
             // Formatting with "hh:mm tt" drops the seconds, so the current time is rounded down to
             // the whole minute before the comparison.
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // The difference is in hundredths of a second, so 30000 is 300 seconds, or 5 minutes.
             // A start exactly 5 minutes away, or exactly now (0), gets the "within 5 minutes"
             // alert rather than a reminder.
@@ -75,9 +73,9 @@ namespace PELRINIA
         private async void BtnNotifybefore30Minutes_Clicked(object sender, EventArgs e)
         {
 
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + ProgramStart.ToString());
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + ProgramStart.ToString(), CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // 180000 hundredths of a second is 1800 seconds, or 30 minutes. Both this threshold
             // and the lead time passed below must change together.
             var deff = (ProgramTime - DateNow).TotalSeconds * 100;
@@ -105,17 +103,12 @@ namespace PELRINIA
 
         }
 
-        private async void notify()
-        {
-
-            await Navigation.PushAsync(new SolmetorNotification());
-        }
         private async void BtnNotifybefore15Minutes_Clicked(object sender, EventArgs e)
         {
 
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + ProgramStart.ToString());
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + ProgramStart.ToString(), CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // 90000 hundredths of a second is 900 seconds, or 15 minutes.
             var deff = (ProgramTime - DateNow).TotalSeconds * 100;
 

@@ -5,6 +5,7 @@ using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net;
 using System.Xml;
 using Xamarin.Essentials;
@@ -40,7 +41,7 @@ namespace PELRINIA
             BtnSendSMS.Clicked += BtnSendSMS_Clicked;
 
             LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
-            LVSolmetorSchedule.ItemsSource = getInfo();
+            loadSchedule();
 
         }
         protected override void OnSizeAllocated(double width, double height)
@@ -85,15 +86,21 @@ namespace PELRINIA
             await Navigation.PushPopupAsync(new UrduPopUp(info.Title, info.TimingStart));
         }
 
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             base.OnAppearing();
 
             // The pause icon is shown up front because loadAudio starts playback without a tap.
             BtnPlayPause.Source = "pause2.png";
-            loadAudio();
+            try
+            {
+                await loadAudio();
+            }
+            catch (Exception)
+            {
+            }
         }
-        async void loadAudio()
+        async Task loadAudio()
         {
             // Each OnAppearing calls this again. Clearing the queue on play makes the new item
             // replace the old one rather than pile up behind it.
@@ -104,12 +111,12 @@ namespace PELRINIA
             // With no resolver, the parser fetches no external DTDs or entities referenced by the
             // live-stream XML.
             xmldoc.XmlResolver = null;
-            xmldoc.Load("http://radio-admin.example/xmlfiles/urdulive.xml");
+            await Task.Run(() => xmldoc.Load("http://radio-admin.example/xmlfiles/urdulive.xml"));
             List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
 
             // This matches only the root ArrayOfT element, and only its first T child is read. So
             // the list holds at most one URL, and if the root is absent the list is empty and
-            // indexing [0] below throws.
+            // indexing [0] below throws, into OnAppearing's catch.
             XmlNodeList Tnode = xmldoc.SelectNodes("/ArrayOfT");
             foreach (XmlNode node in Tnode)
             {
@@ -127,7 +134,6 @@ namespace PELRINIA
             // Stop runs before the new item plays, so two streams never overlap when the page
             // reappears.
             await CrossMediaManager.Current.Stop();
-            CrossMediaManager.Current.Dispose();
             await CrossMediaManager.Current.Play(item);
         }
 
@@ -185,6 +191,21 @@ namespace PELRINIA
         {
             _listViewProcessor.SetBackColor(sender);
         }
+        /// <summary>
+        /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
+        /// it arrives; a failed request leaves the list empty.
+        /// </summary>
+        private async void loadSchedule()
+        {
+            try
+            {
+                LVSolmetorSchedule.ItemsSource = await Task.Run(() => getInfo());
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         private List<UrduTransmission> getInfo()
         {
             List<UrduTransmission> Urdu = new List<UrduTransmission>();
@@ -192,8 +213,8 @@ namespace PELRINIA
             var httpWebRequest = (HttpWebRequest)WebRequest.Create("http://radio-admin.example/urdu/json/urduts.json");
             httpWebRequest.Method = "GET";
             httpWebRequest.Accept = "application/json; charset=utf-8";
-            // This is a blocking request made from the constructor. A network or HTTP failure
-            // throws here, and the page is never built.
+            // This runs off the UI thread from loadSchedule. A network or HTTP failure throws
+            // here, into its catch.
             var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
 
             using (var streamReader = new System.IO.StreamReader(httpResponse.GetResponseStream()))

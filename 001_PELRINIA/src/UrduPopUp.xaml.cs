@@ -1,5 +1,6 @@
 using Rg.Plugins.Popup.Pages;
 using System;
+using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -24,23 +25,20 @@ namespace PELRINIA
             BtnNotifybefore5Minutes.Clicked += BtnNotifybefore5Minutes_Clicked;
             notificationManager = DependencyService.Get<INotificationManager>();
 
-            // Each popup instance adds its own handler, so a received notification opens the
-            // notification page through this page's Navigation.
-            notificationManager.NotificationReceived += (sender, eventArgs) =>
-            {
-                var evtData = (NotificationEventArgs)eventArgs;
-                notify();
-            };
+            // A fired reminder opens the notification page once, on the app's navigation. Taking
+            // the shared handler off first keeps it added once however many popups are opened.
+            notificationManager.NotificationReceived -= SolmetorNotification.OnNotificationReceived;
+            notificationManager.NotificationReceived += SolmetorNotification.OnNotificationReceived;
         }
         private async void BtnNotifybefore5Minutes_Clicked(object sender, EventArgs e)
         {
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
             // Both times are rebuilt from today's date plus hours and minutes only. The program's
             // own date and all seconds are dropped, so a program on another day is compared as if
             // it started today.
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // The gap is in seconds times 100, so the thresholds below read as minutes times 6000.
             // For example, a 5-minute gap is 300 s, which gives 30000.
             double deff = (ProgramTime - DateNow).TotalSeconds * 100;
@@ -77,10 +75,10 @@ namespace PELRINIA
 
         private async void BtnNotifybefore30Minutes_Clicked(object sender, EventArgs e)
         {
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             double deff = (ProgramTime - DateNow).TotalSeconds * 100;
 
             // 180000 is 1800 s, or 30 minutes. The reminder needs strictly more time than its own
@@ -107,16 +105,12 @@ namespace PELRINIA
             }
 
         }
-        private async void notify()
-        {
-            await Navigation.PushAsync(new SolmetorNotification());
-        }
         private async void BtnNotifybefore15Minutes_Clicked(object sender, EventArgs e)
         {
-            string TodayDate = DateTime.Now.ToString("MM/dd/yyy");
-            string time = ProgramStart.ToString("hh:mm tt");
-            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time);
-            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy") + " " + DateTime.Now.ToString("hh:mm tt"));
+            string TodayDate = DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture);
+            string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+            DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
+            DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             double deff = (ProgramTime - DateNow).TotalSeconds * 100;
 
             // 90000 is 900 s, or 15 minutes, checked the same way as the 5 and 30 minute buttons.

@@ -24,7 +24,7 @@ namespace PELRINIA.Droid
     public class MainActivity : FormsAppCompatActivity
     {
         /// <summary>
-        /// Only a private setter exists, so no other class can assign it.
+        /// The running activity, set in OnCreate; only this class can assign it.
         /// </summary>
         public static MainActivity Current { get; private set; }
         protected override void OnCreate(Bundle savedInstanceState)
@@ -32,7 +32,7 @@ namespace PELRINIA.Droid
             // The platform Init calls below must all run before new App() is built, because pages
             // made in its constructor may already use popups, media, Essentials or cached images.
             base.OnCreate(savedInstanceState);
-
+            Current = this;
 
             Popup.Init(this);
             Xamarin.Essentials.Platform.Init(this, savedInstanceState);
