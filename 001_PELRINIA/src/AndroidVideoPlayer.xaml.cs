@@ -162,15 +162,23 @@ namespace PELRINIA
             }
             else
             {
+                EpisodeCompleted = false;
                 var item = await MediaManager.CrossMediaManager.Current.Extractor.CreateMediaItem(url);
                 // Episodes are forced to HLS; trailers keep whatever type the extractor detects.
                 item.MediaType = MediaManager.Library.MediaType.Hls;
                 item.Title = title;
                 item.Artist = title;
                 item.Album = title;
-                // new Uri throws when image is null or not absolute, and this branch has no
-                // try/catch, unlike the trailer branch.
-                item.AlbumImage = new UriImageSource { Uri = new Uri(image), CachingEnabled = true };
+                // new Uri throws when image is null or not absolute; the item then plays without
+                // album art.
+                try
+                {
+                    item.AlbumImage = new UriImageSource { Uri = new Uri(image), CachingEnabled = true };
+                }
+                catch (Exception ex)
+                {
+
+                }
                 item.Artist = Models.CurrentPlaying.Channel;
                 item.Image = item.AlbumImage;
                 item.ImageUri = image;
@@ -184,12 +192,12 @@ namespace PELRINIA
                 await MediaManager.CrossMediaManager.Current.Play(item);
 
                 MediaManager.CrossMediaManager.Current.KeepScreenOn = true;
+                MediaManager.CrossMediaManager.Current.MediaItemFinished -= Current_MediaItemFinished;
                 MediaManager.CrossMediaManager.Current.MediaItemFinished += Current_MediaItemFinished;
              AddToContinueWatching();
                 // Ticks every 10 seconds and reports position each time; returning playerRunning
                 // stops the timer once playback ends or the page leaves. Each call of
-                // loadAndroidVideo starts another timer and adds another MediaItemFinished
-                // handler.
+                // loadAndroidVideo starts another timer.
                 Device.StartTimer(new TimeSpan(0, 0, 10), () =>
                 {
                     if (playerRunning)
@@ -199,7 +207,7 @@ namespace PELRINIA
                         // Past the skip-intro mark: hide the button. skipIntro and skipCast are
                         // parsed on every tick, so a value TimeSpan.Parse rejects throws inside
                         // the timer callback.
-                        if (TimeSpan.Parse(selectedPoster.skipIntro) < MediaManager.CrossMediaManager.Current.Position && skipintroDsiplayed == false &&(!Trailer ))
+                        if (TimeSpan.Parse(selectedPoster.skipIntro) < MediaManager.CrossMediaManager.Current.Position && skipintroDsiplayed == true &&(!Trailer ))
                         {
                             FrmSkipIntro.FadeTo(0, 0, Easing.SinIn);
                             FrmSkipIntro.IsVisible = false;
@@ -267,8 +275,7 @@ namespace PELRINIA
         }
         protected async void ShowSkipIntro()
         {
-            // Sets the skip-cast flag, not the intro flag; the intro flag is set by the caller.
-            skipcastDisplayed = true;
+            skipintroDsiplayed = true;
             if (MediaManager.CrossMediaManager.Current.Position < TimeSpan.Parse(selectedPoster.skipIntro))
             {
                 await FrmSkipIntro.FadeTo(0, 0, Easing.SinIn);
@@ -339,14 +346,13 @@ namespace PELRINIA
         {
             try
             {
-                if (!Trailer)
+                if (!Trailer && CurrentSeason.Episodes.Exists(ep => ep.Id == CCurrentEpisode.Id - 1))
                 {
                     skipintroDsiplayed = false;
                     skipcastDisplayed = false;
                     GPreviousEpisode = CCurrentEpisode;
-                    // Moves to the episode whose Id is one lower, so "next" here means Id - 1; if
-                    // no such episode exists CCurrentEpisode becomes null and the title line below
-                    // throws, which the catch only logs.
+                    // Moves to the episode whose Id is one lower, so "next" here means Id - 1; with
+                    // no such episode (the last one) nothing changes.
                     CCurrentEpisode = CurrentSeason.Episodes.Find(ep => ep.Id == CCurrentEpisode.Id - 1);
                     // Looked up from the new current episode, so with Ids 5, 4, 3 and current 5,
                     // next becomes 4 and its next becomes 3.
@@ -482,7 +488,8 @@ namespace PELRINIA
         {
             navigateToHome();
             MessagingCenter.Send<AndroidVideoPlayer>(this, "AddedNew");
-            return base.OnBackButtonPressed();
+            // navigateToHome pops the page itself, so the default back handling is stopped.
+            return true;
         }
 
       /// <summary>
@@ -500,6 +507,7 @@ namespace PELRINIA
              
             }
             playerRunning = false;
+            MediaManager.CrossMediaManager.Current.MediaItemFinished -= Current_MediaItemFinished;
             // Only completed episodes are removed; otherwise the last reported position stays
             // stored.
             if (EpisodeCompleted)
@@ -598,6 +606,7 @@ namespace PELRINIA
                 FullScreenRequested = true;
                 await MediaManager.CrossMediaManager.Current.Stop();
                 MediaManager.CrossMediaManager.Current.Dispose();
+                MediaManager.CrossMediaManager.Current.MediaItemFinished -= Current_MediaItemFinished;
                 Models.PlayerStatus.isPlayerOpen = false;
                 await Navigation.PopModalAsync();
             }

@@ -32,13 +32,14 @@ namespace PELRINIA
 
         async Task ExecuteSelectCategoryCommandAsync(ContinueWatching param)
         {
-           
+            try
+            {
                 // Downloads the whole poster catalogue and returns null if no genre holds the
                 // saved poster id.
-                PostersList poster = getPoster(param);
+                PostersList poster = await getPoster(param);
                 // Find returns null if the saved season or episode is no longer in the downloaded
                 // list.
-                Season selectedSeason = getSeasons(param.poster).Find(s => s.Id == param.season);
+                Season selectedSeason = (await getSeasons(param.poster)).Find(s => s.Id == param.season);
                 Episode selectedEpisode = selectedSeason.Episodes.Find(e => e.Id == param.episode);
                 // Neighbours are found by episode Id ± 1. Find returns null when there is none, so
                 // the first and last episodes pass a null neighbour to the player.
@@ -48,7 +49,7 @@ namespace PELRINIA
                 // Compares only the first four characters, so the version string needs at least
                 // four of them. "16.4.1" takes the first source whose quality contains "1080";
                 // "16.3" takes the first "HLS" source. First() throws if no source matches.
-                if(iosVersion.version.Substring(0, 4) == "16.4")
+                if(iosVersion.version?.Substring(0, 4) == "16.4")
             {
                 FullScreenStatus.cNameUrl = selectedEpisode.Sources.Where(p => p.Quality.Contains("1080")).First().Url;
                 }
@@ -62,35 +63,39 @@ namespace PELRINIA
                 FullScreenStatus.fullScreenPressed = true;
                 FullScreenStatus.isLive = false;
                 // The player is pushed before this popup is removed.
-                await Navigation.PushModalAsync(new CustomVideoPlayer(FullScreenStatus.cNameUrl, FullScreenStatus.ChannelName, FullScreenStatus.fullScreenPressed, FullScreenStatus.isLive, FullScreenStatus.ChannelName, poster.description, poster, prvEpisode,selectedEpisode,nextEpisode,selectedSeason, param.CurrentTime, false));
+                await Navigation.PushModalAsync(new CustomVideoPlayer(FullScreenStatus.cNameUrl, FullScreenStatus.ChannelName, FullScreenStatus.fullScreenPressed, FullScreenStatus.isLive, FullScreenStatus.ChannelName, poster.description, poster, nextEpisode,selectedEpisode,prvEpisode,selectedSeason, param.CurrentTime, false));
                 await Navigation.PopPopupAsync();
+            }
+            catch (Exception)
+            {
+            }
         }
 
-        protected List<Season> getSeasons(int PosterId)
+        protected async Task<List<Season>> getSeasons(int PosterId)
         {
             var request = (HttpWebRequest)WebRequest.Create("https://content.example/json/serie_" + PosterId + ".json");
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
 
             string responseString;
-            using (var reader = new System.IO.StreamReader(request.GetResponse().GetResponseStream()))
+            using (var reader = new System.IO.StreamReader((await request.GetResponseAsync()).GetResponseStream()))
             {
-                responseString = reader.ReadToEnd();
+                responseString = await reader.ReadToEndAsync();
             }
 
             return JsonConvert.DeserializeObject<List<Season>>(responseString);
         }
 
-        protected PostersList getPoster(ContinueWatching param)
+        protected async Task<PostersList> getPoster(ContinueWatching param)
         {
             var request = (HttpWebRequest)WebRequest.Create("https://api.example/api/Poster/GetPosters/");
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
 
             string responseString;
-            using (var reader = new System.IO.StreamReader(request.GetResponse().GetResponseStream()))
+            using (var reader = new System.IO.StreamReader((await request.GetResponseAsync()).GetResponseStream()))
             {
-                responseString = reader.ReadToEnd();
+                responseString = await reader.ReadToEndAsync();
             }
 
             SeriesList = JsonConvert.DeserializeObject<List<Genre>>(responseString);

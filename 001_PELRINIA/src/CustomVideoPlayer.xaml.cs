@@ -126,6 +126,10 @@ namespace PELRINIA
 
             MessagingCenter.Send(this, "NoFullScreen");
             MessagingCenter.Send(this, "quitLandScape");
+            slider.DragCompleted -= SliderSongPlayDisplay_DragCompleted;
+            ((IPlaybackManager)CrossMediaManager.Current).PositionChanged -= MediaManager_PositionChanged;
+            ((IPlaybackManager)CrossMediaManager.Current).StateChanged -= Current_StateChanged;
+            ((IPlaybackManager)CrossMediaManager.Current).MediaItemFinished -= Current_MediaItemFinished;
             base.OnDisappearing();
         }
         /// <summary>
@@ -236,8 +240,7 @@ namespace PELRINIA
                 }
                 LblProgramName.Text = ProgTitle;
 
-                // Handlers are attached on each appearance without being detached. A second
-                // OnAppearing would add duplicate handlers.
+                // Handlers are attached on each appearance and detached in OnDisappearing.
                 slider.DragCompleted += SliderSongPlayDisplay_DragCompleted;
                 ((IPlaybackManager)CrossMediaManager.Current).PositionChanged += MediaManager_PositionChanged;
                 ((IPlaybackManager)CrossMediaManager.Current).StateChanged += Current_StateChanged;
@@ -456,6 +459,7 @@ namespace PELRINIA
             {
                 if (Trailer == false)
                 {
+                    if (GNextEpisode == null) return;
                     skipintroMessageDisplayed = false;
                     skipcastDisplayed = false;
 
@@ -527,7 +531,7 @@ namespace PELRINIA
                     return;
                 }
 
-                playfirstepisode();
+                await playfirstepisode();
                 return;
 
             }
@@ -542,7 +546,7 @@ namespace PELRINIA
         /// for trailers. It assumes the season has at least one episode and that selectedPoster is
         /// not null.
         /// </summary>
-        protected async void playfirstepisode()
+        protected async Task playfirstepisode()
         {
             NextButton.IsVisible = true;
             PreviousButton.IsVisible = false;
@@ -612,6 +616,7 @@ namespace PELRINIA
             mediaItem.Image = mediaItem.AlbumImage;
             CrossMediaManager.Current.Notification.Enabled = true;
             CrossMediaManager.Current.Notification.ShowNavigationControls = true;
+            CrossMediaManager.Current.RepeatMode = RepeatMode.Off;
             await CrossMediaManager.Current.Play(mediaItem);
             CrossMediaManager.Current.KeepScreenOn = true;
         }
@@ -761,14 +766,14 @@ namespace PELRINIA
 
         /// <summary>
         /// The tap toggles casting. With an active media channel it stops casting and clears the
-        /// shared cast state. Otherwise it opens the device picker with the 1080 source, which must
-        /// exist or Find returns null and the read throws.
+        /// shared cast state. Otherwise it opens the device picker with the 1080 source, or with
+        /// no URL when the episode has none.
         /// </summary>
         private async void ChromeCastgesture_Tapped(object sender, EventArgs e)
         {
             await CrossMediaManager.Current.Pause();
 
-            var Url = CCurrentEpisode.Sources.Find(p => p.Quality.Contains("1080")).Url;
+            var Url = CCurrentEpisode.Sources.Find(p => p.Quality.Contains("1080"))?.Url;
 
             #region Message Subscribe
 
@@ -790,15 +795,21 @@ namespace PELRINIA
                 }
                 catch (Exception rk)
                 {
-                    // Stop is retried in the catch. If it throws again, the exception leaves the
-                    // handler and the loading popup stays open.
-                    await ChromecastControle.mediaChannel.StopAsync();
-                    ChromeCastButton.Source = "chromecast.png";
-                    ChromecastControle.IsCasting = false;
-                    ChromecastControle.mediaChannel = null;
-                    ChromecastControle.mediaStatus = null;
-                    ChromecastControle.SelectedCastDevice = null;
-                    ChromecastControle.sender = null;
+                    // Stop is retried in the catch. If it throws again, casting stays as it was and
+                    // the loading popup is closed.
+                    try
+                    {
+                        await ChromecastControle.mediaChannel.StopAsync();
+                        ChromeCastButton.Source = "chromecast.png";
+                        ChromecastControle.IsCasting = false;
+                        ChromecastControle.mediaChannel = null;
+                        ChromecastControle.mediaStatus = null;
+                        ChromecastControle.SelectedCastDevice = null;
+                        ChromecastControle.sender = null;
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
 
 

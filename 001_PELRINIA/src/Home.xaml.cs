@@ -46,7 +46,7 @@ namespace PELRINIA
 
                 DependencyService.Get<Renderers.IStatusBarRenderer>()?.SetStatusBarColor(Color.FromHex("#00383838"));
                 Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
-                SelectCWCommand = new Command<ContinueWatchingDTO>(async (param) => await ExecuteSelectCWCommandAsync(param));
+                SelectCWCommand = new Command<ContinueWatchingDTO>(async (param) => { try { await ExecuteSelectCWCommandAsync(param); } catch (Exception) { } });
                 SelectCategoryCommand = new Command<PostersList>(async (param) => await ExecuteSelectCategoryCommandAsync(param));
                 var networkAccess = Connectivity.NetworkAccess;
                 SeriesList.posters = null;
@@ -118,20 +118,19 @@ namespace PELRINIA
             }
         }
         /// <summary>
-        /// This is a synchronous request. GetResponse blocks the calling thread and throws on a
-        /// failed request or a non-success status.
+        /// GetResponseAsync throws on a failed request or a non-success status.
         /// </summary>
-        protected List<Season> getSeasons(int PosterId)
+        protected async Task<List<Season>> getSeasons(int PosterId)
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(@"https://www.streamhub.example/api/Poster/GetSeason/" + PosterId);
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
             string responseContent;
-            using (var response = request.GetResponse())
+            using (var response = await request.GetResponseAsync())
             {
                 using (var sr = new StreamReader(response.GetResponseStream()))
                 {
-                    responseContent = sr.ReadToEnd();
+                    responseContent = await sr.ReadToEndAsync();
                 }
             }
             var ResultFilm = JsonConvert.DeserializeObject<List<Season>>(responseContent);
@@ -139,19 +138,19 @@ namespace PELRINIA
         }
         /// <summary>
         /// The poster is fetched by the id stored in the continue-watching entry. This uses the
-        /// same blocking pattern as getSeasons.
+        /// same request pattern as getSeasons.
         /// </summary>
-        protected PostersList getPoster(ContinueWatchingDTO param)
+        protected async Task<PostersList> getPoster(ContinueWatchingDTO param)
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(@"https://www.streamhub.example/api/Poster/GetPosterById/" + param.poster);
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
             string responseContent;
-            using (var response = request.GetResponse())
+            using (var response = await request.GetResponseAsync())
             {
                 using (var sr = new StreamReader(response.GetResponseStream()))
                 {
-                    responseContent = sr.ReadToEnd();
+                    responseContent = await sr.ReadToEndAsync();
                 }
             }
             var ResultFilm = JsonConvert.DeserializeObject<PostersList>(responseContent);
@@ -160,8 +159,8 @@ namespace PELRINIA
         private async Task ExecuteSelectCWCommandAsync(ContinueWatchingDTO param)
         {
 
-            PostersList poster = getPoster(param);
-            var seasons = getSeasons(param.poster);
+            PostersList poster = await getPoster(param);
+            var seasons = await getSeasons(param.poster);
 
             // Find returns null when the season or episode is not in the fetched list. The next
             // line then throws.
@@ -241,11 +240,11 @@ namespace PELRINIA
                     request.Method = "GET";
                     request.Accept = "application/json; charset=utf-8";
                     string responseContent;
-                    using (var response = request.GetResponse())
+                    using (var response = await request.GetResponseAsync())
                     {
                         using (var sr = new StreamReader(response.GetResponseStream()))
                         {
-                            responseContent = sr.ReadToEnd();
+                            responseContent = await sr.ReadToEndAsync();
                         }
                     }
                     // A null views value is rewritten to 0 before deserializing, so the field
@@ -331,16 +330,20 @@ namespace PELRINIA
             var loggInList = await UserService.GetUsers();
             if (loggInList.Count > 0)
             {
-                var handler = new HttpClientHandler();
-                var httpClient = new HttpClient(handler);
-                var HttpRequestMessage = new HttpRequestMessage();
-                HttpRequestMessage.RequestUri = new Uri("https://www.streamhub.example/api/ContinueWatching/GetWatchList/" + loggInList[0].LoggedInId.ToString());
-                HttpRequestMessage.Method = HttpMethod.Get;
-                HttpRequestMessage.Headers.Add("Accept", "*/*");
-                HttpRequestMessage.Headers.Add("User-Agent", "Thunder Client (https://www.thunderclient.com)");
-                var response = await httpClient.SendAsync(HttpRequestMessage);
-                var jsonString = await response.Content.ReadAsStringAsync();
-                var data = JsonConvert.DeserializeObject<List<ContinueWatchingDTO>>(jsonString);
+                try
+                {
+                    var handler = new HttpClientHandler();
+                    var httpClient = new HttpClient(handler);
+                    var HttpRequestMessage = new HttpRequestMessage();
+                    HttpRequestMessage.RequestUri = new Uri("https://www.streamhub.example/api/ContinueWatching/GetWatchList/" + loggInList[0].LoggedInId.ToString());
+                    HttpRequestMessage.Method = HttpMethod.Get;
+                    HttpRequestMessage.Headers.Add("Accept", "*/*");
+                    HttpRequestMessage.Headers.Add("User-Agent", "Thunder Client (https://www.thunderclient.com)");
+                    var response = await httpClient.SendAsync(HttpRequestMessage);
+                    var jsonString = await response.Content.ReadAsStringAsync();
+                    var data = JsonConvert.DeserializeObject<List<ContinueWatchingDTO>>(jsonString);
+                }
+                catch (Exception e) { }
             }
 
             // The row is shown only when a user is stored and the device has internet. With no

@@ -150,7 +150,7 @@ namespace PELRINIA
 
                 if (SelectedPoster.country.Where(p => p.Country.Contains("All")).Count() <= 0) //if not found All
                 {
-                    CurrentCountry = getCountry();
+                    CurrentCountry = await getCountry();
                 }
                 else
                 {
@@ -182,7 +182,13 @@ namespace PELRINIA
                 Slide slide = new Slide();
                 slide.id = SelectedPoster.id;
                 slide.type = SelectedPoster.type;
-                Added = await MyListService.CheckAdded(loggedinuser.FirstOrDefault(), slide);
+                try
+                {
+                    Added = await MyListService.CheckAdded(loggedinuser.FirstOrDefault(), slide);
+                }
+                catch (Exception)
+                {
+                }
             }
             AddToListIcon.IsVisible = true;
 
@@ -215,20 +221,20 @@ namespace PELRINIA
                 ContinueWatFrame.IsVisible = false;
             }
         }
-        public string getCountry()
+        public async Task<string> getCountry()
         {
             try
             {
-                var ip = getExternalIp().ToString();
+                var ip = (await getExternalIp()).ToString();
                 if (ip != "" && ip != null)
                 {
                     var request_one = (HttpWebRequest)WebRequest.Create("http://ip-api.com/json/" + ip);
                     request_one.Method = "GET";
                     request_one.Accept = "application/json; charset=utf-8";
                     string resultCity = "";
-                    using (var stream = new System.IO.StreamReader(request_one.GetResponse().GetResponseStream()))
+                    using (var stream = new System.IO.StreamReader((await request_one.GetResponseAsync()).GetResponseStream()))
                     {
-                        resultCity = stream.ReadToEnd().Replace(@"\r\n", "").Replace(@"\n", "").Trim();
+                        resultCity = (await stream.ReadToEndAsync()).Replace(@"\r\n", "").Replace(@"\n", "").Trim();
                     }
                     ipFilter filter = JsonConvert.DeserializeObject<ipFilter>(resultCity);
                     if (filter.status == "success")
@@ -248,7 +254,7 @@ namespace PELRINIA
             }
         }
 
-        public string getExternalIp()
+        public async Task<string> getExternalIp()
         {
             try
             {
@@ -256,9 +262,9 @@ namespace PELRINIA
                 request_one.Method = "GET";
                 request_one.Accept = "application/json; charset=utf-8";
                 string ipStr = "";
-                using (var stream = new System.IO.StreamReader(request_one.GetResponse().GetResponseStream()))
+                using (var stream = new System.IO.StreamReader((await request_one.GetResponseAsync()).GetResponseStream()))
                 {
-                    ipStr = stream.ReadToEnd().Replace(@"\r\n", "").Replace(@"\n", "").Trim();
+                    ipStr = (await stream.ReadToEndAsync()).Replace(@"\r\n", "").Replace(@"\n", "").Trim();
                 }
                 return ipStr;
             }
@@ -285,21 +291,27 @@ namespace PELRINIA
         }
         protected async void LoadContinueWatch(Models.ContinueWatchingDTO param)
         {
-            Season season = seasons.Find(s => s.Id == param.season);
-            Episode episode = season.Episodes.Find(e => e.Id == param.episode);
-            Episode NextEp = season.Episodes.Find(e => e.Id == param.episode + 1);
-            Episode PreviousEp = season.Episodes.Find(e => e.Id == param.episode - 1);
-            
-            FullScreenStatus.cNameUrl = episode.Sources.Where(p => p.Quality.Contains("HLS")).First().Url;
-            
-            FullScreenStatus.ChannelName = param.posterName + " " + episode.Title;
-            FullScreenStatus.fullScreenPressed = true;
-            FullScreenStatus.isLive = false;
-            TimeSpan ttime = TimeSpan.Parse(param.CurrentTime);
-            if (Connectivity.NetworkAccess == NetworkAccess.Internet)
+            try
             {
-                await Navigation.PushModalAsync(new CustomVideoPlayer(FullScreenStatus.cNameUrl, FullScreenStatus.ChannelName, FullScreenStatus.fullScreenPressed, FullScreenStatus.isLive, FullScreenStatus.ChannelName, episode.Description, SelectedPoster, NextEp, episode, PreviousEp, season, ttime, false));
+                Season season = seasons.Find(s => s.Id == param.season);
+                Episode episode = season.Episodes.Find(e => e.Id == param.episode);
+                Episode NextEp = season.Episodes.Find(e => e.Id == param.episode + 1);
+                Episode PreviousEp = season.Episodes.Find(e => e.Id == param.episode - 1);
+            
+                FullScreenStatus.cNameUrl = episode.Sources.Where(p => p.Quality.Contains("HLS")).First().Url;
+            
+                FullScreenStatus.ChannelName = param.posterName + " " + episode.Title;
+                FullScreenStatus.fullScreenPressed = true;
+                FullScreenStatus.isLive = false;
+                TimeSpan ttime = TimeSpan.Parse(param.CurrentTime);
+                if (Connectivity.NetworkAccess == NetworkAccess.Internet)
+                {
+                    await Navigation.PushModalAsync(new CustomVideoPlayer(FullScreenStatus.cNameUrl, FullScreenStatus.ChannelName, FullScreenStatus.fullScreenPressed, FullScreenStatus.isLive, FullScreenStatus.ChannelName, episode.Description, SelectedPoster, NextEp, episode, PreviousEp, season, ttime, false));
 
+                }
+            }
+            catch (Exception)
+            {
             }
         }
         protected async Task<List<Season>> GetSeasons(int PosterId)
@@ -357,16 +369,16 @@ namespace PELRINIA
             {
                 if (iosVersion.version.Substring(0, 4) == "16.4")
                 {
-                    Trailer trailer = SelectedPoster.trailer.Where(p => p.quality.Contains("1080")).First();
+                    Trailer trailer = SelectedPoster.trailer.Where(p => p.quality.Contains("1080")).FirstOrDefault();
                     FullScreenStatus.cNameUrl = trailer != null ? trailer.url : null;
                 } else {
-                    Trailer trailer = SelectedPoster.trailer.Where(p => p.quality.Contains("HLS")).First();
+                    Trailer trailer = SelectedPoster.trailer.Where(p => p.quality.Contains("HLS")).FirstOrDefault();
                     FullScreenStatus.cNameUrl = trailer != null ? trailer.url : null;
                 }
             }
             else
             {
-                Trailer trailer = SelectedPoster.trailer.Where(p => p.quality.Contains("HLS")).First();
+                Trailer trailer = SelectedPoster.trailer.Where(p => p.quality.Contains("HLS")).FirstOrDefault();
                 FullScreenStatus.cNameUrl = trailer != null ? trailer.url : null;
 
             }
@@ -390,52 +402,58 @@ namespace PELRINIA
 
         private async void AddToList_Tapped(object sender, EventArgs e)
         {
-            List<LoggedInTable> loggedinuser = await UserService.GetUsers();
-            if (loggedinuser.Count > 0)
+            try
             {
-                if (Added)
+                List<LoggedInTable> loggedinuser = await UserService.GetUsers();
+                if (loggedinuser.Count > 0)
                 {
-                    bool result = await DisplayAlert("قائمتي", "هل تريد إزالة هذا العنصر من قائمتي؟", "موافق", "إلغاء");
-                    if (result == true)
+                    if (Added)
+                    {
+                        bool result = await DisplayAlert("قائمتي", "هل تريد إزالة هذا العنصر من قائمتي؟", "موافق", "إلغاء");
+                        if (result == true)
+                        {
+                            Slide slide = new Slide();
+                            slide.id = SelectedPoster.id;
+                            slide.type = SelectedPoster.type;
+                            var addedResult = await MyListService.AddOrRemoveFromList(loggedinuser.FirstOrDefault(), slide);
+                            if (addedResult == "400")
+                            {
+                                await AddToListLabel.TranslateTo(-200, 0, 0, Easing.Linear);
+                                await AddToListIcon.RotateTo(0, 250, Easing.Linear);
+                                AddToListLabel.Text = "أضف لقائمتي";
+                                await AddToListLabel.TranslateTo(0, 0, 250, Easing.Linear);
+                                Added = false;
+
+                                MessagingCenter.Send(this, "RemovedFromList");
+                            }
+
+                        }
+                    }
+                    else
                     {
                         Slide slide = new Slide();
                         slide.id = SelectedPoster.id;
                         slide.type = SelectedPoster.type;
                         var addedResult = await MyListService.AddOrRemoveFromList(loggedinuser.FirstOrDefault(), slide);
-                        if (addedResult == "400")
+                        if (addedResult == "200")
                         {
                             await AddToListLabel.TranslateTo(-200, 0, 0, Easing.Linear);
-                            await AddToListIcon.RotateTo(0, 250, Easing.Linear);
-                            AddToListLabel.Text = "أضف لقائمتي";
+                            await AddToListIcon.RotateTo(45, 250, Easing.Linear);
+                            AddToListLabel.Text = "حذف من قائمتي";
                             await AddToListLabel.TranslateTo(0, 0, 250, Easing.Linear);
-                            
+                            Added = true;
 
-                            MessagingCenter.Send(this, "RemovedFromList");
+                            MessagingCenter.Send(this, "AddedToList");
                         }
-
                     }
                 }
                 else
                 {
-                    Slide slide = new Slide();
-                    slide.id = SelectedPoster.id;
-                    slide.type = SelectedPoster.type;
-                    var addedResult = await MyListService.AddOrRemoveFromList(loggedinuser.FirstOrDefault(), slide);
-                    if (addedResult == "200")
-                    {
-                        await AddToListLabel.TranslateTo(-200, 0, 0, Easing.Linear);
-                        await AddToListIcon.RotateTo(45, 250, Easing.Linear);
-                        AddToListLabel.Text = "حذف من قائمتي";
-                        await AddToListLabel.TranslateTo(0, 0, 250, Easing.Linear);
-                        
-
-                        MessagingCenter.Send(this, "AddedToList");
-                    }
+                    await Navigation.PushPopupAsync(new LoggInPopup());
                 }
             }
-            else
+            catch (Exception)
             {
-                await Navigation.PushPopupAsync(new LoggInPopup());
             }
         }
     }

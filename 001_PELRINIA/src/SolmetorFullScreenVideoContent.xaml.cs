@@ -131,34 +131,40 @@ namespace PELRINIA
         }
         protected async void removeContinueWatching()
         {
-            HttpClient client = new HttpClient(new HttpClientHandler()
+            try
             {
-                ServerCertificateCustomValidationCallback = delegate (HttpRequestMessage certsender, X509Certificate2 cert, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+                HttpClient client = new HttpClient(new HttpClientHandler()
                 {
-                    return sslPolicyErrors == SslPolicyErrors.None ? true : false;
+                    ServerCertificateCustomValidationCallback = delegate (HttpRequestMessage certsender, X509Certificate2 cert, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+                    {
+                        return sslPolicyErrors == SslPolicyErrors.None ? true : false;
+                    }
+
+                });
+                HttpRequestMessage request = new HttpRequestMessage();
+                request.RequestUri = new Uri("https://www.media-portal.example/api/ContinueWatching/RemoveWatching");
+                request.Method = HttpMethod.Post;
+                request.Headers.Add("Accept", "*/*");
+                request.Headers.Add("User-Agent", "Thunder Client (https://www.thunderclient.com)");
+                // The position is formatted as a time of day, so it wraps at 24 hours: a position of
+                // 25:10:00 is sent as "01:10:00".
+                string time = new DateTime(WvPlayer.Position.Ticks).ToString("HH:mm:ss");
+                // The JSON is built by concatenation with no escaping; a title containing a quote or
+                // backslash yields a body the server cannot parse. An id of 0 is sent on every
+                // request.
+                var content = new StringContent("{  \"id\": " + 0 + ",  \"userId\": " + LoggedInDetails.id + " ,  \"posterName\": \"" + selectedPoster.title + "\",  \"poster\": " + selectedPoster.id + ",  \"seasonName\": \"" + CurrentSeason.Title + "\",  \"season\": " + CurrentSeason.Id + ",  \"episodeName\": \"" + CCurrentEpisode.Title + "\",  \"episode\": " + CCurrentEpisode.Id + ",  \"episodeImage\": \"" + CCurrentEpisode.Image + "\",  \"currentTime\": \"" + time + "\"}", Encoding.UTF8, "application/json");
+                request.Content = content;
+                var response = await client.SendAsync(request);
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                {
+                    await response.Content.ReadAsStringAsync();
+
                 }
-
-            });
-            HttpRequestMessage request = new HttpRequestMessage();
-            request.RequestUri = new Uri("https://www.media-portal.example/api/ContinueWatching/RemoveWatching");
-            request.Method = HttpMethod.Post;
-            request.Headers.Add("Accept", "*/*");
-            request.Headers.Add("User-Agent", "Thunder Client (https://www.thunderclient.com)");
-            // The position is formatted as a time of day, so it wraps at 24 hours: a position of
-            // 25:10:00 is sent as "01:10:00".
-            string time = new DateTime(WvPlayer.Position.Ticks).ToString("HH:mm:ss");
-            // The JSON is built by concatenation with no escaping; a title containing a quote or
-            // backslash yields a body the server cannot parse. An id of 0 is sent on every
-            // request.
-            var content = new StringContent("{  \"id\": " + 0 + ",  \"userId\": " + LoggedInDetails.id + " ,  \"posterName\": \"" + selectedPoster.title + "\",  \"poster\": " + selectedPoster.id + ",  \"seasonName\": \"" + CurrentSeason.Title + "\",  \"season\": " + CurrentSeason.Id + ",  \"episodeName\": \"" + CCurrentEpisode.Title + "\",  \"episode\": " + CCurrentEpisode.Id + ",  \"episodeImage\": \"" + CCurrentEpisode.Image + "\",  \"currentTime\": \"" + time + "\"}", Encoding.UTF8, "application/json");
-            request.Content = content;
-            var response = await client.SendAsync(request);
-            if (response.StatusCode == System.Net.HttpStatusCode.OK)
-            {
-                await response.Content.ReadAsStringAsync();
-
+                MessagingCenter.Send(this, "AddedNew");
             }
-            MessagingCenter.Send(this, "AddedNew");
+            catch (Exception ex)
+            {
+            }
         }
 
         /// <summary>
@@ -187,7 +193,6 @@ namespace PELRINIA
                 if (item != null)
                 {
                     conn.Delete(item);
-                    EpisodeCompleted = true;
                 }
             }
         }
@@ -197,8 +202,8 @@ namespace PELRINIA
             try
             {
                 // Seeking happens once the media is open, since setting Position before then has
-                // nothing to seek in. ContinueWatch is set only in the constructor, so episodes
-                // opened later with next or previous also start at that offset.
+                // nothing to seek in. ContinueWatch is the constructor's resume offset; next and
+                // previous clear it, so the episodes they open start from the beginning.
                 WvPlayer.Position = ContinueWatch;
                 // Duration is nullable on MediaElement; the cast throws for a stream without a
                 // duration and the catch then skips the save and the timer below.
@@ -383,6 +388,7 @@ namespace PELRINIA
                 else
                 {
                     RemoveFromLocalDB();
+                    addtoLocalDB();
                 }
                 MessagingCenter.Send(this, "AddedNew");
             }
@@ -435,7 +441,7 @@ namespace PELRINIA
                 // containing "HLS". Substring throws if the version string is shorter than four
                 // characters, and Find returns null when no source matches; either way the catch
                 // below ends the step with the labels already switched but the source unchanged.
-                if (iosVersion.version.Substring(0, 4) == "16.4")
+                if (iosVersion.version?.Substring(0, 4) == "16.4")
                 {
                     FullScreenStatus.cNameUrl = CCurrentEpisode.Sources.Find(p => p.Quality.Contains("1080")).Url;
                 }
@@ -445,6 +451,7 @@ namespace PELRINIA
                 }
                 FullScreenStatus.ChannelName = selectedPoster.title; FullScreenStatus.fullScreenPressed = true; FullScreenStatus.isLive = false;
                 ChannelNameUrl = FullScreenStatus.cNameUrl; this.ChannelName = FullScreenStatus.ChannelName; this.fullscreen = FullScreenStatus.fullScreenPressed; IsLive = false;
+                ContinueWatch = TimeSpan.Zero; EpisodeCompleted = false;
                 WvPlayer.Source = this.ChannelNameUrl;
 
                 if (GPreviousEpisode == null)
@@ -503,7 +510,7 @@ namespace PELRINIA
                     LblTitle.Text = ProgTitle;
                     this.LblDescription.Text = ProgDescription;
 
-                    if (iosVersion.version.Substring(0, 4) == "16.4")
+                    if (iosVersion.version?.Substring(0, 4) == "16.4")
                     {
                         FullScreenStatus.cNameUrl = CCurrentEpisode.Sources.Find(p => p.Quality.Contains("1080")).Url;
                     }
@@ -513,6 +520,7 @@ namespace PELRINIA
                     }
                     FullScreenStatus.ChannelName = selectedPoster.title; FullScreenStatus.fullScreenPressed = true; FullScreenStatus.isLive = false;
                     ChannelNameUrl = FullScreenStatus.cNameUrl; this.ChannelName = FullScreenStatus.ChannelName; this.fullscreen = FullScreenStatus.fullScreenPressed; IsLive = false;
+                    ContinueWatch = TimeSpan.Zero; EpisodeCompleted = false;
                     WvPlayer.Source = this.ChannelNameUrl;
                 }
             }
