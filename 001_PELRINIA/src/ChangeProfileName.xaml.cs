@@ -6,6 +6,7 @@ using System;
 using System.Net.Http;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Threading.Tasks;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -38,7 +39,7 @@ namespace PELRINIA
                 // A blank field makes this throw before any request is built, and the catch shows
                 // its message.
                 validateSaveProc();
-                ExecuteSaveProc();
+                await ExecuteSaveProc();
                 await Navigation.PopPopupAsync(true);
             }
             catch (Exception ex)
@@ -69,7 +70,7 @@ namespace PELRINIA
             else
                 TxtLastName.BackgroundColor = Color.White;
         }
-        protected async void ExecuteSaveProc()
+        protected async Task ExecuteSaveProc()
         {
             HttpClient httpClient = new HttpClient(new HttpClientHandler()
             {

@@ -77,10 +77,13 @@ namespace PELRINIA
 				MessagingCenter.Send(this, "castingstarted");
 				await this.Navigation.PopPopupAsync(true);
 				Activity.IsVisible = false;
+				btnclose.IsVisible = true;
 
 			}
 			catch (Exception s)
 			{
+				btnclose.IsVisible = true;
+				Activity.IsVisible = false;
 				await this.Navigation.PopPopupAsync(true);
             }
         }

@@ -53,13 +53,12 @@ namespace PELRINIA
         {
             try
             {
-                // A running stream is stopped and disposed first so that the new item does not
-                // play alongside the previous one.
+                // A running stream is stopped first so that the new item does not play alongside
+                // the previous one.
                 if (CrossMediaManager.Current.IsPlaying())
                 {
 
                     await CrossMediaManager.Current.Stop();
-                    CrossMediaManager.Current.Dispose();
                 }
                 IMediaItem item = await CrossMediaManager.Current.Extractor.CreateMediaItem(url);
                 // The media type is forced to Dash rather than left to the extractor's detection.

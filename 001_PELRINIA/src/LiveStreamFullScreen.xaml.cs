@@ -54,8 +54,7 @@ namespace PELRINIA
             {
                 PlayPauseButton.Source = "btnplay.png";
             }
-            // Subscribed on every appearance and never removed in the shown code, so each return
-            // to this page adds another handler.
+            // Subscribed on every appearance and removed again in OnDisappearing.
             MediaManager.CrossMediaManager.Current.StateChanged += Current_StateChanged
 ;
 
@@ -104,7 +103,7 @@ namespace PELRINIA
                 catch (Exception ex)
                 {
                     Exception exx = ex;
-                    await ChromecastControle.mediaChannel.StopAsync();
+                    try { await ChromecastControle.mediaChannel.StopAsync(); } catch (Exception) { }
                     ChromecastControle.IsCasting = false;
                     ChromecastControle.mediaChannel = null;
                     ChromecastControle.mediaStatus = null;
@@ -148,6 +147,7 @@ namespace PELRINIA
             MessagingCenter.Send(this, "preventLandScape");
 
             MessagingCenter.Send(this, "NoFullScreen");
+            MediaManager.CrossMediaManager.Current.StateChanged -= Current_StateChanged;
             // When full screen was requested from the live player, leaving this page opens
             // LiveStreaming again. The flag is then cleared so the next disappearance does not
             // reopen it.
@@ -189,36 +189,39 @@ namespace PELRINIA
         }
 
         /// <summary>
-        /// The player can raise StateChanged off the UI thread, so these view updates are wrapped
-        /// in a try and any exception is swallowed. Buffering hides the button and shows the
+        /// The player can raise StateChanged off the UI thread, so these view updates run on it,
+        /// wrapped in a try that swallows any exception. Buffering hides the button and shows the
         /// spinner, Playing does the reverse, and Paused only swaps the icon.
         /// </summary>
         private void Current_StateChanged(object sender, StateChangedEventArgs e)
         {
-            try
+            Device.BeginInvokeOnMainThread(() =>
             {
-                if (e.State == MediaManager.Player.MediaPlayerState.Buffering)
+                try
                 {
-                    PlayPauseButton.IsVisible = false;
-                    activityIndicator.IsVisible = true; ;
+                    if (e.State == MediaManager.Player.MediaPlayerState.Buffering)
+                    {
+                        PlayPauseButton.IsVisible = false;
+                        activityIndicator.IsVisible = true; ;
+
+                    }
+                    if (e.State == MediaManager.Player.MediaPlayerState.Playing)
+                    {
+                        PlayPauseButton.Source = "btnpause.png";
+                        PlayPauseButton.IsVisible = true;
+                        activityIndicator.IsVisible = false;
+                        PlayerStatus.isPlayerOpen = true;
+                    }
+                    if (e.State == MediaManager.Player.MediaPlayerState.Paused )
+                    {
+                        PlayPauseButton.Source = "btnplay.png";
+                    }
+                }
+                catch (Exception)
+                {
 
                 }
-                if (e.State == MediaManager.Player.MediaPlayerState.Playing)
-                {
-                    PlayPauseButton.Source = "btnpause.png";
-                    PlayPauseButton.IsVisible = true;
-                    activityIndicator.IsVisible = false;
-                    PlayerStatus.isPlayerOpen = true;
-                }
-                if (e.State == MediaManager.Player.MediaPlayerState.Paused )
-                {
-                    PlayPauseButton.Source = "btnplay.png";
-                }
-            }
-            catch (Exception)
-            {
-
-            }
+            });
      
 
         }

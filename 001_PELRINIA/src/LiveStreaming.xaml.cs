@@ -46,14 +46,13 @@ namespace PELRINIA
                 CrossMediaManager.Current.Dispose();
                 if (current == NetworkAccess.Internet)
                 {
-                    // Synchronous request inside an async void method; it blocks until the channel
-                    // list has been read.
+                    // Awaited, so the page stays responsive until the channel list has been read.
                     var LiveChannelsAPI = (HttpWebRequest)WebRequest.Create("https://www.mediaportal.example/api/Channels/GetChannels/");
                     LiveChannelsAPI.Method = "GET";
                     LiveChannelsAPI.Accept = "application/json; charset=utf-8";
 
                     string liveChannelJSON;
-                    using (var response2 = LiveChannelsAPI.GetResponse())
+                    using (var response2 = await LiveChannelsAPI.GetResponseAsync())
                     using (var stream = response2.GetResponseStream())
                     using (var reader = new StreamReader(stream))
                     {
@@ -83,6 +82,10 @@ namespace PELRINIA
         // Onload Step VI
         protected override async void OnAppearing()
         {
+            // OnDisappearing removes the handler and it is added again here; removing it first keeps
+            // the one getContent added from being doubled.
+            Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
+            Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
             // The three state checks mirror Current_StateChanged so the buttons match a player
             // that was already running before the page appeared.
             if (CrossMediaManager.Current.State == MediaManager.Player.MediaPlayerState.Buffering)
@@ -172,6 +175,7 @@ namespace PELRINIA
         protected override async void OnDisappearing()
         {
             base.OnDisappearing();
+            Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
             // The fullscreen flag is set before this page is popped in ResizeButtonGesture_Tapped,
             // so the fullscreen page is pushed as this one disappears.
             if(livePlayer.FullScreenRequested)
@@ -187,11 +191,11 @@ namespace PELRINIA
             // getContent is async void and not awaited, so the constructor carries on while
             // channels load; BindingContext and SelectChannelCommand are assigned only afterwards.
             getContent();
-            BindingContext = this;
-            BtnBackButton.RotateTo(0,250,Easing.SinOut);
             // Channel taps in the list bind to this command through the collection's
             // BindingContext, which is this page.
             SelectChannelCommand = new Command<LiveModel>(async (LiveModel param) => await ExecuteSelectChannelCommand(param));
+            BindingContext = this;
+            BtnBackButton.RotateTo(0,250,Easing.SinOut);
             IsControlesVisible = true;
 
         }
@@ -213,9 +217,9 @@ namespace PELRINIA
             NowNextList = GetSchedule(livePlayer.LastPlaying.title);
             NowNextCollection.ItemsSource = NowNextList;
             visibility = false;
+            SelectChannelCommand = new Command<LiveModel>(async (LiveModel param) => await ExecuteSelectChannelCommand(param));
             BindingContext = this;
             BtnBackButton.RotateTo(0, 250, Easing.SinOut);
-            SelectChannelCommand = new Command<LiveModel>(async (LiveModel param) => await ExecuteSelectChannelCommand(param));
             IsControlesVisible = true;
             // Relies on livePlayer.LiveChannels having been loaded by an earlier page instance.
             LiveCollection.ItemsSource = livePlayer.LiveChannels.Where(p => p != null);
@@ -251,7 +255,7 @@ namespace PELRINIA
                     // Reset all varibales of Chrom Cast And return button to original state..
 
 
-                    await ChromecastControle.mediaChannel.StopAsync();
+                    try { await ChromecastControle.mediaChannel.StopAsync(); } catch (Exception) { }
                     // The casting state and button are reset here the same way as in the try
                     // block, so the button returns to its idle icon either way.
                     ChromeCastButton.Source = "chromecast.png";
@@ -363,32 +367,36 @@ namespace PELRINIA
         // Handling state of player
         private void Current_StateChanged(object sender, MediaManager.Playback.StateChangedEventArgs e)
         {
-            // Every exception is swallowed so a state change that arrives while the page is being
-            // torn down cannot crash the app.
-            try
+            // The player can raise this off the UI thread, so the view updates run on it.
+            Device.BeginInvokeOnMainThread(() =>
             {
-                if (e.State == MediaManager.Player.MediaPlayerState.Buffering)
+                // Every exception is swallowed so a state change that arrives while the page is
+                // being torn down cannot crash the app.
+                try
+                {
+                    if (e.State == MediaManager.Player.MediaPlayerState.Buffering)
+                    {
+
+                        PlayPauseButton.IsVisible = false;
+                        activityIndicator.IsVisible = true;
+                    }
+                    if (e.State == MediaManager.Player.MediaPlayerState.Playing)
+                    {
+                        PlayPauseButton.Source = "btnpause.png";
+                        PlayPauseButton.IsVisible = true;
+                        activityIndicator.IsVisible = false;
+                        PlayerStatus.isPlayerOpen = true;
+                    }
+                    if (e.State == MediaManager.Player.MediaPlayerState.Paused)
+                    {
+                        PlayPauseButton.Source = "btnplay.png";
+                    }
+                }
+                catch (Exception E)
                 {
 
-                    PlayPauseButton.IsVisible = false;
-                    activityIndicator.IsVisible = true;
                 }
-                if (e.State == MediaManager.Player.MediaPlayerState.Playing)
-                {
-                    PlayPauseButton.Source = "btnpause.png";
-                    PlayPauseButton.IsVisible = true;
-                    activityIndicator.IsVisible = false;
-                    PlayerStatus.isPlayerOpen = true;
-                }
-                if (e.State == MediaManager.Player.MediaPlayerState.Paused)
-                {
-                    PlayPauseButton.Source = "btnplay.png";
-                }
-            }
-            catch (Exception E)
-            {
-
-            }
+            });
         }
 
         private async void PlayPauseButtonGesture_Tapped(object sender, EventArgs e)
@@ -442,9 +450,9 @@ namespace PELRINIA
                 videoPlayer.Source = metaData;
                 videoPlayer.IsVisible = true;
                 NowNextList = null;
-                // Synchronous network call, so the UI waits for the schedule before the static
-                // CurrentPlaying values below are updated.
-                NowNextList = GetSchedule(param.title);
+                // Run off the UI thread and awaited, so the static CurrentPlaying values below are
+                // updated once the schedule has arrived.
+                NowNextList = await Task.Run(() => GetSchedule(param.title));
                 NowNextCollection.ItemsSource = NowNextList;
                 // Temp Varibeal to handliung the current scenario for Chrome cast operation
                 CurrentPlaying.Channel = param.title;

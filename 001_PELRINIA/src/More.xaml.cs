@@ -6,6 +6,7 @@ using Rg.Plugins.Popup.Extensions;
 using SQLite;
 using Syncfusion.SfAutoComplete.XForms;
 using System;
+using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -40,9 +41,9 @@ namespace PELRINIA
             });
             // A sign-out from Profile clears the stored users and the in-memory details here,
             // since that page does not do it itself.
-            MessagingCenter.Subscribe<Profile>(this, "LoggedOut", (sender) =>
+            MessagingCenter.Subscribe<Profile>(this, "LoggedOut", async (sender) =>
             {
-                Logout();
+                await Logout();
                 LoggedInDetails.user = null;
                 LoggedInDetails.status = false;
                 LoggedInDetails.id = 0;
@@ -100,10 +101,10 @@ namespace PELRINIA
         }
         /// <summary>
         /// Deletes every stored user row, not just the first, so checkLogin afterwards finds an
-        /// empty table and shows the signed-out options. async void: callers go on before the
-        /// deletes finish.
+        /// empty table and shows the signed-out options. Callers await it, so they go on only once
+        /// the deletes have finished.
         /// </summary>
-        protected async void Logout()
+        protected async Task Logout()
         {
             var res = await UserService.GetUsers();
             if (res.Count > 0)
@@ -138,11 +139,11 @@ namespace PELRINIA
             // return.
             checkLogin();
         }
-        private void BtnSignoutGest_Tapped(object sender, EventArgs e)
+        private async void BtnSignoutGest_Tapped(object sender, EventArgs e)
         {
-            // Logout runs without being awaited, so the fields below are cleared and "LoggedOut"
-            // is sent while stored users may still exist.
-            Logout();
+            // Logout is awaited, so the fields below are cleared and "LoggedOut" is sent only once
+            // the stored users are deleted.
+            await Logout();
             LoggedInDetails.user = null;
             LoggedInDetails.status = false;
             LoggedInDetails.id = 0;

@@ -2,6 +2,7 @@ using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Net.Http;
 using System.Text;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -44,10 +45,15 @@ namespace PELRINIA
 
             if (await DisplayAlert("تأكيد الحذف", "هل تريد حقا حذف حسابك", "نعم", "إلغاء"))
             {
-                deleteAccount(Models.LoggedInDetails.username, Models.LoggedInDetails.token);
-                // deleteAccount is async void and is not awaited, so this message is sent as soon
-                // as the request starts, before any reply arrives.
-                MessagingCenter.Send(this, "LoggedOut");
+                try
+                {
+                    await deleteAccount(Models.LoggedInDetails.username, Models.LoggedInDetails.token);
+                    // Sent only once the server has confirmed the deletion.
+                    MessagingCenter.Send(this, "LoggedOut");
+                }
+                catch (Exception)
+                {
+                }
             }
         }
         /// <summary>
@@ -59,7 +65,7 @@ namespace PELRINIA
             public string username { get; set; }
             public string keycode { get; set; }
         }
-        public async void deleteAccount(string username, string keycode)
+        public async Task deleteAccount(string username, string keycode)
         {
             var deleteUser = new deleteUserDto();
 
@@ -80,6 +86,7 @@ namespace PELRINIA
             request.Content = content;
 
             var response = await client.SendAsync(request);
+            response.EnsureSuccessStatusCode();
 
           var result =  await response.Content.ReadAsStringAsync();
 

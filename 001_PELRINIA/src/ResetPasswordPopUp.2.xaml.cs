@@ -58,9 +58,9 @@ namespace PELRINIA
 
 
         /// <summary>
-        /// Runs on a thread-pool thread from the constructor, so it can finish after the popup is
-        /// already showing. Mobile mode is forced on here even though the XAML starts with the
-        /// e-mail radio checked.
+        /// Runs on the UI thread from the constructor without being awaited, so it can finish after
+        /// the popup is already showing. Mobile mode is forced on here even though the XAML starts
+        /// with the e-mail radio checked.
         /// </summary>
         public async Task SetScreenData()
         {
@@ -141,9 +141,9 @@ namespace PELRINIA
 
                 FlowDirection = Utility.GetFlowDirection();
 
-                // Not awaited, so the constructor returns at once. Exceptions thrown inside this
-                // task skip the catch below.
-                Task.Run(async () =>
+                // Queued on the UI thread and not awaited, so the constructor returns at once.
+                // Exceptions thrown inside this task skip the catch below.
+                Device.InvokeOnMainThreadAsync(async () =>
                 {
                     await SetScreenData();
                 });
@@ -242,9 +242,9 @@ namespace PELRINIA
                             this.TxtMobile.Focus();
                         }
 
-                        // Pops the top popup whenever the user confirms, even if the index was out
-                        // of range.
-                        PopupNavigation.Instance.PopAsync();
+                        // Closes the combo whenever the user confirms, even if the index was out of
+                        // range.
+                        SfCombo.IsOpen = false;
                     }
                     else
                     {
@@ -272,9 +272,9 @@ namespace PELRINIA
             {
                 HideError();
 
-                // The phone number is required even when the e-mail frame is visible, so the
-                // e-mail path needs both fields filled.
-                if (string.IsNullOrWhiteSpace(TxtMobile.Text))
+                // The phone number is required only while the e-mail frame is hidden; the e-mail
+                // path checks its own field below.
+                if (FrmEmail.IsVisible == false && string.IsNullOrWhiteSpace(TxtMobile.Text))
                 {
                     ShowError(AppResources.Help_PleaseEnterPhoneNumber);
                     return;
@@ -587,10 +587,13 @@ namespace PELRINIA
         /// </summary>
         public async Task CallBackOTPB2C(string _OTP)
         {
-            // Assigning Text also raises TxtCode_TextChanged. A six-character code can therefore
-            // be verified twice: once from that event and once from the call below.
+            // Assigning Text also raises TxtCode_TextChanged, which verifies a six-character code,
+            // so the call below verifies only the other codes.
             TxtCode.Text = _OTP;
-            BtnVerifyCode_Clicked(null, null);
+            if (TxtCode.Text?.Length != 6)
+            {
+                BtnVerifyCode_Clicked(null, null);
+            }
         }
       
 

@@ -176,6 +176,8 @@ namespace PELRINIA
                 var httpContent = new StringContent(stringPayload, Encoding.UTF8, "application/json");
                 request.Content = httpContent;
                 var response = await httpClient.SendAsync(request);
+                if (!response.IsSuccessStatusCode)
+                    return false;
 
                 var tokenstring = await response.Content.ReadAsStringAsync();
                 TOKEN = tokenstring.ToString();

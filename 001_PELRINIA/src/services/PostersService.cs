@@ -10,8 +10,8 @@ namespace PELRINIA.services
     public static class PostersService
     {
         /// <summary>
-        /// The query is appended to the path unencoded, so characters like ?, # or / change the
-        /// request, and an empty query hits the bare SearchPoster path.
+        /// The query is escaped into the path, so characters like ?, # or / stay part of it, and an
+        /// empty query hits the bare SearchPoster path.
         /// </summary>
         public async static Task<SearchResult> searchPoster(string query)
         {
@@ -21,7 +21,7 @@ namespace PELRINIA.services
             HttpClient client = new HttpClient(clientHandler);
 
             var request = new HttpRequestMessage();
-            request.RequestUri = new Uri("https://api.streamportal.example/api/Poster/SearchPoster/"+query);
+            request.RequestUri = new Uri("https://api.streamportal.example/api/Poster/SearchPoster/"+Uri.EscapeDataString(query));
             request.Method = HttpMethod.Get;
 
             request.Headers.Add("Accept", "*/*");
