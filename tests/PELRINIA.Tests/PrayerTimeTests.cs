@@ -56,6 +56,19 @@ namespace PELRINIA.Tests
         }
 
         [Fact]
+        public void ANetworkLostAfterStartGivesTheErrorAlert()
+        {
+            using (var phone = Phone.Start())
+            {
+                phone.Do("offline");
+                var screen = phone.Do("tap BtnPrayerTime");
+                Assert.StartsWith("stack: MainPage > أوقات الصلاة\n", screen);
+                Assert.Contains(ErrorAlert, screen);
+                Assert.DoesNotContain("[error]", screen);
+            }
+        }
+
+        [Fact]
         public void AnEmptyLocationAsksNothingAndKeepsTheTimes()
         {
             using (var phone = Phone.Start())

@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Launcher;
 using Rg.Plugins.Popup.Extensions;
+using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using Xunit;
 
@@ -17,6 +19,13 @@ namespace PELRINIA.Tests
                 WaitPastMidnight(phone, 8);
                 phone.Do("tap BtnSolmetor");
                 phone.Do("tap جدول البث");
+                // Popups opened and closed before, of this station and another, open no page of their own.
+                phone.Do("pick LVSolmetorSchedule 0");
+                phone.Do("tap CloseImage");
+                Device.BeginInvokeOnMainThread(async () =>
+                    await Application.Current.MainPage.Navigation.PushPopupAsync(new QrPopup("Music Mix", DateTime.Now)));
+                phone.Do("screen");
+                phone.Do("tap CloseImage");
                 // Due on the first whole minute at least 10 s away: the start is then more than
                 // 5 minutes away at minute precision, and the reminder fires within 70 s.
                 var due = DateTime.Now.AddSeconds(70);
@@ -70,6 +79,40 @@ namespace PELRINIA.Tests
                 var screen = phone.Do("tap BtnNotifybefore5Minutes");
                 Assert.Contains("alert: \"Qatar Radio Notification\" \"Selected Program Within 5 minutes\" [OK]", screen);
                 Assert.Contains("popup: QrPopup", phone.Do("ok"));
+            }
+        }
+
+        [Fact]
+        public void ADayFirstCultureBooksTheReminderToo()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                // Qatar's culture writes the day first: from the 13th of a month it cannot read a month-first date.
+                CultureInfo.CurrentCulture = new CultureInfo("ar-QA");
+                using (var phone = Phone.Start())
+                {
+                    WaitPastMidnight(phone, 41);
+                    var start = DateTime.Now.AddMinutes(40);
+                    var popups = new Func<PopupPage>[]
+                    {
+                        () => new SolmetorPopup("Evening News", start), () => new SolberenPopup("Match Highlights", start),
+                        () => new QrPopup("Music Mix", start), () => new QurPopup("Recitation", start),
+                        () => new SyvotorPopup("Morning Show", start.TimeOfDay), () => new UrduPopUp("Evening Talk", start),
+                    };
+                    foreach (var popup in popups)
+                    {
+                        Device.BeginInvokeOnMainThread(async () => await Application.Current.MainPage.Navigation.PushPopupAsync(popup()));
+                        Assert.Contains("popup: ", phone.Do("screen"));
+                        var booked = phone.Do("tap BtnNotifybefore30Minutes");
+                        Assert.DoesNotContain("[error]", booked);
+                        Assert.DoesNotContain("popup:", booked);
+                    }
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
         }
 

@@ -7,6 +7,7 @@ namespace PELRINIA.Tests
     public class StationListTests
     {
         static readonly string[] StationButtons = { "BtnSolmetor", "BtnSolmetor2", "BtnSolberen", "BtnQatarRadio", "BtnQuranradio", "BtnQuranRadio2", "BtnSyvotorRadio", "BtnOryxRadio", "BtnUrduRadio", "BtnSoutAlKhaleej", "Btn88FmSoutAlKhaleej", "BtnTvNews", "BtnPrayerTime", "BtnWeather" };
+        static readonly string[] Pages = { "SolmetorMainPage", "قناة قطر2", "SolberenMainPage", "QrMainPage", "QurMainPage", "QurMainPage2", "SyvotorMainPage", "OryxMainPage", "UrduMainPage", "SawtMainPage", "CalvodorFmMainPage", "نشرة الأخبار", "أوقات الصلاة", "الطقس" };
 
         const string UpdateAlert = "alert: \"GARVORA NOW Update\" \"New Update available..\" [UPDATE] [CANCEL]";
 
@@ -98,17 +99,35 @@ namespace PELRINIA.Tests
         [Fact]
         public void EachStationButtonOpensItsPageAndTheLoadingPopupGoes()
         {
-            var pages = new[] { "SolmetorMainPage", "قناة قطر2", "SolberenMainPage", "QrMainPage", "QurMainPage", "QurMainPage2", "SyvotorMainPage", "OryxMainPage", "UrduMainPage", "SawtMainPage", "CalvodorFmMainPage", "نشرة الأخبار", "أوقات الصلاة", "الطقس" };
             using (var phone = Phone.Start())
             {
                 for (var i = 0; i < StationButtons.Length; i++)
                 {
                     var screen = phone.Do("tap " + StationButtons[i]);
-                    Assert.StartsWith("stack: MainPage > " + pages[i] + "\n", screen);
+                    Assert.StartsWith("stack: MainPage > " + Pages[i] + "\n", screen);
                     Assert.DoesNotContain("popup:", screen);
                     Assert.DoesNotContain("[error]", screen);
                     Assert.StartsWith("stack: MainPage\n", phone.Do("back"));
                 }
+            }
+        }
+
+        [Fact]
+        public void ANetworkLostAfterStartStillOpensEachStationAndTheLoadingPopupGoes()
+        {
+            using (var phone = Phone.Start())
+            {
+                phone.Do("offline");
+                // Prayer times answer with their error alert (PrayerTimeTests).
+                for (var i = 0; i < StationButtons.Length; i++)
+                    if (StationButtons[i] != "BtnPrayerTime")
+                    {
+                        var screen = phone.Do("tap " + StationButtons[i]);
+                        Assert.StartsWith("stack: MainPage > " + Pages[i] + "\n", screen);
+                        Assert.DoesNotContain("popup:", screen);
+                        Assert.DoesNotContain("[error]", screen);
+                        Assert.StartsWith("stack: MainPage\n", phone.Do("back"));
+                    }
             }
         }
     }

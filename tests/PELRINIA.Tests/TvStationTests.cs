@@ -255,6 +255,24 @@ namespace PELRINIA.Tests
         }
 
         [Fact]
+        public void SolberenChannelPagesOpenWhenTheNetworkIsLost()
+        {
+            using (var phone = Phone.Start())
+            {
+                phone.Do("tap BtnSolberen");
+                phone.Do("offline");
+                var screen = phone.Do("tap BtnSolberen1");
+                for (var n = 1; n <= 6; n++)
+                {
+                    Assert.StartsWith("stack: MainPage > SolberenMainPage > Solberen" + Channels[n - 1] + "Main\n", screen);
+                    Assert.DoesNotContain("popup:", screen);
+                    Assert.DoesNotContain("[error]", screen);
+                    screen = phone.Do("tap BtnSolberen" + (n % 6 + 1));
+                }
+            }
+        }
+
+        [Fact]
         public void SolberenFullScreenReturnsToThePageItCameFrom()
         {
             using (var phone = Phone.Start())

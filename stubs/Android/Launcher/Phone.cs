@@ -114,6 +114,8 @@ namespace Launcher
         public void Dispose()
         {
             Trace.Listeners.Remove(traces);
+            // The switch works on the process's requests: what runs after this phone finds the network on.
+            PhoneNetwork.Online = true;
             PopupNavigation.Instance.PopAllAsync(false);
             if (activity != null && !activity.IsFinishing)
                 activity.Finish();
