@@ -103,7 +103,13 @@ namespace PELRINIA
                 catch (Exception ex)
                 {
                     Exception exx = ex;
-                    try { await ChromecastControle.mediaChannel.StopAsync(); } catch (Exception) { }
+                    try
+                    {
+                        await ChromecastControle.mediaChannel.StopAsync();
+                    }
+                    catch (Exception)
+                    {
+                    }
                     ChromecastControle.IsCasting = false;
                     ChromecastControle.mediaChannel = null;
                     ChromecastControle.mediaStatus = null;

@@ -255,7 +255,13 @@ namespace PELRINIA
                     // Reset all varibales of Chrom Cast And return button to original state..
 
 
-                    try { await ChromecastControle.mediaChannel.StopAsync(); } catch (Exception) { }
+                    try
+                    {
+                        await ChromecastControle.mediaChannel.StopAsync();
+                    }
+                    catch (Exception)
+                    {
+                    }
                     // The casting state and button are reset here the same way as in the try
                     // block, so the button returns to its idle icon either way.
                     ChromeCastButton.Source = "chromecast.png";
