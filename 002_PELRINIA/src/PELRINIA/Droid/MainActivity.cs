@@ -56,7 +56,7 @@ namespace PELRINIA.Droid
        
             Window.AddFlags(WindowManagerFlags.KeepScreenOn);
            // Starts from the current flags so the OR below adds to them instead of replacing them.
-           SystemUiFlags uiOptions = (SystemUiFlags)(int)Window.DecorView.SystemUiVisibility;
+           SystemUiFlags uiOptions = (SystemUiFlags)Window.DecorView.SystemUiVisibility;
 
             uiOptions |= SystemUiFlags.LowProfile;
             uiOptions |= SystemUiFlags.HideNavigation;
