@@ -39,7 +39,7 @@ namespace PELRINIA
             BtnOryxRadio.Clicked += BtnOryxRadio_Clicked;
             BtnUrduRadio.Clicked += BtnUrduRadio_Clicked;
             BtnSoutAlKhaleej.Clicked += BtnSoutAlKhaleej_Clicked;
-            Btn88FmSoutAlKhaleej.Clicked += Btn88FmSoutAlKhaleej_Clicked; ;
+            Btn88FmSoutAlKhaleej.Clicked += Btn88FmSoutAlKhaleej_Clicked;
             BtnTvNews.Clicked += BtnTvNews_Clicked;
             BtnPrayerTime.Clicked += BtnPrayerTime_Clicked;
             BtnWeather.Clicked += BtnWeather_Clicked;
@@ -82,7 +82,6 @@ namespace PELRINIA
         private void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
         {
             var current = e.NetworkAccess;
-            var profiles = e.ConnectionProfiles;
             // Only re-enables buttons; losing the connection later is not handled here, so the
             // buttons stay enabled until the next start.
             if (current == NetworkAccess.Internet)

@@ -34,7 +34,7 @@ namespace PELRINIA
 			BtnInstagram.Clicked += BtnInstagram_Clicked;
 			BtnYoutube.Clicked += BtnYoutube_Clicked;
 
-			LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped; ;
+			LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
 			// The schedule is downloaded off the UI thread; the list fills when it arrives, and a
 			// network error leaves it empty.
 			loadSchedule();
