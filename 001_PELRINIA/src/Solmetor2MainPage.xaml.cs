@@ -23,7 +23,7 @@ namespace PELRINIA
             InitializeComponent();
             IStatusBar Statusbar = DependencyService.Get<IStatusBar>();
             // The status bar service may be absent on a platform, hence the null-conditional call.
-            Statusbar?.SetStatusBarColor((System.Drawing.Color)Color.FromHex("#a42252"));
+            Statusbar?.SetStatusBarColor(Color.FromHex("#a42252"));
          
             ((NavigationPage)Application.Current.MainPage).BarBackgroundColor = Color.FromHex("#a42252");
             ((NavigationPage)Application.Current.MainPage).BarTextColor = Color.White;

@@ -11,7 +11,7 @@ namespace PELRINIA
             IStatusBar statusBar = DependencyService.Get<IStatusBar>();
             // Skipped when no platform registers IStatusBar; the navigation bar below gets the
             // same colour.
-            statusBar?.SetStatusBarColor((System.Drawing.Color)Xamarin.Forms.Color.FromHex("#a42252"));
+            statusBar?.SetStatusBarColor(Xamarin.Forms.Color.FromHex("#a42252"));
             (Application.Current.MainPage as NavigationPage).BarBackgroundColor = Xamarin.Forms.Color.FromHex("#a42252");
             (Application.Current.MainPage as NavigationPage).BarTextColor = Xamarin.Forms.Color.White;
             // Arabic for "News Bulletin".
