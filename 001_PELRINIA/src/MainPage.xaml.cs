@@ -144,20 +144,20 @@ namespace PELRINIA
                     // station list.
                     await Task.Run(() => xmldoc.Load(reader));
                 }
-                List<AndroidVersion> AndroidVersion = new List<AndroidVersion>();
+                List<AndroidVersion> versions = new List<AndroidVersion>();
 
-                XmlNodeList Tnode = xmldoc.SelectNodes("/ArrayOfT");
-                foreach (XmlNode node in Tnode)
+                XmlNodeList nodes = xmldoc.SelectNodes("/ArrayOfT");
+                foreach (XmlNode node in nodes)
                 {
 
-                    AndroidVersion ls = new AndroidVersion();
-                    ls.version = node.SelectSingleNode("T").InnerText;
-                    AndroidVersion.Add(ls);
+                    AndroidVersion entry = new AndroidVersion();
+                    entry.version = node.SelectSingleNode("T").InnerText;
+                    versions.Add(entry);
 
                 }
                 // Only the first /ArrayOfT node is used; an empty list or a missing T child throws
                 // and is swallowed by the catch below, so no prompt appears.
-                var latestversion = Convert.ToInt32(AndroidVersion[0].version.ToString().Trim());
+                var latestversion = Convert.ToInt32(versions[0].version.ToString().Trim());
                 // Any difference counts as an update, so a local build newer than the server value
                 // still triggers the prompt.
                 if (latestversion != currentVersion)

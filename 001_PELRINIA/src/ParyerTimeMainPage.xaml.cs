@@ -60,7 +60,7 @@ namespace PELRINIA
         public async void getPrayertimes(string Loc)
         {
 
-            string file;
+            string json;
             // An empty name does nothing, so clearing the box on focus and then submitting keeps
             // the old times.
             if (Loc != "")
@@ -82,11 +82,11 @@ namespace PELRINIA
                     {
                         HttpWebResponse responseDoha = (HttpWebResponse)await request.GetResponseAsync();
 
-                        using (var sr = new System.IO.StreamReader(responseDoha.GetResponseStream()))
+                        using (var reader = new System.IO.StreamReader(responseDoha.GetResponseStream()))
                         {
-                            file = sr.ReadToEnd();
+                            json = reader.ReadToEnd();
                         }
-                        JArray respData = JsonConvert.DeserializeObject<JArray>(file);
+                        JArray respData = JsonConvert.DeserializeObject<JArray>(json);
                         // The array is read by position: 0 Fajr, 1 sunrise, 2 Dhuhr, 3 Asr, 4 Maghrib,
                         // 5 Isha. An empty array leaves the labels unchanged, and fewer than six items
                         // throws.
@@ -117,19 +117,19 @@ namespace PELRINIA
                     {
                         HttpWebResponse response = (HttpWebResponse)await request.GetResponseAsync();
 
-                        using (var sr = new System.IO.StreamReader(response.GetResponseStream()))
+                        using (var reader = new System.IO.StreamReader(response.GetResponseStream()))
                         {
-                            file = sr.ReadToEnd();
+                            json = reader.ReadToEnd();
                         }
                         // A response without data or timings throws here and ends in the alert
                         // below.
-                        prayertimes temp = JsonConvert.DeserializeObject<prayertimes>(file);
-                        LblSubahTime.Text = temp.data.timings.Fajr;
-                        LblShrookTime.Text = temp.data.timings.Sunrise;
-                        LblDhuhrTime.Text = temp.data.timings.Dhuhr;
-                        LblAsrTime.Text = temp.data.timings.Asr;
-                        LblMaghribTime.Text = temp.data.timings.Maghrib;
-                        LblIshaTime.Text = temp.data.timings.Isha;
+                        prayertimes reply = JsonConvert.DeserializeObject<prayertimes>(json);
+                        LblSubahTime.Text = reply.data.timings.Fajr;
+                        LblShrookTime.Text = reply.data.timings.Sunrise;
+                        LblDhuhrTime.Text = reply.data.timings.Dhuhr;
+                        LblAsrTime.Text = reply.data.timings.Asr;
+                        LblMaghribTime.Text = reply.data.timings.Maghrib;
+                        LblIshaTime.Text = reply.data.timings.Isha;
                     }
                     catch (Exception )
                     {

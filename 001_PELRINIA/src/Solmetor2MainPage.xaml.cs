@@ -90,21 +90,21 @@ namespace PELRINIA
                 {
                     await Task.Run(() => xmldoc.Load(reader));
                 }
-                List<SolmetorStreamingLive> qtvurl = new List<SolmetorStreamingLive>();
-                XmlNodeList Tnode = xmldoc.SelectNodes("/ArrayOfT");
+                List<SolmetorStreamingLive> streams = new List<SolmetorStreamingLive>();
+                XmlNodeList nodes = xmldoc.SelectNodes("/ArrayOfT");
 
-                foreach (XmlNode node in Tnode)
+                foreach (XmlNode node in nodes)
                 {
-                    var ts = new SolmetorStreamingLive();
+                    var entry = new SolmetorStreamingLive();
 
                     // SelectSingleNode returns null when a matched node has no T child, so reading
                     // InnerText then throws.
-                    ts.url = node.SelectSingleNode("T").InnerText;
-                    qtvurl.Add(ts);
+                    entry.url = node.SelectSingleNode("T").InnerText;
+                    streams.Add(entry);
                 }
                 // Only the first matching node's url is used; if the XML has no /ArrayOfT node the
                 // list is empty and this indexing throws.
-                LiveStreamUrl = qtvurl[0].url.ToString();
+                LiveStreamUrl = streams[0].url.ToString();
                 var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(LiveStreamUrl);
                 item.MediaType = MediaType.Dash;
                 item.Title = "Qatar Television2";

@@ -45,8 +45,8 @@ namespace PELRINIA
 		}
 		async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
 		{
-			var CurrentCity = e.Item as ScheduleClass;
-			await Navigation.PushPopupAsync(new SolmetorPopup(CurrentCity.Name,CurrentCity.Date));
+			var programme = e.Item as ScheduleClass;
+			await Navigation.PushPopupAsync(new SolmetorPopup(programme.Name,programme.Date));
 		}
 
 		void Cell_OnAppearing(object sender, EventArgs e)
@@ -114,20 +114,20 @@ namespace PELRINIA
 			XmlDocument xmldoc = new XmlDocument();
 			await Task.Run(() => xmldoc.Load("http://feeds.example/xmlfiles/qtvlive.xml"));
 
-			List<SolmetorStreamingLive> qtvurl = new List<SolmetorStreamingLive>();
+			List<SolmetorStreamingLive> streams = new List<SolmetorStreamingLive>();
 			// This path selects only the root element, so the loop runs at most once and reads
 			// that root's first T child.
-			XmlNodeList Tnode = xmldoc.SelectNodes("/ArrayOfT");
-			foreach (XmlNode node in Tnode)
+			XmlNodeList nodes = xmldoc.SelectNodes("/ArrayOfT");
+			foreach (XmlNode node in nodes)
 			{
-				var ts = new SolmetorStreamingLive();
-				ts.url = node.SelectSingleNode("T").InnerText;
-				qtvurl.Add(ts);
+				var entry = new SolmetorStreamingLive();
+				entry.url = node.SelectSingleNode("T").InnerText;
+				streams.Add(entry);
 			}
 
 			// Only the first stream URL is used. If the feed has no matching root, the list is
 			// empty and indexing it throws, into OnAppearing's catch.
-			LiveStreamUrl = qtvurl[0].url.ToString();
+			LiveStreamUrl = streams[0].url.ToString();
 			var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(LiveStreamUrl);
 			item.MediaType = MediaType.Dash;
 			item.Title = "Qatar Television";
@@ -165,15 +165,15 @@ namespace PELRINIA
 			request.Method = "GET";
 			request.Accept = "application/json; charset=utf-8";
 
-			string text;
+			string json;
 			var response = (HttpWebResponse)request.GetResponse();
 
-			using (var sr = new System.IO.StreamReader(response.GetResponseStream()))
+			using (var reader = new System.IO.StreamReader(response.GetResponseStream()))
 			{
-				text = sr.ReadToEnd();
+				json = reader.ReadToEnd();
 
 
-				items = JsonConvert.DeserializeObject<List<ScheduleClass>>(text);
+				items = JsonConvert.DeserializeObject<List<ScheduleClass>>(json);
 
 			}
 			//---Adding base URL
