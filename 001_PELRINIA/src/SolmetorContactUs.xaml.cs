@@ -23,18 +23,18 @@ namespace PELRINIA
         {
             try
             {
-                var receipient = new List<string>();
-                receipient.Add("info@channel.example");
+                var recipients = new List<string>();
+                recipients.Add("info@channel.example");
 
-                var bccreceipient = new List<string>();
-                bccreceipient.Add("mediamanager@media.example");
+                var bccRecipients = new List<string>();
+                bccRecipients.Add("mediamanager@media.example");
 
                 var message = new EmailMessage
                 {
                     Subject = "GARVORA NOW Sggestions and Complaints",
                     Body = TxtSMS.Text,
-                    To = receipient,
-                    Bcc = bccreceipient
+                    To = recipients,
+                    Bcc = bccRecipients
                 };
 
                 // Opens the device's mail composer with the text prefilled; the user still sends

@@ -46,14 +46,14 @@ namespace PELRINIA
             // Now is cut to the minute in the same way, so seconds on either side never change the
             // result.
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
-            // deff is the gap in seconds times 100. With the start at 20:10 and now 20:00, the gap
-            // is 600 s and deff is 60000.
-            var deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            // difference is the gap in seconds times 100. With the start at 20:10 and now 20:00, the gap
+            // is 600 s and difference is 60000.
+            var difference = (ProgramTime - DateNow).TotalSeconds * 100;
 
          
             // 30000 here is 300 s, which is 5 minutes. A reminder is booked only when the start is
             // more than 5 minutes away.
-            if ( deff > 30000)
+            if ( difference > 30000)
             {             
                 notificationNumber ++;
                 var title = "GARVORA NOW";
@@ -67,7 +67,7 @@ namespace PELRINIA
             else
             {
                 // A gap of exactly zero counts as "within due time", not as already started.
-                if (deff < 0)
+                if (difference < 0)
                 {
                     await DisplayAlert("Lumen TV Notification", "Selected Program already started", "OK");
                     
@@ -87,10 +87,10 @@ namespace PELRINIA
             string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
             DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
-            var deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            var difference = (ProgramTime - DateNow).TotalSeconds * 100;
 
             // 180000 is 1800 s, which is 30 minutes.
-            if (deff > 180000)
+            if (difference > 180000)
             {
                 notificationNumber ++;
                 var title = "GARVORA NOW";
@@ -100,7 +100,7 @@ namespace PELRINIA
             }
             else
             {
-                if (deff < 0)
+                if (difference < 0)
                 {
                     await DisplayAlert("Lumen TV Notification", "Selected Program already started", "OK");
                 }
@@ -121,11 +121,11 @@ namespace PELRINIA
             string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
             DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
             DateTime DateNow =  Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
-            var deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            var difference = (ProgramTime - DateNow).TotalSeconds * 100;
                     
             // 90000 is 900 s, which is 15 minutes. The scaling matches the 5 and 30 minute
             // handlers.
-            if (deff > 90000)
+            if (difference > 90000)
             {
                 notificationNumber ++;
                 var title = "GARVORA NOW";
@@ -135,7 +135,7 @@ namespace PELRINIA
             }
             else
             {
-                if (deff < 0)
+                if (difference < 0)
                 {
                     await DisplayAlert("Lumen TV Notification", "Selected Program already started", "OK");
                 }
