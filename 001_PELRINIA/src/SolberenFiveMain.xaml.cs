@@ -203,42 +203,42 @@ namespace PELRINIA
         /// </summary>
         public static List<SolberenStream> LoadSolberenLiveStreams()
         {
-            var datas = new List<SolberenStream>();
+            var streams = new List<SolberenStream>();
 
-            var httpWebRequest3 = (HttpWebRequest)WebRequest.Create("http://streams-admin.example/solberen/json/alkasslive.json");
-            httpWebRequest3.Method = "GET";
-            httpWebRequest3.Accept = "application/json; charset=utf-8";
-            string text3;
+            var request = (HttpWebRequest)WebRequest.Create("http://streams-admin.example/solberen/json/alkasslive.json");
+            request.Method = "GET";
+            request.Accept = "application/json; charset=utf-8";
+            string json;
             try
             {
-                using (var streamReader2 = new StreamReader(((HttpWebResponse)httpWebRequest3.GetResponse()).GetResponseStream()))
+                using (var reader = new StreamReader(((HttpWebResponse)request.GetResponse()).GetResponseStream()))
                 {
-                    text3 = streamReader2.ReadToEnd();
+                    json = reader.ReadToEnd();
                 }
             }
             catch (Exception)
             {
-                return datas;
+                return streams;
             }
-            var expandoObject = JsonConvert.DeserializeObject<dynamic>(text3);
-            foreach (var value in expandoObject)
+            var entries = JsonConvert.DeserializeObject<dynamic>(json);
+            foreach (var entry in entries)
             {
-                datas.Add(new SolberenStream
+                streams.Add(new SolberenStream
                 {
-                    id = (int)value["id"],
-                    body = value["body"],
-                    title = value["title"],
-                    image = value["image"],
-                    channel_name = value["channel_name"],
-                    now = value["now"],
-                    nowtime = value["nowtime"],
-                    type_now = (int)value["type_now"],
-                    next = value["next"],
-                    nexttime = value["nexttime"],
-                    type_next = (int)value["type_next"],
+                    id = (int)entry["id"],
+                    body = entry["body"],
+                    title = entry["title"],
+                    image = entry["image"],
+                    channel_name = entry["channel_name"],
+                    now = entry["now"],
+                    nowtime = entry["nowtime"],
+                    type_now = (int)entry["type_now"],
+                    next = entry["next"],
+                    nexttime = entry["nexttime"],
+                    type_next = (int)entry["type_next"],
                 });
             }
-            return datas;
+            return streams;
         }
         /// <summary>
         /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
@@ -257,42 +257,42 @@ namespace PELRINIA
 
         List<SolberenTs> getInfo()
         {
-            var items = new List<SolberenTs>();
+            var schedule = new List<SolberenTs>();
 
             // The date is the device's local today, formatted as yyyy-MM-dd, so the guide follows
             // the phone's date rather than the channel's.
-            var httpWebRequest3 = (HttpWebRequest)WebRequest.Create("http://tvguide.example/ios/tvguide.aspx?cid=5&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
-            httpWebRequest3.Method = "GET";
-            httpWebRequest3.Accept = "application/json charset=utf-8";
-            string text3;
-            using (var streamReader2 = new StreamReader(((HttpWebResponse)httpWebRequest3.GetResponse()).GetResponseStream()))
+            var request = (HttpWebRequest)WebRequest.Create("http://tvguide.example/ios/tvguide.aspx?cid=5&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
+            request.Method = "GET";
+            request.Accept = "application/json charset=utf-8";
+            string json;
+            using (var reader = new StreamReader(((HttpWebResponse)request.GetResponse()).GetResponseStream()))
             {
-                text3 = streamReader2.ReadToEnd();
+                json = reader.ReadToEnd();
             }
 
-            var jobject = Newtonsoft.Json.Linq.JObject.Parse(text3);
+            var guide = Newtonsoft.Json.Linq.JObject.Parse(json);
             // "data" must be an array. In each element, "9" holds groups and each group holds
             // programme objects. Both levels are flattened in order.
-            foreach (var jtoken2 in (IEnumerable<Newtonsoft.Json.Linq.JToken>)jobject["data"])
+            foreach (var entry in (IEnumerable<Newtonsoft.Json.Linq.JToken>)guide["data"])
             {
-                foreach (var jtoken3 in jtoken2["9"].ToList())
-                    foreach (var jtoken4 in jtoken3.ToList())
+                foreach (var group in entry["9"].ToList())
+                    foreach (var programme in group.ToList())
                     {
-                        var tScale = new SolberenTs();
-                        tScale.name = (string)jtoken4["name"];
-                        tScale.channel_name = (string)jtoken4["channel_name"];
+                        var slot = new SolberenTs();
+                        slot.name = (string)programme["name"];
+                        slot.channel_name = (string)programme["channel_name"];
                         // The cast throws if start_time or end_time is missing or not a date. The
                         // other string fields become null when absent.
-                        tScale.start_time = (DateTime)jtoken4["start_time"];
-                        tScale.end_time = (DateTime)jtoken4["end_time"];
-                        tScale.duration = (string)jtoken4["duration"];
-                        tScale.body = (string)jtoken4["body"];
-                        tScale.tag = (string)jtoken4["tag"];
-                        tScale.type = (string)jtoken4["type"];
-                        items.Add(tScale);
+                        slot.start_time = (DateTime)programme["start_time"];
+                        slot.end_time = (DateTime)programme["end_time"];
+                        slot.duration = (string)programme["duration"];
+                        slot.body = (string)programme["body"];
+                        slot.tag = (string)programme["tag"];
+                        slot.type = (string)programme["type"];
+                        schedule.Add(slot);
                     }
             }
-            return items;
+            return schedule;
         }
     }
 }

@@ -231,50 +231,50 @@ namespace PELRINIA
 
         public static List<SolberenStream> LoadSolberenLiveStreams()
         {
-            List<SolberenStream> Streams = new List<SolberenStream>();
+            List<SolberenStream> streams = new List<SolberenStream>();
 
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://media-admin.example/channels/json/live.json");
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
-            String text;
+            String json;
             // Synchronous call that blocks until the response arrives; network or HTTP errors
             // give an empty list.
             try
             {
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                using (var sr = new StreamReader(response.GetResponseStream()))
+                using (var reader = new StreamReader(response.GetResponseStream()))
                 {
-                    text = sr.ReadToEnd();
+                    json = reader.ReadToEnd();
                 }
             }
             catch (Exception)
             {
-                return Streams;
+                return streams;
             }
             // The response must be a top-level JSON array; each element becomes one SolberenStream
             // in the order received.
-            dynamic array = JsonConvert.DeserializeObject(text);
-            foreach (var item in array)
+            dynamic entries = JsonConvert.DeserializeObject(json);
+            foreach (var entry in entries)
             {
                 // id, type_now and type_next are assigned as raw JSON tokens, while the other
                 // fields are cast to string and become null when the key is missing.
-                SolberenStream Stream = new SolberenStream()
+                SolberenStream stream = new SolberenStream()
                 {
-                    id = item["id"],
-                    body = (string)item["body"],
-                    title = (string)item["title"],
-                    image = (string)item["image"],
-                    channel_name = (string)item["channel_name"],
-                    now = (string)item["now"],
-                    nowtime = (string)item["nowtime"],
-                    type_now = item["type_now"],
-                    next = (string)item["next"],
-                    nexttime = (string)item["nexttime"],
-                    type_next = item["type_next"],
+                    id = entry["id"],
+                    body = (string)entry["body"],
+                    title = (string)entry["title"],
+                    image = (string)entry["image"],
+                    channel_name = (string)entry["channel_name"],
+                    now = (string)entry["now"],
+                    nowtime = (string)entry["nowtime"],
+                    type_now = entry["type_now"],
+                    next = (string)entry["next"],
+                    nexttime = (string)entry["nexttime"],
+                    type_next = entry["type_next"],
                 };
-                Streams.Add(Stream);
+                streams.Add(stream);
             }
-            return Streams;
+            return streams;
         }
 
         /// <summary>
@@ -294,43 +294,43 @@ namespace PELRINIA
 
         private List<SolberenTs> getInfo()
         {
-            List<SolberenTs> list = new List<SolberenTs>();
+            List<SolberenTs> schedule = new List<SolberenTs>();
             // The date is the device's local today in yyyy-MM-dd form, so the schedule follows the
             // phone's clock and time zone.
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://www.tv-guide.example/ios/tvguide.aspx?cid=4&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
             request.Method = "GET";
             request.Accept = "application/json charset=utf-8";
-            String text;
+            String json;
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            using (var sr = new StreamReader(response.GetResponseStream()))
+            using (var reader = new StreamReader(response.GetResponseStream()))
             {
-                text = sr.ReadToEnd();
+                json = reader.ReadToEnd();
             }
-            var obj = JObject.Parse((text));
-            foreach (var data in obj.SelectToken("data"))
+            var guide = JObject.Parse(json);
+            foreach (var entry in guide.SelectToken("data"))
             {
                 // Each element under "data" must carry a "9" key whose children are collections of
                 // programme objects; a missing key throws here.
-                foreach (var day in data["9"].ToList())
+                foreach (var group in entry["9"].ToList())
                 {
-                    foreach (var CurrentDay in day.ToList())
+                    foreach (var programme in group.ToList())
                     {
-                        SolberenTs ts = new SolberenTs();
-                        ts.name = (string)CurrentDay["name"];
-                        ts.channel_name = (string)CurrentDay["channel_name"];
+                        SolberenTs slot = new SolberenTs();
+                        slot.name = (string)programme["name"];
+                        slot.channel_name = (string)programme["channel_name"];
                         // Explicit DateTime casts throw if start_time or end_time is absent or not
                         // a date.
-                        ts.start_time = (DateTime)CurrentDay["start_time"];
-                        ts.end_time = (DateTime)CurrentDay["end_time"];
-                        ts.duration = (string)CurrentDay["duration"];
-                        ts.body = (string)CurrentDay["body"];
-                        ts.tag = (string)CurrentDay["tag"];
-                        ts.type = (string)CurrentDay["type"];
-                        list.Add(ts);
+                        slot.start_time = (DateTime)programme["start_time"];
+                        slot.end_time = (DateTime)programme["end_time"];
+                        slot.duration = (string)programme["duration"];
+                        slot.body = (string)programme["body"];
+                        slot.tag = (string)programme["tag"];
+                        slot.type = (string)programme["type"];
+                        schedule.Add(slot);
                     }
                 }
             }
-            return list;
+            return schedule;
         }
     }
 }

@@ -371,46 +371,46 @@ namespace PELRINIA
         /// <returns>The live streams.</returns>
         public static List<SolberenStream> LoadSolberenLiveStreams()
         {
-            List<SolberenStream> alkassonlinestreams = new List<SolberenStream>();
-            var requestData = (HttpWebRequest)WebRequest.Create("http://admin.example/channel/json/live.json");
+            List<SolberenStream> streams = new List<SolberenStream>();
+            var request = (HttpWebRequest)WebRequest.Create("http://admin.example/channel/json/live.json");
 
-            requestData.Method = "GET";
-            requestData.Accept = "application/json; charset=utf-8";
-            string content;
+            request.Method = "GET";
+            request.Accept = "application/json; charset=utf-8";
+            string json;
             try
             {
-                var response = (HttpWebResponse)requestData.GetResponse();
-                using (var sr = new StreamReader(response.GetResponseStream()))
+                var response = (HttpWebResponse)request.GetResponse();
+                using (var reader = new StreamReader(response.GetResponseStream()))
                 {
-                    content = sr.ReadToEnd();
+                    json = reader.ReadToEnd();
                 }
             }
             catch (Exception)
             {
-                return alkassonlinestreams;
+                return streams;
             }
             // The response is expected to be a top-level JSON array with one object per stream.
             // Each listed field is copied into a SolberenStream in the order the server returns
             // them.
-            dynamic dynJson = JsonConvert.DeserializeObject(content);
-            foreach (var items in dynJson)
+            dynamic entries = JsonConvert.DeserializeObject(json);
+            foreach (var entry in entries)
             {
-                var s = new SolberenStream();
-                var o = items;
-                s.id = o["id"];
-                s.body = o["body"];
-                s.title = o["title"];
-                s.image = o["image"];
-                s.channel_name = o["channel_name"];
-                s.now = o["now"];
-                s.nowtime = o["nowtime"];
-                s.type_now = o["type_now"];
-                s.next = o["next"];
-                s.nexttime = o["nexttime"];
-                s.type_next = o["type_next"];
-                alkassonlinestreams.Add(s);
+                var stream = new SolberenStream();
+                var o = entry;
+                stream.id = o["id"];
+                stream.body = o["body"];
+                stream.title = o["title"];
+                stream.image = o["image"];
+                stream.channel_name = o["channel_name"];
+                stream.now = o["now"];
+                stream.nowtime = o["nowtime"];
+                stream.type_now = o["type_now"];
+                stream.next = o["next"];
+                stream.nexttime = o["nexttime"];
+                stream.type_next = o["type_next"];
+                streams.Add(stream);
             }
-            return alkassonlinestreams;
+            return streams;
         }
 
         /// <summary>
@@ -446,37 +446,37 @@ namespace PELRINIA
             List<SolberenTs> schedule = new List<SolberenTs>();
             // The date parameter is the device's local date, formatted as a four-digit year, a
             // two-digit month and a two-digit day joined by dashes.
-            var requestData = (HttpWebRequest)WebRequest.Create("http://www.channel.example/ios/tvguide.aspx?cid=9&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
-            requestData.Method = "GET";
-            requestData.Accept = "application/json charset=utf-8";
-            string content;
-            var response = (HttpWebResponse)requestData.GetResponse();
-            using (var sr = new StreamReader(response.GetResponseStream()))
+            var request = (HttpWebRequest)WebRequest.Create("http://www.channel.example/ios/tvguide.aspx?cid=9&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
+            request.Method = "GET";
+            request.Accept = "application/json charset=utf-8";
+            string json;
+            var response = (HttpWebResponse)request.GetResponse();
+            using (var reader = new StreamReader(response.GetResponseStream()))
             {
-                content = sr.ReadToEnd();
+                json = reader.ReadToEnd();
             }
             // The guide is expected to be an object holding a "data" array. Each element has a "9"
             // key, matching cid=9 in the query, and its value contains arrays of programme
             // objects. The DateTime casts throw if start_time or end_time is missing or cannot be
             // parsed.
-            JObject o = JObject.Parse(content);
+            JObject guide = JObject.Parse(json);
 
-            foreach (var items in o["data"])
+            foreach (var entry in guide["data"])
             {
-                foreach (var channels in items["9"].ToList())
+                foreach (var group in entry["9"].ToList())
                 {
-                    foreach (var p in channels.ToList())
+                    foreach (var programme in group.ToList())
                     {
-                        SolberenTs s = new SolberenTs();
-                        s.name = (string)p["name"];
-                        s.channel_name = (string)p["channel_name"];
-                        s.start_time = (DateTime)p["start_time"];
-                        s.end_time = (DateTime)p["end_time"];
-                        s.duration = (string)p["duration"];
-                        s.body = (string)p["body"];
-                        s.tag = (string)p["tag"];
-                        s.type = (string)p["type"];
-                        schedule.Add(s);
+                        SolberenTs slot = new SolberenTs();
+                        slot.name = (string)programme["name"];
+                        slot.channel_name = (string)programme["channel_name"];
+                        slot.start_time = (DateTime)programme["start_time"];
+                        slot.end_time = (DateTime)programme["end_time"];
+                        slot.duration = (string)programme["duration"];
+                        slot.body = (string)programme["body"];
+                        slot.tag = (string)programme["tag"];
+                        slot.type = (string)programme["type"];
+                        schedule.Add(slot);
                     }
                 }
             }

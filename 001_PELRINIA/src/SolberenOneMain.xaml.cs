@@ -243,47 +243,47 @@ namespace PELRINIA
         /// </summary>
         public static List<SolberenStream> LoadSolberenLiveStreams()
         {
-            var videos = new List<SolberenStream>();
-            var webrequest = (HttpWebRequest)WebRequest.Create("https://streams-admin.example/solberen/json/alkasslive.json");
-            webrequest.Method = "GET";
-            webrequest.Accept = "application/json; charset=utf-8";
-            string result;
+            var streams = new List<SolberenStream>();
+            var request = (HttpWebRequest)WebRequest.Create("https://streams-admin.example/solberen/json/alkasslive.json");
+            request.Method = "GET";
+            request.Accept = "application/json; charset=utf-8";
+            string json;
             try
             {
-                HttpWebResponse httpResponse = (HttpWebResponse)webrequest.GetResponse();
+                HttpWebResponse httpResponse = (HttpWebResponse)request.GetResponse();
                 using (var reader = new StreamReader(httpResponse.GetResponseStream()))
                 {
-                    result = reader.ReadToEnd();
+                    json = reader.ReadToEnd();
                 }
             }
             catch (Exception)
             {
-                return videos;
+                return streams;
             }
-            dynamic terms = JsonConvert.DeserializeObject(result);
+            dynamic entries = JsonConvert.DeserializeObject(json);
 
-            foreach (var live in terms)
+            foreach (var entry in entries)
             {
-                SolberenStream Livelive = new SolberenStream();
+                SolberenStream stream = new SolberenStream();
                 {
                     // id, type_now and type_next are assigned without a string cast, so their
                     // conversion depends on the declared field types in SolberenStream.
-                    Livelive.id = live["id"];
+                    stream.id = entry["id"];
                     // A string cast of a missing or null key yields null rather than throwing.
-                    Livelive.body = (string)live["body"];
-                    Livelive.title = (string)live["title"];
-                    Livelive.image = (string)live["image"];
-                    Livelive.channel_name = (string)live["channel_name"];
-                    Livelive.now = (string)live["now"];
-                    Livelive.nowtime = (string)live["nowtime"];
-                    Livelive.type_now = live["type_now"];
-                    Livelive.next = (string)live["next"];
-                    Livelive.nexttime = (string)live["nexttime"];
-                    Livelive.type_next = live["type_next"];
+                    stream.body = (string)entry["body"];
+                    stream.title = (string)entry["title"];
+                    stream.image = (string)entry["image"];
+                    stream.channel_name = (string)entry["channel_name"];
+                    stream.now = (string)entry["now"];
+                    stream.nowtime = (string)entry["nowtime"];
+                    stream.type_now = entry["type_now"];
+                    stream.next = (string)entry["next"];
+                    stream.nexttime = (string)entry["nexttime"];
+                    stream.type_next = entry["type_next"];
                 };
-                videos.Add(Livelive);
+                streams.Add(stream);
             }
-            return videos;
+            return streams;
 
         }
         /// <summary>
@@ -304,45 +304,45 @@ namespace PELRINIA
         List<SolberenTs> getInfo()
         {
 
-            var solmetorTsList = new List<SolberenTs>();
+            var schedule = new List<SolberenTs>();
             // The date is taken from the device's local today in yyyy-MM-dd form, for example
             // 2024-03-07, so the guide follows the device clock and time zone.
-            var webrequest = (HttpWebRequest)WebRequest.Create("https://tvguide.example/ios/tvguide.aspx?cid=1&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
-            webrequest.Method = "GET";
-            webrequest.Accept = "application/json charset=utf-8";
-            HttpWebResponse httpResponse = (HttpWebResponse)webrequest.GetResponse();
-            string result;
+            var request = (HttpWebRequest)WebRequest.Create("https://tvguide.example/ios/tvguide.aspx?cid=1&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
+            request.Method = "GET";
+            request.Accept = "application/json charset=utf-8";
+            HttpWebResponse httpResponse = (HttpWebResponse)request.GetResponse();
+            string json;
             using (var reader = new StreamReader(httpResponse.GetResponseStream()))
             {
-                result = reader.ReadToEnd();
+                json = reader.ReadToEnd();
             }
-            JObject jObject = JObject.Parse(result); //parse JSON string to JObject
+            JObject guide = JObject.Parse(json); //parse JSON string to JObject
             // Expected shape: data is an array whose items each hold a "9" key containing nested
             // arrays of programme objects. A missing "9" key throws.
-            foreach (var dataObj in jObject["data"])
+            foreach (var entry in guide["data"])
             {
-                foreach (var dataObjecttt in dataObj["9"].ToList())
+                foreach (var group in entry["9"].ToList())
                 {
-                    foreach (var dataObj99 in dataObjecttt.ToList())
+                    foreach (var programme in group.ToList())
                     {
-                        SolberenTs tssss = new SolberenTs();
-                        tssss.name = (string)dataObj99["name"];
-                        tssss.channel_name = (string)dataObj99["channel_name"];
+                        SolberenTs slot = new SolberenTs();
+                        slot.name = (string)programme["name"];
+                        slot.channel_name = (string)programme["channel_name"];
                         // The DateTime casts throw if start_time or end_time is absent or cannot
                         // be parsed as a date.
-                        tssss.start_time = (DateTime)dataObj99["start_time"];
-                        tssss.end_time = (DateTime)dataObj99["end_time"];
-                        tssss.duration = (string)dataObj99["duration"];
-                        tssss.body = (string)dataObj99["body"];
-                        tssss.tag = (string)dataObj99["tag"];
-                        tssss.type = (string)dataObj99["type"];
-                        solmetorTsList.Add(tssss);
+                        slot.start_time = (DateTime)programme["start_time"];
+                        slot.end_time = (DateTime)programme["end_time"];
+                        slot.duration = (string)programme["duration"];
+                        slot.body = (string)programme["body"];
+                        slot.tag = (string)programme["tag"];
+                        slot.type = (string)programme["type"];
+                        schedule.Add(slot);
 
                     }
                 }
 
             }
-            return solmetorTsList;
+            return schedule;
         }
         #endregion
     }

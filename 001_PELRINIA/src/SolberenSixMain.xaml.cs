@@ -202,40 +202,40 @@ namespace PELRINIA {
         /// null value to int throws.
         /// </summary>
         public static List<SolberenStream> LoadSolberenLiveStreams() {
-            List<SolberenStream> results = new List<SolberenStream>();
+            List<SolberenStream> streams = new List<SolberenStream>();
 
             var request = (HttpWebRequest)
                 WebRequest.Create("https://streamadmin.example/json/live.json");
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
-            string content;
+            string json;
             try {
                 var response = (HttpWebResponse)request.GetResponse();
-                using (var sr = new StreamReader(response.GetResponseStream())) {
-                    content = sr.ReadToEnd();
+                using (var reader = new StreamReader(response.GetResponseStream())) {
+                    json = reader.ReadToEnd();
                 }
             } catch (Exception) {
-                return results;
+                return streams;
             }
-            dynamic json = JsonConvert.DeserializeObject(content);
+            dynamic entries = JsonConvert.DeserializeObject(json);
 
-            foreach (var item in json) {
-                SolberenStream record = new SolberenStream();
-                record.id = (int)item["id"];
-                record.body = (string)item["body"];
-                record.title = (string)item["title"];
-                record.image = (string)item["image"];
-                record.channel_name = (string)item["channel_name"];
-                record.now = (string)item["now"];
-                record.nowtime = (string)item["nowtime"];
-                record.type_now = (int)item["type_now"];
-                record.next = (string)item["next"];
-                record.nexttime = (string)item["nexttime"];
-                record.type_next = (int)item["type_next"];
-                results.Add(record);
+            foreach (var entry in entries) {
+                SolberenStream stream = new SolberenStream();
+                stream.id = (int)entry["id"];
+                stream.body = (string)entry["body"];
+                stream.title = (string)entry["title"];
+                stream.image = (string)entry["image"];
+                stream.channel_name = (string)entry["channel_name"];
+                stream.now = (string)entry["now"];
+                stream.nowtime = (string)entry["nowtime"];
+                stream.type_now = (int)entry["type_now"];
+                stream.next = (string)entry["next"];
+                stream.nexttime = (string)entry["nexttime"];
+                stream.type_next = (int)entry["type_next"];
+                streams.Add(stream);
             }
 
-            return results;
+            return streams;
         }
         /// <summary>
         /// Fetches the schedule off the UI thread, so the page opens at once and the list fills when
@@ -252,43 +252,43 @@ namespace PELRINIA {
         /// or parse failure throws up into loadSchedule, which leaves the list empty.
         /// </summary>
         private List<SolberenTs> getInfo() {
-            List<SolberenTs> results = new List<SolberenTs>();
+            List<SolberenTs> schedule = new List<SolberenTs>();
             HttpWebRequest request = (HttpWebRequest)
                 WebRequest.Create("https://www.tvguide.example/ios/tvguide.aspx?cid=6&date="+DateTime.Today.ToString("yyyy-MM-dd"));
             request.Method = "GET";
             request.Accept = "application/json charset=utf-8";
-            string content;
+            string json;
             var response = (HttpWebResponse)request.GetResponse();
             
 
-            using (var sr = new StreamReader(response.GetResponseStream())) {
-                content = sr.ReadToEnd();
+            using (var reader = new StreamReader(response.GetResponseStream())) {
+                json = reader.ReadToEnd();
             }
-            JObject json = JObject.Parse(content);
+            JObject guide = JObject.Parse(json);
             
             
-            // The expected shape is data, then each item's "9" property, then its children, then
+            // The expected shape is data, then each entry's "9" property, then its children, then
             // their entries. Each entry becomes one row, in the order it appears.
-            foreach (var item in json["data"]) {
-                foreach (var chan in item["9"].ToList()) {
+            foreach (var entry in guide["data"]) {
+                foreach (var group in entry["9"].ToList()) {
                     
-                    foreach (var stime in chan.ToList()) {
-                        SolberenTs record = new SolberenTs();
-                        record.name = (string)stime["name"];
-                        record.channel_name = (string)stime["channel_name"];
+                    foreach (var programme in group.ToList()) {
+                        SolberenTs slot = new SolberenTs();
+                        slot.name = (string)programme["name"];
+                        slot.channel_name = (string)programme["channel_name"];
                         // start_time and end_time must convert to DateTime, or the cast throws.
-                        record.start_time = (DateTime)stime["start_time"];
-                        record.end_time = (DateTime)stime["end_time"];
-                        record.duration = (string)stime["duration"];
-                        record.body = (string)stime["body"];
-                        record.tag = (string)stime["tag"];
-                        record.type = (string)stime["type"];
+                        slot.start_time = (DateTime)programme["start_time"];
+                        slot.end_time = (DateTime)programme["end_time"];
+                        slot.duration = (string)programme["duration"];
+                        slot.body = (string)programme["body"];
+                        slot.tag = (string)programme["tag"];
+                        slot.type = (string)programme["type"];
 
-                        results.Add(record);
+                        schedule.Add(slot);
                     }
                 }
             }
-            return results;
+            return schedule;
         }
         
     }

@@ -247,48 +247,48 @@ namespace PELRINIA
         public static List<SolberenStream> LoadSolberenLiveStreams()
         {
 
-            List<SolberenStream> SolberenSch = new List<SolberenStream>();
+            List<SolberenStream> streams = new List<SolberenStream>();
             // The request blocks the calling thread, and a non-success status throws a
             // WebException from GetResponse, which gives an empty list.
-            var httpWebRequest = (HttpWebRequest)WebRequest.Create("http://media-admin.example/solberen/json/alkasslive.json");
-            httpWebRequest.Method = "GET";
-            httpWebRequest.Accept = "application/json; charset=utf-8";
-            string result;
+            var request = (HttpWebRequest)WebRequest.Create("http://media-admin.example/solberen/json/alkasslive.json");
+            request.Method = "GET";
+            request.Accept = "application/json; charset=utf-8";
+            string json;
             try
             {
-                HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-                using (StreamReader streamReader = new StreamReader(httpResponse.GetResponseStream()))
+                HttpWebResponse httpResponse = (HttpWebResponse)request.GetResponse();
+                using (StreamReader reader = new StreamReader(httpResponse.GetResponseStream()))
                 {
-                    result = streamReader.ReadToEnd();
+                    json = reader.ReadToEnd();
                 }
             }
             catch (Exception)
             {
-                return SolberenSch;
+                return streams;
             }
 
             // The response is expected to be a JSON array of objects. Each field is copied by key
             // without checks.
-            dynamic stuff = JsonConvert.DeserializeObject(result);
-            foreach (var ls in stuff)
+            dynamic entries = JsonConvert.DeserializeObject(json);
+            foreach (var entry in entries)
             {
-                SolberenStream item = new SolberenStream();
+                SolberenStream stream = new SolberenStream();
 
-                item.id = ls["id"];
-                item.body = ls["body"];
-                item.title = ls["title"];
-                item.image = ls["image"];
-                item.channel_name = ls["channel_name"];
-                item.now = ls["now"];
-                item.nowtime = ls["nowtime"];
-                item.type_now = ls["type_now"];
-                item.next = ls["next"];
-                item.nexttime = ls["nexttime"];
-                item.type_next = ls["type_next"];
+                stream.id = entry["id"];
+                stream.body = entry["body"];
+                stream.title = entry["title"];
+                stream.image = entry["image"];
+                stream.channel_name = entry["channel_name"];
+                stream.now = entry["now"];
+                stream.nowtime = entry["nowtime"];
+                stream.type_now = entry["type_now"];
+                stream.next = entry["next"];
+                stream.nexttime = entry["nexttime"];
+                stream.type_next = entry["type_next"];
 
-                SolberenSch.Add(item);
+                streams.Add(stream);
             }
-            return SolberenSch;
+            return streams;
         }
 
 
@@ -309,46 +309,46 @@ namespace PELRINIA
 
         List<SolberenTs> getInfo()
         {
-            List<SolberenTs> list = new List<SolberenTs>();
+            List<SolberenTs> schedule = new List<SolberenTs>();
             // The date uses the device's local today, formatted as four-digit year and two-digit
             // month and day, so a day of 5 is sent as 05. The cid is fixed at 3 for this channel.
-            var httpWebRequest = (HttpWebRequest)WebRequest.Create("http://www.solberen.net/ios/tvguide.aspx?cid=3&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
-            httpWebRequest.Method = "GET";
-            httpWebRequest.Accept = "application/json charset=utf-8";
-            HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-            string result;
-            using (StreamReader streamReader = new StreamReader(httpResponse.GetResponseStream()))
+            var request = (HttpWebRequest)WebRequest.Create("http://www.solberen.net/ios/tvguide.aspx?cid=3&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
+            request.Method = "GET";
+            request.Accept = "application/json charset=utf-8";
+            HttpWebResponse httpResponse = (HttpWebResponse)request.GetResponse();
+            string json;
+            using (StreamReader reader = new StreamReader(httpResponse.GetResponseStream()))
             {
-                result = streamReader.ReadToEnd();
+                json = reader.ReadToEnd();
             }
-            JObject jResults = JObject.Parse(result);
+            JObject guide = JObject.Parse(json);
             // The schedule sits at data, then under key "9" of each element, then in the children
             // of each of those. Every leaf object becomes one row, and the order of the feed is
             // kept.
-            foreach (var sch in jResults["data"])
+            foreach (var entry in guide["data"])
             {
-                foreach (var sch1 in sch["9"].ToList())
+                foreach (var group in entry["9"].ToList())
                 {
-                    foreach (var sch2 in sch1.ToList())
+                    foreach (var programme in group.ToList())
                     {
-                        SolberenTs item = new SolberenTs();
+                        SolberenTs slot = new SolberenTs();
 
-                        item.name = (string)sch2["name"];
-                        item.channel_name = (string)sch2["channel_name"];
+                        slot.name = (string)programme["name"];
+                        slot.channel_name = (string)programme["channel_name"];
                         // The explicit DateTime casts throw if a time is missing or cannot be
                         // parsed, and one bad entry loses the whole schedule.
-                        item.start_time = (DateTime)sch2["start_time"];
-                        item.end_time = (DateTime)sch2["end_time"];
-                        item.duration = (string)sch2["duration"];
-                        item.body = (string)sch2["body"];
-                        item.tag = (string)sch2["tag"];
-                        item.type = (string)sch2["type"];
+                        slot.start_time = (DateTime)programme["start_time"];
+                        slot.end_time = (DateTime)programme["end_time"];
+                        slot.duration = (string)programme["duration"];
+                        slot.body = (string)programme["body"];
+                        slot.tag = (string)programme["tag"];
+                        slot.type = (string)programme["type"];
 
-                        list.Add(item);
+                        schedule.Add(slot);
                     }
                 }
             }
-            return list;
+            return schedule;
         }
 
     }

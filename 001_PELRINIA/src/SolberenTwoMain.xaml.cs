@@ -237,52 +237,52 @@ namespace PELRINIA
         /// </summary>
         public static List<SolberenStream> LoadSolberenLiveStreams()
         {
-            List<SolberenStream> SolberenLive = new List<SolberenStream>();
+            List<SolberenStream> streams = new List<SolberenStream>();
 
             // Accept declares JSON, but the body is read as plain text and parsed afterwards.
             var request = (HttpWebRequest)WebRequest.Create("http://channel-admin.example/solberen/json/alkasslive.json");
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
-            string responseString;
+            string json;
             try
             {
                 var response = (HttpWebResponse)request.GetResponse();
                 using (var reader = new StreamReader(response.GetResponseStream()))
                 {
-                    responseString = reader.ReadToEnd();
+                    json = reader.ReadToEnd();
                 }
             }
             catch (Exception)
             {
-                return SolberenLive;
+                return streams;
             }
-            var d = JsonConvert.DeserializeObject<dynamic>(responseString);
+            var entries = JsonConvert.DeserializeObject<dynamic>(json);
 
-            foreach (var p in d)
+            foreach (var entry in entries)
             {
 
-                SolberenStream SolberenLivess = new SolberenStream
+                SolberenStream stream = new SolberenStream
                 {
-                    id = p["id"],
+                    id = entry["id"],
 
-                    body = (string)p["body"],
-                    title = (string)p["title"],
-                    image = (string)p["image"],
-                    channel_name = (string)p["channel_name"],
-                    now = (string)p["now"],
-                    nowtime = (string)p["nowtime"],
+                    body = (string)entry["body"],
+                    title = (string)entry["title"],
+                    image = (string)entry["image"],
+                    channel_name = (string)entry["channel_name"],
+                    now = (string)entry["now"],
+                    nowtime = (string)entry["nowtime"],
 
-                    type_now = p["type_now"],
-                    next = (string)p["next"],
+                    type_now = entry["type_now"],
+                    next = (string)entry["next"],
 
-                    nexttime = (string)p["nexttime"],
+                    nexttime = (string)entry["nexttime"],
 
-                    type_next = p["type_next"],
+                    type_next = entry["type_next"],
                 };
-                SolberenLive.Add(SolberenLivess);
+                streams.Add(stream);
 
             }
-            return SolberenLive;
+            return streams;
         }
 
         /// <summary>
@@ -302,48 +302,48 @@ namespace PELRINIA
 
         List<SolberenTs> getInfo()
         {
-            List<SolberenTs> SolberenSch = new List<SolberenTs>();
+            List<SolberenTs> schedule = new List<SolberenTs>();
             // The guide is requested for cid=2 on the device's local date. The date has a
             // four-digit year and two-digit month and day joined by hyphens, for example
             // 2024-03-05.
             var request = (HttpWebRequest)WebRequest.Create("http://www.solberen.net/ios/tvguide.aspx?cid=2&date=" + DateTime.Today.ToString("yyyy-MM-dd"));
             request.Method = "GET";
             request.Accept = "application/json charset=utf-8";
-            string responseString;
+            string json;
             var response = (HttpWebResponse)request.GetResponse();
             using (var reader = new StreamReader(response.GetResponseStream()))
             {
-                responseString = reader.ReadToEnd();
+                json = reader.ReadToEnd();
             }
-            JObject rss = JObject.Parse(responseString);
-            // The response has to nest three levels deep: "data", then each item's "9" member,
+            JObject guide = JObject.Parse(json);
+            // The response has to nest three levels deep: "data", then each entry's "9" member,
             // then the schedule objects inside each child. A missing "9" key or "data" member
             // throws.
-            foreach (var item in rss["data"])
+            foreach (var entry in guide["data"])
             {
 
-                foreach (var String in item["9"].ToList())
+                foreach (var group in entry["9"].ToList())
                 {
 
-                    foreach (var n in String.ToList())
+                    foreach (var programme in group.ToList())
                     {
                         
-                            SolberenTs solmetorSchedule = new SolberenTs();
-                            solmetorSchedule.name = (string)n["name"];
-                            solmetorSchedule.channel_name = (string)n["channel_name"];
+                            SolberenTs slot = new SolberenTs();
+                            slot.name = (string)programme["name"];
+                            slot.channel_name = (string)programme["channel_name"];
                             // These casts to DateTime throw when start_time or end_time is missing
                             // or cannot be parsed, so one bad entry stops the whole guide from
                             // loading.
-                            solmetorSchedule.start_time = (DateTime)n["start_time"];
-                            solmetorSchedule.end_time = (DateTime)n["end_time"];
-                            solmetorSchedule.duration = (string)n["duration"];
-                            solmetorSchedule.body = (string)n["body"];
-                            solmetorSchedule.tag = (string)n["tag"];
-                            solmetorSchedule.type = (string)n["type"];
+                            slot.start_time = (DateTime)programme["start_time"];
+                            slot.end_time = (DateTime)programme["end_time"];
+                            slot.duration = (string)programme["duration"];
+                            slot.body = (string)programme["body"];
+                            slot.tag = (string)programme["tag"];
+                            slot.type = (string)programme["type"];
 
                             // Entries keep the order the server sends them in. They are not sorted
                             // or de-duplicated.
-                            SolberenSch.Add(solmetorSchedule);
+                            schedule.Add(slot);
 
                         
                     }
@@ -351,7 +351,7 @@ namespace PELRINIA
 
             }
 
-            return SolberenSch;
+            return schedule;
         }
     }
 }
