@@ -25,13 +25,13 @@ namespace PELRINIA
         /// the UI thread. A network error leaves the lists empty; a JSON error in the live-stream
         /// feed is thrown from here, so the page is never created.
         /// </summary>
-        public SolberenFiveMain(string SolberenFiveUrlstring)
+        public SolberenFiveMain(string SolberenFiveUrl)
         {
             var even = Color.FromRgba(0, 0, 0, 0.1);
             var odd = Color.Transparent;
             var tapped = Color.FromHex("#4d6e7a");
             InitializeComponent();
-            LiveStreamUrl = SolberenFiveUrlstring;
+            LiveStreamUrl = SolberenFiveUrl;
 
             var statusBar = DependencyService.Get<IStatusBar>();
             statusBar?.SetStatusBarColor((System.Drawing.Color)Color.FromHex("#202125"));

@@ -29,12 +29,12 @@ namespace PELRINIA
 		Color tapped = Color.FromHex("#4d6e7a"); 
         ListViewAlternatingRowProcessor _listViewProcessor;
         string LiveStreamUrl;
-        public SolberenFourMain(string SolberenThreeUrl)
+        public SolberenFourMain(string SolberenFourUrl)
         {
             
             InitializeComponent();
             // Kept in a field so the full-screen button can reopen the same stream.
-            LiveStreamUrl = SolberenThreeUrl;
+            LiveStreamUrl = SolberenFourUrl;
             
             IStatusBar statusBar = DependencyService.Get<IStatusBar>();
             // Only applied when the platform registered an IStatusBar implementation; otherwise
@@ -69,15 +69,15 @@ namespace PELRINIA
             playvideo(LiveStreamUrl);
             // Sibling channels are matched by exact title text, so a change in case or spacing in
             // the live list hides the matching button.
-            var Solberen3Url = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3")).ToList();
-            var Solberen1Url = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 1")).ToList();
-            var Solberen2Url = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 2")).ToList();
-            var Solberen5Url = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5")).ToList();
-            var Solberen6Url = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 6")).ToList();
+            var Solberen3 = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3")).ToList();
+            var Solberen1 = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 1")).ToList();
+            var Solberen2 = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 2")).ToList();
+            var Solberen5 = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5")).ToList();
+            var Solberen6 = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 6")).ToList();
 
             // A sibling button is shown only when at least one live entry carries its title; its
             // click handler later takes the first such entry.
-            if (Solberen1Url.Count > 0)
+            if (Solberen1.Count > 0)
             {
                 BtnSolberen1.IsVisible = true;
             }
@@ -85,7 +85,7 @@ namespace PELRINIA
             {
                 BtnSolberen1.IsVisible = false;
             }
-            if (Solberen2Url.Count > 0)
+            if (Solberen2.Count > 0)
             {
                 BtnSolberen2.IsVisible = true;
             }
@@ -93,7 +93,7 @@ namespace PELRINIA
             {
                 BtnSolberen2.IsVisible = false;
             }
-            if (Solberen3Url.Count > 0)
+            if (Solberen3.Count > 0)
             {
                 BtnSolberen3.IsVisible = true;
             }
@@ -101,7 +101,7 @@ namespace PELRINIA
             {
                 BtnSolberen3.IsVisible = false;
             }
-            if (Solberen5Url.Count > 0)
+            if (Solberen5.Count > 0)
             {
                 BtnSolberen5.IsVisible = true;
             }
@@ -109,7 +109,7 @@ namespace PELRINIA
             {
                 BtnSolberen5.IsVisible = false;
             }
-            if (Solberen6Url.Count > 0)
+            if (Solberen6.Count > 0)
             {
                 BtnSolberen6.IsVisible = true;
             }
@@ -131,10 +131,10 @@ namespace PELRINIA
         private async void BtnSolberen6_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushPopupAsync(new Loading());
-            var Solberen6Url = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 6")).ToList();
+            var Solberen6 = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 6")).ToList();
             // Indexing [0] relies on the button having been shown only when a "Solberen 6" entry
             // existed at construction; an empty match here throws.
-            await Navigation.PushAsync(new SolberenSixMain(Solberen6Url[0].body.ToString()));
+            await Navigation.PushAsync(new SolberenSixMain(Solberen6[0].body.ToString()));
             // The next channel page is pushed before this page is removed, so this page leaves the
             // stack only once its replacement is on it.
             this.Navigation.RemovePage(this);
@@ -144,8 +144,8 @@ namespace PELRINIA
         private async void BtnSolberen5_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushPopupAsync(new Loading());
-            var Solberen5Url = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5")).ToList();
-            await Navigation.PushAsync(new SolberenFiveMain(Solberen5Url[0].body.ToString()));
+            var Solberen5 = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5")).ToList();
+            await Navigation.PushAsync(new SolberenFiveMain(Solberen5[0].body.ToString()));
             this.Navigation.RemovePage(this);
             await Navigation.PopPopupAsync();
         }
@@ -153,8 +153,8 @@ namespace PELRINIA
         private async void BtnSolberen2_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushPopupAsync(new Loading());
-            var Solberen2Url = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 2")).ToList();
-            await Navigation.PushAsync(new SolberenTwoMain(Solberen2Url[0].body.ToString()));
+            var Solberen2 = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 2")).ToList();
+            await Navigation.PushAsync(new SolberenTwoMain(Solberen2[0].body.ToString()));
             this.Navigation.RemovePage(this);
             await Navigation.PopPopupAsync();
         }
@@ -162,8 +162,8 @@ namespace PELRINIA
         private async void BtnSolberen3_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushPopupAsync(new Loading());
-            var Solberen3Url = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3")).ToList();
-            await Navigation.PushAsync(new SolberenThreeMain(Solberen3Url[0].body.ToString()));
+            var Solberen3 = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3")).ToList();
+            await Navigation.PushAsync(new SolberenThreeMain(Solberen3[0].body.ToString()));
             this.Navigation.RemovePage(this);
             await Navigation.PopPopupAsync();
         }
@@ -171,8 +171,8 @@ namespace PELRINIA
         private async void BtnSolberen1_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushPopupAsync(new Loading());
-            var Solberen1Url = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 1")).ToList();
-            await Navigation.PushAsync(new SolberenOneMain(Solberen1Url[0].body.ToString()));
+            var Solberen1 = (SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 1")).ToList();
+            await Navigation.PushAsync(new SolberenOneMain(Solberen1[0].body.ToString()));
             this.Navigation.RemovePage(this);
             await Navigation.PopPopupAsync();
         }

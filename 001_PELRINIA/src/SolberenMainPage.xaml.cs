@@ -213,7 +213,7 @@ namespace PELRINIA
             // the display from sleeping during playback.
             CrossMediaManager.Current.ClearQueueOnPlay = true;
             CrossMediaManager.Current.KeepScreenOn = true;
-            var online3 = alkassonlinestreams.Where(x => x.title == "Solberen 3").ToList();
+            var three = alkassonlinestreams.Where(x => x.title == "Solberen 3").ToList();
             var one = alkassonlinestreams.Where(x => x.title == "Solberen 1").ToList();
             var two = alkassonlinestreams.Where(x => x.title == "Solberen 2").ToList();
             var four = alkassonlinestreams.Where(x => x.title == "Solberen 4").ToList();
@@ -253,7 +253,7 @@ namespace PELRINIA
             {
                 BtnSolberen2.IsVisible = false;
             }
-            if (online3.Count > 0)
+            if (three.Count > 0)
             {
                 BtnSolberen3.IsVisible = true;
             }
@@ -312,9 +312,9 @@ namespace PELRINIA
                 WvCurrentPrograms.Source = "http://admin.example/channel/two/now.aspx";
                 return url;
             }
-            else if (online3.Count > 0)
+            else if (three.Count > 0)
             {
-                url = online3[0].body.ToString();
+                url = three[0].body.ToString();
                 WvCurrentPrograms.Source = "http://admin.example/channel/three/now.aspx";
                 return url;
             }

@@ -70,13 +70,13 @@ namespace PELRINIA
             #region check buttons
             // Each sister-channel button is shown only when SolberenStreams.SolberenStreamsList has at
             // least one entry with the exact, case-sensitive matching title.
-            var vale3 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3").ToList();
-            var vale2 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 2").ToList();
-            var vale4 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 4").ToList();
-            var vale5 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5").ToList();
-            var vale6 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 6").ToList();
+            var Solberen3 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3").ToList();
+            var Solberen2 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 2").ToList();
+            var Solberen4 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 4").ToList();
+            var Solberen5 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5").ToList();
+            var Solberen6 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 6").ToList();
             #region solberen 2
-            if (vale2.Count > 0)
+            if (Solberen2.Count > 0)
             {
                 BtnSolberen2.IsVisible = true;
             }
@@ -87,7 +87,7 @@ namespace PELRINIA
 
             #endregion
             #region solberen 3
-            if (vale3.Count > 0)
+            if (Solberen3.Count > 0)
             {
                 BtnSolberen3.IsVisible = true;
             }
@@ -98,7 +98,7 @@ namespace PELRINIA
 
             #endregion
             #region solberen 4
-            if (vale4.Count > 0)
+            if (Solberen4.Count > 0)
             {
                 BtnSolberen4.IsVisible = true;
             }
@@ -108,7 +108,7 @@ namespace PELRINIA
             }
             #endregion 
             #region solberen 5
-            if (vale5.Count > 0)
+            if (Solberen5.Count > 0)
             {
                 BtnSolberen5.IsVisible = true;
             }
@@ -118,7 +118,7 @@ namespace PELRINIA
             }
             #endregion
             #region solberen 6
-            if (vale6.Count > 0)
+            if (Solberen6.Count > 0)
             {
                 BtnSolberen6.IsVisible = true;
             }

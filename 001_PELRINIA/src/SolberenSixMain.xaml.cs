@@ -20,10 +20,10 @@ namespace PELRINIA {
         private readonly ListViewAlternatingRowProcessor _listViewProcessor;
         private string LiveStreamUrl;
 
-        public SolberenSixMain(string SolberenThreeUrl) {
+        public SolberenSixMain(string SolberenSixUrl) {
 
             InitializeComponent();
-            LiveStreamUrl = SolberenThreeUrl;
+            LiveStreamUrl = SolberenSixUrl;
             // The status bar colour is set only when the platform registers an IStatusBar service,
             // because ?. skips the call otherwise.
             Xamarin.Forms.DependencyService.Get<IStatusBar>()?.SetStatusBarColor((System.Drawing.Color)Color.FromHex("#202125"));
@@ -55,37 +55,36 @@ namespace PELRINIA {
             List<SolberenStream> list = LoadSolberenLiveStreams();
             playvideo(LiveStreamUrl);
 
-            // Each lookup is matched by stream title, not by its variable number: AS1 holds
-            // "Solberen 3" and drives BtnSolberen3, while AS2 holds "Solberen 1" and drives BtnSolberen1.
-            // Visibility comes from SolberenStreams.SolberenStreamsList, so a button shows only when
-            // that list has an entry with the exact, case-sensitive title.
-            List<SolberenStream> AS1 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3").ToList();
-            List<SolberenStream> AS2 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 1").ToList();
-            List<SolberenStream> AS3 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 2").ToList();
-            List<SolberenStream> AS4 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 4").ToList();
-            List<SolberenStream> AS5 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5").ToList();
+            // Each lookup is matched by stream title. Visibility comes from
+            // SolberenStreams.SolberenStreamsList, so a button shows only when that list has an
+            // entry with the exact, case-sensitive title.
+            List<SolberenStream> Solberen3 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3").ToList();
+            List<SolberenStream> Solberen1 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 1").ToList();
+            List<SolberenStream> Solberen2 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 2").ToList();
+            List<SolberenStream> Solberen4 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 4").ToList();
+            List<SolberenStream> Solberen5 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 5").ToList();
             
-            if (AS2.Count > 0) {
+            if (Solberen1.Count > 0) {
                 BtnSolberen1.IsVisible = true;
             } else {
                 BtnSolberen1.IsVisible = false;
             }
-            if (AS3.Count > 0) {
+            if (Solberen2.Count > 0) {
                 BtnSolberen2.IsVisible = true;
             } else {
                 BtnSolberen2.IsVisible = false;
             }
-            if (AS1.Count > 0) {
+            if (Solberen3.Count > 0) {
                 BtnSolberen3.IsVisible = true;
             } else {
                 BtnSolberen3.IsVisible = false;
             }
-            if (AS4.Count > 0) {
+            if (Solberen4.Count > 0) {
                 BtnSolberen4.IsVisible = true;
             } else {
                 BtnSolberen4.IsVisible = false;
             }
-            if (AS5.Count > 0) {
+            if (Solberen5.Count > 0) {
                 BtnSolberen5.IsVisible = true;
             } else {
                 BtnSolberen5.IsVisible = false;

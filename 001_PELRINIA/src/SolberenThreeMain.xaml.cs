@@ -66,16 +66,16 @@ namespace PELRINIA
             List<SolberenStream> Sch = LoadSolberenLiveStreams();
             playvideo(LiveStreamUrl);
             
-            List<SolberenStream> Solberen1Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 1" select x).ToList();
-            List<SolberenStream> Solberen2Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 2" select x).ToList();
-            List<SolberenStream> Solberen4Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 4" select x).ToList();
-            List<SolberenStream> Solberen5Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 5" select x).ToList();
-            List<SolberenStream> Solberen6Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 6" select x).ToList();
+            List<SolberenStream> Solberen1 = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 1" select x).ToList();
+            List<SolberenStream> Solberen2 = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 2" select x).ToList();
+            List<SolberenStream> Solberen4 = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 4" select x).ToList();
+            List<SolberenStream> Solberen5 = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 5" select x).ToList();
+            List<SolberenStream> Solberen6 = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 6" select x).ToList();
 
             // A sister-channel button is shown only when at least one entry has its exact title.
             // Each click handler reads element [0] of the same query, so this visibility is what
             // keeps that index in range.
-            if (Solberen1Sch.Count > 0)
+            if (Solberen1.Count > 0)
             {
                 BtnSolberen1.IsVisible = true;
             }
@@ -83,7 +83,7 @@ namespace PELRINIA
             {
                 BtnSolberen1.IsVisible = false;
             }
-            if (Solberen2Sch.Count > 0)
+            if (Solberen2.Count > 0)
             {
                 BtnSolberen2.IsVisible = true;
             }
@@ -91,7 +91,7 @@ namespace PELRINIA
             {
                 BtnSolberen2.IsVisible = false;
             }
-            if (Solberen4Sch.Count > 0)
+            if (Solberen4.Count > 0)
             {
                 BtnSolberen4.IsVisible = true;
             }
@@ -99,7 +99,7 @@ namespace PELRINIA
             {
                 BtnSolberen4.IsVisible = false;
             }
-            if (Solberen5Sch.Count > 0)
+            if (Solberen5.Count > 0)
             {
                 BtnSolberen5.IsVisible = true;
             }
@@ -107,7 +107,7 @@ namespace PELRINIA
             {
                 BtnSolberen5.IsVisible = false;
             }
-            if (Solberen6Sch.Count > 0)
+            if (Solberen6.Count > 0)
             {
                 BtnSolberen6.IsVisible = true;
             }
@@ -131,11 +131,11 @@ namespace PELRINIA
             // If the new page's constructor throws, this async void handler stops before
             // PopPopupAsync and the popup stays open.
             await Navigation.PushPopupAsync(new Loading(), true);
-            List<SolberenStream> Solberen6Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 6" select x).ToList();
+            List<SolberenStream> Solberen6 = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 6" select x).ToList();
 
             // The new page is pushed before this one is removed, so the stack never goes empty and
             // this page never stays under the new one.
-            await Navigation.PushAsync(new SolberenSixMain(Solberen6Sch[0].body.ToString()));
+            await Navigation.PushAsync(new SolberenSixMain(Solberen6[0].body.ToString()));
             Navigation.RemovePage(this);
 
             await Navigation.PopPopupAsync(true);
@@ -144,9 +144,9 @@ namespace PELRINIA
         private async void BtnSolberen5_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushPopupAsync(new Loading(), true);
-            List<SolberenStream> Solberen5Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 5" select x).ToList();
+            List<SolberenStream> Solberen5 = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 5" select x).ToList();
 
-            await Navigation.PushAsync(new SolberenFiveMain(Solberen5Sch[0].body.ToString()));
+            await Navigation.PushAsync(new SolberenFiveMain(Solberen5[0].body.ToString()));
             Navigation.RemovePage(this);
 
             await Navigation.PopPopupAsync(true);
@@ -155,9 +155,9 @@ namespace PELRINIA
         private async void BtnSolberen4_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushPopupAsync(new Loading(), true);
-            List<SolberenStream> Solberen4Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 4" select x).ToList();
+            List<SolberenStream> Solberen4 = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 4" select x).ToList();
 
-            await Navigation.PushAsync(new SolberenFourMain(Solberen4Sch[0].body.ToString()));
+            await Navigation.PushAsync(new SolberenFourMain(Solberen4[0].body.ToString()));
             Navigation.RemovePage(this);
 
             await Navigation.PopPopupAsync(true);
@@ -166,9 +166,9 @@ namespace PELRINIA
         private async void BtnSolberen2_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushPopupAsync(new Loading(), true);
-            List<SolberenStream> Solberen2Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 2" select x).ToList();
+            List<SolberenStream> Solberen2 = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 2" select x).ToList();
 
-            await Navigation.PushAsync(new SolberenTwoMain(Solberen2Sch[0].body.ToString()));
+            await Navigation.PushAsync(new SolberenTwoMain(Solberen2[0].body.ToString()));
             Navigation.RemovePage(this);
 
             await Navigation.PopPopupAsync(true);
@@ -177,9 +177,9 @@ namespace PELRINIA
         private async void BtnSolberen1_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushPopupAsync(new Loading(), true);
-            List<SolberenStream> Solberen1Sch = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 1" select x).ToList();
+            List<SolberenStream> Solberen1 = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 1" select x).ToList();
 
-            await Navigation.PushAsync(new SolberenOneMain(Solberen1Sch[0].body.ToString()));
+            await Navigation.PushAsync(new SolberenOneMain(Solberen1[0].body.ToString()));
             Navigation.RemovePage(this);
             
             await Navigation.PopPopupAsync(true);
@@ -216,20 +216,20 @@ namespace PELRINIA
         {
             // The full-screen button reuses this URL.
             LiveStreamUrl = url;
-            IMediaItem Audioitem = await CrossMediaManager.Current.Extractor.CreateMediaItem(url);
+            IMediaItem item = await CrossMediaManager.Current.Extractor.CreateMediaItem(url);
 
             // The type is forced to HLS whatever the extractor inferred from the URL.
-            Audioitem.MediaType = MediaType.Hls;
-            Audioitem.Title = "Solberen Three";
-            Audioitem.Artist = "Solberen Three Live..";
+            item.MediaType = MediaType.Hls;
+            item.Title = "Solberen Three";
+            item.Artist = "Solberen Three Live..";
 
             // The current item is stopped before the new item plays, so only one stream is open
             // at a time.
             await CrossMediaManager.Current.Stop();
 
-            await CrossMediaManager.Current.Play(Audioitem);
+            await CrossMediaManager.Current.Play(item);
             // The view is bound only after Play has been awaited.
-            VideoView.Source = Audioitem;
+            VideoView.Source = item;
         }
 
         private async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
