@@ -70,17 +70,17 @@ namespace PELRINIA
                 // The message is only prefilled. ComposeAsync opens the device's mail composer
                 // with the typed text as the body, and the viewer sends it from there. The Bcc
                 // address receives a copy that the To recipient does not see.
-                List<string> receipient = new List<string>();
-                receipient.Add("info@channel.example");
+                List<string> recipients = new List<string>();
+                recipients.Add("info@channel.example");
 
-                List<string> bccreceipient = new List<string>();
-                bccreceipient.Add("mediamanager@media.example");
+                List<string> bccRecipients = new List<string>();
+                bccRecipients.Add("mediamanager@media.example");
                 var message = new EmailMessage
                 {
                     Subject = "GARVORA NOW Sggestions and Complaints",
                     Body = TxtSMS.Text,
-                    To = receipient,
-                    Bcc = bccreceipient
+                    To = recipients,
+                    Bcc = bccRecipients
                 };
                 await Email.ComposeAsync(message);
             }

@@ -50,8 +50,8 @@ namespace PELRINIA
             // ts.TotalSeconds is scaled by 100, so the threshold below is 300 seconds: 30000 / 100
             // = 300 s = 5 minutes. A gap of exactly 5 minutes is rejected with the "within 5
             // minutes" warning.
-            double deff = ts.TotalSeconds * 100;
-            if (deff > 30000)
+            double difference = ts.TotalSeconds * 100;
+            if (difference > 30000)
             {
                 // The count is raised only when a reminder is actually scheduled.
                 notificationNumber++;
@@ -67,7 +67,7 @@ namespace PELRINIA
             {
                 // A zero difference (the start is this minute) is not below zero, so it gets the
                 // "within" warning rather than "already started".
-                if (deff < 0)
+                if (difference < 0)
                 {
                     await this.DisplayAlert("Solberen Channel Notification", "Selected Program already started", "OK");
 
@@ -88,8 +88,8 @@ namespace PELRINIA
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             TimeSpan ts = ProgramTime - DateNow;
             // Same scaling as the 5-minute handler: 180000 / 100 = 1800 s = 30 minutes.
-            double deff = ts.TotalSeconds * 100;
-            if (deff > 180000)
+            double difference = ts.TotalSeconds * 100;
+            if (difference > 180000)
             {
                 notificationNumber++;
                 string title = $"GARVORA NOW";
@@ -100,7 +100,7 @@ namespace PELRINIA
             else
             {
 
-                if (deff < 0)
+                if (difference < 0)
                 {
                     await this.DisplayAlert("Solberen Channel Notification", "Selected Program already started", "OK");
 
@@ -125,9 +125,9 @@ namespace PELRINIA
             DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             TimeSpan ts = ProgramTime - DateNow;
-            double deff = ts.TotalSeconds * 100;
+            double difference = ts.TotalSeconds * 100;
             // Same scaling as the 5-minute handler: 90000 / 100 = 900 s = 15 minutes.
-            if (deff > 90000)
+            if (difference > 90000)
             {
                 notificationNumber++;
                 string title = $"GARVORA NOW";
@@ -137,7 +137,7 @@ namespace PELRINIA
             }
             else
             {
-                if (deff < 0)
+                if (difference < 0)
                 {
                     await this.DisplayAlert("Solberen Channel Notification", "Selected Program already started", "OK");
 
