@@ -34,7 +34,7 @@ namespace PELRINIA
             LiveStreamUrl = SolberenFiveUrl;
 
             var statusBar = DependencyService.Get<IStatusBar>();
-            statusBar?.SetStatusBarColor((System.Drawing.Color)Color.FromHex("#202125"));
+            statusBar?.SetStatusBarColor(Color.FromHex("#202125"));
 
             // The handler is attached from code, while each ViewCell's Appearing handler comes
             // from the XAML.
@@ -211,7 +211,7 @@ namespace PELRINIA
             string json;
             try
             {
-                using (var reader = new StreamReader(((HttpWebResponse)request.GetResponse()).GetResponseStream()))
+                using (var reader = new StreamReader(request.GetResponse().GetResponseStream()))
                 {
                     json = reader.ReadToEnd();
                 }
@@ -265,7 +265,7 @@ namespace PELRINIA
             request.Method = "GET";
             request.Accept = "application/json charset=utf-8";
             string json;
-            using (var reader = new StreamReader(((HttpWebResponse)request.GetResponse()).GetResponseStream()))
+            using (var reader = new StreamReader(request.GetResponse().GetResponseStream()))
             {
                 json = reader.ReadToEnd();
             }
@@ -273,7 +273,7 @@ namespace PELRINIA
             var guide = Newtonsoft.Json.Linq.JObject.Parse(json);
             // "data" must be an array. In each element, "9" holds groups and each group holds
             // programme objects. Both levels are flattened in order.
-            foreach (var entry in (IEnumerable<Newtonsoft.Json.Linq.JToken>)guide["data"])
+            foreach (var entry in guide["data"])
             {
                 foreach (var group in entry["9"].ToList())
                     foreach (var programme in group.ToList())

@@ -26,7 +26,7 @@ namespace PELRINIA {
             LiveStreamUrl = SolberenSixUrl;
             // The status bar colour is set only when the platform registers an IStatusBar service,
             // because ?. skips the call otherwise.
-            Xamarin.Forms.DependencyService.Get<IStatusBar>()?.SetStatusBarColor((System.Drawing.Color)Color.FromHex("#202125"));
+            Xamarin.Forms.DependencyService.Get<IStatusBar>()?.SetStatusBarColor(Color.FromHex("#202125"));
             LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
             // The schedule is fetched off the UI thread, so the page appears without waiting for
             // the request.

@@ -34,7 +34,7 @@ namespace PELRINIA
             LiveStreamUrl = SolberenThreeUrl;
             IStatusBar StatusBar = DependencyService.Get<IStatusBar>();
             if (StatusBar != null)
-                StatusBar.SetStatusBarColor((System.Drawing.Color)Color.FromHex("#202125"));
+                StatusBar.SetStatusBarColor(Color.FromHex("#202125"));
 
 
             LVSolmetorSchedule.ItemTapped += LVSolmetorSchedule_ItemTapped;
