@@ -60,10 +60,9 @@ namespace PELRINIA
             BtnSolberen6.Clicked += BtnSolberen6_Clicked;
             // The sister-channel buttons below read SolberenStreams.SolberenStreamsList, not this
             // returned list.
-            var somethi = LoadSolberenLiveStreams();
+            LoadSolberenLiveStreams();
 
             playvideo(LiveStreamUrl);
-            ;
             // Titles must match exactly and case-sensitively, for example "Solberen 3". A channel
             // missing from the list keeps its button hidden.
             var Solberen3 = SolberenStreams.SolberenStreamsList.Where(x => x.title == "Solberen 3").ToList();
@@ -179,7 +178,7 @@ namespace PELRINIA
             mediaItem.Artist = "Solberen Five Live..";
             // Playback is stopped before the new item plays, so the previous channel's stream does
             // not keep running.
-            await CrossMediaManager.Current.Stop();; 
+            await CrossMediaManager.Current.Stop();
             await CrossMediaManager.Current.Play(mediaItem);
             // The view is bound only after Play has been issued on the shared player.
             VideoView.Source = mediaItem;

@@ -65,7 +65,7 @@ namespace PELRINIA
             BtnSolberen2.Clicked += BtnSolberen2_Clicked;
             BtnSolberen5.Clicked += BtnSolberen5_Clicked;
             BtnSolberen6.Clicked += BtnSolberen6_Clicked;
-            var Videos = LoadSolberenLiveStreams();
+            LoadSolberenLiveStreams();
             playvideo(LiveStreamUrl);
             // Sibling channels are matched by exact title text, so a change in case or spacing in
             // the live list hides the matching button.

@@ -84,14 +84,14 @@ namespace PELRINIA
                 };
                 await Email.ComposeAsync(message);
             }
-            catch (FeatureNotSupportedException fbsEx)
+            catch (FeatureNotSupportedException)
             {
 
                 // This exception is raised when the device has no mail composer available.
                 await DisplayAlert("Sending Email..", "Email Cannot send fromthe device..", "OK");
                 // Email is not supported on this device
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Any other failure while opening the composer ends here, and only a generic alert
                 // is shown.
@@ -396,18 +396,17 @@ namespace PELRINIA
             foreach (var entry in entries)
             {
                 var stream = new SolberenStream();
-                var o = entry;
-                stream.id = o["id"];
-                stream.body = o["body"];
-                stream.title = o["title"];
-                stream.image = o["image"];
-                stream.channel_name = o["channel_name"];
-                stream.now = o["now"];
-                stream.nowtime = o["nowtime"];
-                stream.type_now = o["type_now"];
-                stream.next = o["next"];
-                stream.nexttime = o["nexttime"];
-                stream.type_next = o["type_next"];
+                stream.id = entry["id"];
+                stream.body = entry["body"];
+                stream.title = entry["title"];
+                stream.image = entry["image"];
+                stream.channel_name = entry["channel_name"];
+                stream.now = entry["now"];
+                stream.nowtime = entry["nowtime"];
+                stream.type_now = entry["type_now"];
+                stream.next = entry["next"];
+                stream.nexttime = entry["nexttime"];
+                stream.type_next = entry["type_next"];
                 streams.Add(stream);
             }
             return streams;

@@ -63,7 +63,7 @@ namespace PELRINIA
             #endregion
 
             #region linksWork
-            var AlskassLiveStream = LoadSolberenLiveStreams();
+            LoadSolberenLiveStreams();
             playvideo(LiveStreamUrl);
             #endregion
 
@@ -280,7 +280,7 @@ namespace PELRINIA
                     stream.next = (string)entry["next"];
                     stream.nexttime = (string)entry["nexttime"];
                     stream.type_next = entry["type_next"];
-                };
+                }
                 streams.Add(stream);
             }
             return streams;

@@ -52,7 +52,7 @@ namespace PELRINIA {
 
             // The live-stream request runs before playback starts, so a slow response delays the
             // video too.
-            List<SolberenStream> list = LoadSolberenLiveStreams();
+            LoadSolberenLiveStreams();
             playvideo(LiveStreamUrl);
 
             // Each lookup is matched by stream title. Visibility comes from

@@ -63,7 +63,7 @@ namespace PELRINIA
 
             // The button visibility below reads SolberenStreams.SolberenStreamsList, not the list
             // returned here.
-            List<SolberenStream> Sch = LoadSolberenLiveStreams();
+            LoadSolberenLiveStreams();
             playvideo(LiveStreamUrl);
             
             List<SolberenStream> Solberen1 = (from x in SolberenStreams.SolberenStreamsList where x.title == "Solberen 1" select x).ToList();

@@ -51,7 +51,7 @@ namespace PELRINIA
             BtnSolberen5.Clicked += BtnSolberen5_Clicked;
             BtnSolberen6.Clicked += BtnSolberen6_Clicked;
 
-            List<SolberenStream> liveStreams = LoadSolberenLiveStreams();
+            LoadSolberenLiveStreams();
             playvideo(LiveStreamUrl);
 
 
