@@ -220,21 +220,6 @@ namespace PELRINIA
             var five = alkassonlinestreams.Where(x => x.title == "Solberen 5").ToList();
             var six = alkassonlinestreams.Where(x => x.title == "Solberen 6").ToList();
             var nowonline = alkassonlinestreams.Where(x => x.title == "Solberen Online").ToList();
-            string streamurl = "";
-            string playlisturl = "";
-            if ((nowonline.Count <= 0) || (nowonline == null))
-            {
-                if (one.Count > 0)
-                {
-                    streamurl = one[0].body;
-                }
-                playlisturl = "http://admin.example/channel/one/now.aspx";
-            }
-            else
-            {
-                streamurl = nowonline[0].body;
-                playlisturl = "http://admin.example/channel/online/now.aspx";
-            }
             // A channel button is shown only when an entry with exactly that title exists. The
             // title comparison is ordinal and case-sensitive.
             if (one.Count > 0)
