@@ -65,7 +65,7 @@ namespace PELRINIA
                         // mismatch.
                         if (!CheckUpdate.UpdateMessageDisplayed)
                         {
-                            chekAndroidVersion();
+                            checkAndroidVersion();
                         }
                         getHomeData();
 
@@ -128,9 +128,9 @@ namespace PELRINIA
             string responseContent;
             using (var response = await request.GetResponseAsync())
             {
-                using (var sr = new StreamReader(response.GetResponseStream()))
+                using (var reader = new StreamReader(response.GetResponseStream()))
                 {
-                    responseContent = await sr.ReadToEndAsync();
+                    responseContent = await reader.ReadToEndAsync();
                 }
             }
             var ResultFilm = JsonConvert.DeserializeObject<List<Season>>(responseContent);
@@ -148,9 +148,9 @@ namespace PELRINIA
             string responseContent;
             using (var response = await request.GetResponseAsync())
             {
-                using (var sr = new StreamReader(response.GetResponseStream()))
+                using (var reader = new StreamReader(response.GetResponseStream()))
                 {
-                    responseContent = await sr.ReadToEndAsync();
+                    responseContent = await reader.ReadToEndAsync();
                 }
             }
             var ResultFilm = JsonConvert.DeserializeObject<PostersList>(responseContent);
@@ -181,7 +181,7 @@ namespace PELRINIA
             FullScreenStatus.fullScreenPressed = true;
             FullScreenStatus.isLive = false;
 
-            TimeSpan t;
+            TimeSpan startTime;
             int hours = 0, min = 0, secs = 0;
             try
             {
@@ -219,9 +219,9 @@ namespace PELRINIA
             {
                 hours = 0; min = 0; secs = 0;
             }
-            t = new TimeSpan(hours, min, secs);
+            startTime = new TimeSpan(hours, min, secs);
 
-            await Navigation.PushModalAsync(new CustomVideoPlayer(FullScreenStatus.cNameUrl, FullScreenStatus.ChannelName, FullScreenStatus.fullScreenPressed, FullScreenStatus.isLive, FullScreenStatus.ChannelName, episode.Description, poster, next_episode, episode, prev_episode, sel_season, t, false));
+            await Navigation.PushModalAsync(new CustomVideoPlayer(FullScreenStatus.cNameUrl, FullScreenStatus.ChannelName, FullScreenStatus.fullScreenPressed, FullScreenStatus.isLive, FullScreenStatus.ChannelName, episode.Description, poster, next_episode, episode, prev_episode, sel_season, startTime, false));
 
         }
         /// <summary>
@@ -242,9 +242,9 @@ namespace PELRINIA
                     string responseContent;
                     using (var response = await request.GetResponseAsync())
                     {
-                        using (var sr = new StreamReader(response.GetResponseStream()))
+                        using (var reader = new StreamReader(response.GetResponseStream()))
                         {
-                            responseContent = await sr.ReadToEndAsync();
+                            responseContent = await reader.ReadToEndAsync();
                         }
                     }
                     // A null views value is rewritten to 0 before deserializing, so the field
@@ -257,12 +257,12 @@ namespace PELRINIA
                     // unset and the loading indicator running.
                     HomeSliders.CurrentItem = HomePageLists.HomepageContent.slides[0];
                     // Genres with no posters are dropped, so no empty rows are shown.
-                    List<Genre> newIt = HomePageLists.HomepageContent.genres.Where(p => p.posters.Count > 0).ToList();
-                    listCategories.ItemsSource = newIt;
+                    List<Genre> genres = HomePageLists.HomepageContent.genres.Where(p => p.posters.Count > 0).ToList();
+                    listCategories.ItemsSource = genres;
                     // Each row is 255 high, matching the inner CollectionView HeightRequest, plus
                     // 80 extra. Three genres give 3 * 255 + 80 = 845. The list sits inside a
                     // ScrollView, so it needs an explicit height.
-                    listCategories.HeightRequest = (newIt.Count * 255) + 80;
+                    listCategories.HeightRequest = (genres.Count * 255) + 80;
                     SliderIndicator.IsVisible = false;
                 }
                 catch (Exception e)
@@ -302,20 +302,20 @@ namespace PELRINIA
             base.OnAppearing();
             // The first stored user is copied into the static LoggedInDetails. An empty store
             // marks the viewer as logged out and leaves the other fields as they were.
-            var userdetails = await UserService.GetUsers();
-            if (userdetails.Count > 0)
+            var users = await UserService.GetUsers();
+            if (users.Count > 0)
             {
                 LoggedInDetails.status = true;
-                LoggedInDetails.id = userdetails[0].LoggedInId;
-                LoggedInDetails.enabled = userdetails[0].enabled;
-                LoggedInDetails.name = userdetails[0].name;
-                LoggedInDetails.salt = userdetails[0].salt;
-                LoggedInDetails.subscribed = userdetails[0].subscribed;
-                LoggedInDetails.token = userdetails[0].token;
-                LoggedInDetails.type = userdetails[0].type;
-                LoggedInDetails.url = userdetails[0].url;
-                LoggedInDetails.username = userdetails[0].username;
-                LoggedInDetails.user = userdetails[0];
+                LoggedInDetails.id = users[0].LoggedInId;
+                LoggedInDetails.enabled = users[0].enabled;
+                LoggedInDetails.name = users[0].name;
+                LoggedInDetails.salt = users[0].salt;
+                LoggedInDetails.subscribed = users[0].subscribed;
+                LoggedInDetails.token = users[0].token;
+                LoggedInDetails.type = users[0].type;
+                LoggedInDetails.url = users[0].url;
+                LoggedInDetails.username = users[0].username;
+                LoggedInDetails.user = users[0];
             }
             else
             {
@@ -327,19 +327,19 @@ namespace PELRINIA
         protected async void getContinueWatchContent()
         {
             List<ContinueWatchingDTO> cw = new List<ContinueWatchingDTO>();
-            var loggInList = await UserService.GetUsers();
-            if (loggInList.Count > 0)
+            var users = await UserService.GetUsers();
+            if (users.Count > 0)
             {
                 try
                 {
                     var handler = new HttpClientHandler();
                     var httpClient = new HttpClient(handler);
-                    var HttpRequestMessage = new HttpRequestMessage();
-                    HttpRequestMessage.RequestUri = new Uri("https://www.streamhub.example/api/ContinueWatching/GetWatchList/" + loggInList[0].LoggedInId.ToString());
-                    HttpRequestMessage.Method = HttpMethod.Get;
-                    HttpRequestMessage.Headers.Add("Accept", "*/*");
-                    HttpRequestMessage.Headers.Add("User-Agent", "Thunder Client (https://www.thunderclient.com)");
-                    var response = await httpClient.SendAsync(HttpRequestMessage);
+                    var request = new HttpRequestMessage();
+                    request.RequestUri = new Uri("https://www.streamhub.example/api/ContinueWatching/GetWatchList/" + users[0].LoggedInId.ToString());
+                    request.Method = HttpMethod.Get;
+                    request.Headers.Add("Accept", "*/*");
+                    request.Headers.Add("User-Agent", "Thunder Client (https://www.thunderclient.com)");
+                    var response = await httpClient.SendAsync(request);
                     var jsonString = await response.Content.ReadAsStringAsync();
                     var data = JsonConvert.DeserializeObject<List<ContinueWatchingDTO>>(jsonString);
                 }
@@ -355,48 +355,48 @@ namespace PELRINIA
                     try
                     {
                         var cw_list = await ContinueWatchService.getCWContent();
-                        foreach (ContinueWatchingDTO lcwdto in cw_list)
+                        foreach (ContinueWatchingDTO entry in cw_list)
                         {
                             // An entry is added only once per poster, season and episode. A later
                             // duplicate in cw_list is skipped, so the first one returned wins.
-                            if(cw.Find(c => c.poster == lcwdto.poster && c.season == lcwdto.season && c.episode == lcwdto.episode) == null)
+                            if(cw.Find(c => c.poster == entry.poster && c.season == entry.season && c.episode == entry.episode) == null)
                             {
-                                    lcwdto.singleName = lcwdto.SeasonName + " . " + lcwdto.episodeName;
+                                    entry.singleName = entry.SeasonName + " . " + entry.episodeName;
                                     // The row's progress value comes from absolute watch time, not
                                     // from episode length. "00:25:00" gives 70 and "00:12:00"
                                     // gives 35. The first test that matches wins, so the branches
                                     // must stay in descending order. If CurrentTime cannot be
                                     // parsed by TimeSpan.Parse, it throws into the outer catch,
                                     // and the row keeps whatever it showed before.
-                                    if (TimeSpan.Parse(lcwdto.CurrentTime) > (new TimeSpan(0, 30, 0)))
+                                    if (TimeSpan.Parse(entry.CurrentTime) > (new TimeSpan(0, 30, 0)))
                                             {
-                                                lcwdto.watchedPercentage = 95;
+                                                entry.watchedPercentage = 95;
                                             }
-                                            else if (TimeSpan.Parse(lcwdto.CurrentTime) > (new TimeSpan(0, 20, 0)))
+                                            else if (TimeSpan.Parse(entry.CurrentTime) > (new TimeSpan(0, 20, 0)))
                                             {
-                                                lcwdto.watchedPercentage = 70;
+                                                entry.watchedPercentage = 70;
                                             }
-                                            else if (TimeSpan.Parse(lcwdto.CurrentTime) > (new TimeSpan(0, 15, 0)))
+                                            else if (TimeSpan.Parse(entry.CurrentTime) > (new TimeSpan(0, 15, 0)))
                                             {
-                                                lcwdto.watchedPercentage = 50;
+                                                entry.watchedPercentage = 50;
                                             }
-                                            else if (TimeSpan.Parse(lcwdto.CurrentTime) > (new TimeSpan(0, 10, 0)))
+                                            else if (TimeSpan.Parse(entry.CurrentTime) > (new TimeSpan(0, 10, 0)))
                                             {
-                                                lcwdto.watchedPercentage = 35;
+                                                entry.watchedPercentage = 35;
                                             }
-                                            else if (TimeSpan.Parse(lcwdto.CurrentTime) < (new TimeSpan(0, 10, 0)))
+                                            else if (TimeSpan.Parse(entry.CurrentTime) < (new TimeSpan(0, 10, 0)))
                                             {
-                                                lcwdto.watchedPercentage = 10;
+                                                entry.watchedPercentage = 10;
                                             }
-                                            else if (TimeSpan.Parse(lcwdto.CurrentTime) < (new TimeSpan(0, 5, 0)))
+                                            else if (TimeSpan.Parse(entry.CurrentTime) < (new TimeSpan(0, 5, 0)))
                                             {
-                                                lcwdto.watchedPercentage = 5;
+                                                entry.watchedPercentage = 5;
                                             }
                                             else
                                             {
-                                                lcwdto.watchedPercentage = 1;
+                                                entry.watchedPercentage = 1;
                                             }
-                                            cw.Add(lcwdto);
+                                            cw.Add(entry);
 
                             }
                         }
@@ -437,7 +437,7 @@ namespace PELRINIA
             return true;
         }
 
-        private async void chekAndroidVersion()
+        private async void checkAndroidVersion()
         {
             // VersionTracking.Track must run before CurrentBuild is read.
             VersionTracking.Track();
@@ -446,20 +446,20 @@ namespace PELRINIA
             {
                 var handler = new HttpClientHandler();
                 var httpClient = new HttpClient(handler);
-                var HttpRequestMessage = new HttpRequestMessage();
-                HttpRequestMessage.RequestUri = new Uri("https://www.streamhub.example/api/Users/VersionCheck/AndroidMobile");
-                HttpRequestMessage.Method = HttpMethod.Post;
-                HttpRequestMessage.Headers.Add("Accept", "*/*");
-                HttpRequestMessage.Headers.Add("User-Agent", "Android");
+                var request = new HttpRequestMessage();
+                request.RequestUri = new Uri("https://www.streamhub.example/api/Users/VersionCheck/AndroidMobile");
+                request.Method = HttpMethod.Post;
+                request.Headers.Add("Accept", "*/*");
+                request.Headers.Add("User-Agent", "Android");
                 // Any failure here, including the network or JSON, is swallowed. The prompt flag
                 // then stays unset and the check runs again the next time a Home page is created
                 // with internet.
-                var response = await httpClient.SendAsync(HttpRequestMessage);
+                var response = await httpClient.SendAsync(request);
                 var jsonString = await response.Content.ReadAsStringAsync();
-                var Version = JsonConvert.DeserializeObject<VersionFlag>(jsonString);
+                var serverVersion = JsonConvert.DeserializeObject<VersionFlag>(jsonString);
                 // Any difference between the server value and the current build counts as an
                 // update, including a server value that is lower.
-                if (Version.value.ToString() != currentVersion)
+                if (serverVersion.value.ToString() != currentVersion)
                 {
                     if (await DisplayAlert("GARVORA تابع  ", "يوحد تحديث جديد للتطبيق", "تحديث", "إلغاء"))
                     {
@@ -505,8 +505,8 @@ namespace PELRINIA
 
             // This throws if the carousel has no current item, for example before the home data
             // has loaded.
-            var CurrentItem = HomeSliders.CurrentItem as Slide;
-            await Navigation.PushModalAsync(new ProgramDetails(CurrentItem.poster));
+            var slide = HomeSliders.CurrentItem as Slide;
+            await Navigation.PushModalAsync(new ProgramDetails(slide.poster));
         }
 
         private async void BtnMyList_Clicked(object sender, EventArgs e)

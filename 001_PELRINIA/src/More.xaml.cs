@@ -78,8 +78,8 @@ namespace PELRINIA
         /// </summary>
         protected async void checkLogin()
         {
-            var res = await UserService.GetUsers();
-            if (res.Count > 0)
+            var users = await UserService.GetUsers();
+            if (users.Count > 0)
             {
                 
                 FrmSignin.IsVisible = false;
@@ -87,7 +87,7 @@ namespace PELRINIA
 
                 FrmProfile.IsVisible = true;
                 FrmSignout.IsVisible = true;
-                UserName.Text = res[0].name;
+                UserName.Text = users[0].name;
             }
             else
             {
@@ -106,10 +106,10 @@ namespace PELRINIA
         /// </summary>
         protected async Task Logout()
         {
-            var res = await UserService.GetUsers();
-            if (res.Count > 0)
+            var users = await UserService.GetUsers();
+            if (users.Count > 0)
             {
-                foreach (var user in res)
+                foreach (var user in users)
                 {
                     await UserService.DeleteUser(user.id);
                 }

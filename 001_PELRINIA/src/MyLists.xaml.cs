@@ -47,11 +47,11 @@ namespace PELRINIA
 
             // The same service call toggles membership, so a long press on a listed item removes
             // it.
-            string IsFavorite = await MyListService.AddOrRemoveFromList(Users.FirstOrDefault(), Slide);
+            string result = await MyListService.AddOrRemoveFromList(Users.FirstOrDefault(), Slide);
 
             // Only a "400" result broadcasts the change; any other response leaves the list as
             // shown.
-            if (IsFavorite == "400")
+            if (result == "400")
             {
                 // The page subscribes to its own message below, so this triggers the reload of the
                 // list.

@@ -68,10 +68,10 @@ namespace PELRINIA
                 Console.WriteLine("===============================================================");
                 Console.WriteLine("====================   CUSTOME PLAYER  ========================");
                 Console.WriteLine("===============================================================");
-                List<availCountry> av_con = SelectedPoster.country.ToList();
-                if (av_con != null)
+                List<availCountry> availableCountries = SelectedPoster.country.ToList();
+                if (availableCountries != null)
                 {
-                    if (av_con.FindAll(p => p.Country == CurrentCountry || p.Country.Contains("All")).Count > 0 || CurrentCountry == "" || CurrentCountry == null)
+                    if (availableCountries.FindAll(p => p.Country == CurrentCountry || p.Country.Contains("All")).Count > 0 || CurrentCountry == "" || CurrentCountry == null)
                     {
                         FullScreenStatus.cNameUrl = param.Sources.Find(p => p.Quality.Contains("HLS")).Url;
 
@@ -81,8 +81,8 @@ namespace PELRINIA
 
                         Episode NextEp = CSelectedSeason.Episodes.Find(ep => ep.Id == (param.Id + 1));
                         Episode PreviousEp = CSelectedSeason.Episodes.Find(ep => ep.Id == (param.Id - 1));
-                        TimeSpan ttime = new TimeSpan(0, 0, 0);
-                        await Navigation.PushModalAsync(new CustomVideoPlayer(FullScreenStatus.cNameUrl, FullScreenStatus.ChannelName, FullScreenStatus.fullScreenPressed, FullScreenStatus.isLive, FullScreenStatus.ChannelName, param.Description, SelectedPoster, NextEp, param, PreviousEp, CSelectedSeason, ttime, false));
+                        TimeSpan startTime = new TimeSpan(0, 0, 0);
+                        await Navigation.PushModalAsync(new CustomVideoPlayer(FullScreenStatus.cNameUrl, FullScreenStatus.ChannelName, FullScreenStatus.fullScreenPressed, FullScreenStatus.isLive, FullScreenStatus.ChannelName, param.Description, SelectedPoster, NextEp, param, PreviousEp, CSelectedSeason, startTime, false));
 
                     }
                     else
@@ -96,9 +96,9 @@ namespace PELRINIA
                     await DisplayAlert("Country", "The Selected Programs/series not avaialable in your Country", "OK");
                 }
             }
-            catch (Exception drEr)
+            catch (Exception ex)
             {
-                await DisplayAlert("Error", drEr.Message.ToString(),"OK");
+                await DisplayAlert("Error", ex.Message.ToString(),"OK");
             }
         }
 
@@ -176,15 +176,15 @@ namespace PELRINIA
             }
             AddToListLabel.Text = "";
             AddToListIcon.IsVisible = false;
-            List<LoggedInTable> loggedinuser = await UserService.GetUsers();
-            if (loggedinuser.Count > 0)
+            List<LoggedInTable> users = await UserService.GetUsers();
+            if (users.Count > 0)
             {
                 Slide slide = new Slide();
                 slide.id = SelectedPoster.id;
                 slide.type = SelectedPoster.type;
                 try
                 {
-                    Added = await MyListService.CheckAdded(loggedinuser.FirstOrDefault(), slide);
+                    Added = await MyListService.CheckAdded(users.FirstOrDefault(), slide);
                 }
                 catch (Exception)
                 {
@@ -228,15 +228,15 @@ namespace PELRINIA
                 var ip = (await getExternalIp()).ToString();
                 if (ip != "" && ip != null)
                 {
-                    var request_one = (HttpWebRequest)WebRequest.Create("http://ip-api.com/json/" + ip);
-                    request_one.Method = "GET";
-                    request_one.Accept = "application/json; charset=utf-8";
-                    string resultCity = "";
-                    using (var stream = new System.IO.StreamReader((await request_one.GetResponseAsync()).GetResponseStream()))
+                    var request = (HttpWebRequest)WebRequest.Create("http://ip-api.com/json/" + ip);
+                    request.Method = "GET";
+                    request.Accept = "application/json; charset=utf-8";
+                    string json = "";
+                    using (var reader = new System.IO.StreamReader((await request.GetResponseAsync()).GetResponseStream()))
                     {
-                        resultCity = (await stream.ReadToEndAsync()).Replace(@"\r\n", "").Replace(@"\n", "").Trim();
+                        json = (await reader.ReadToEndAsync()).Replace(@"\r\n", "").Replace(@"\n", "").Trim();
                     }
-                    ipFilter filter = JsonConvert.DeserializeObject<ipFilter>(resultCity);
+                    ipFilter filter = JsonConvert.DeserializeObject<ipFilter>(json);
                     if (filter.status == "success")
                     {
                         return filter.country;
@@ -258,13 +258,13 @@ namespace PELRINIA
         {
             try
             {
-                var request_one = (HttpWebRequest)WebRequest.Create("https://icanhazip.com/");
-                request_one.Method = "GET";
-                request_one.Accept = "application/json; charset=utf-8";
+                var request = (HttpWebRequest)WebRequest.Create("https://icanhazip.com/");
+                request.Method = "GET";
+                request.Accept = "application/json; charset=utf-8";
                 string ipStr = "";
-                using (var stream = new System.IO.StreamReader((await request_one.GetResponseAsync()).GetResponseStream()))
+                using (var reader = new System.IO.StreamReader((await request.GetResponseAsync()).GetResponseStream()))
                 {
-                    ipStr = (await stream.ReadToEndAsync()).Replace(@"\r\n", "").Replace(@"\n", "").Trim();
+                    ipStr = (await reader.ReadToEndAsync()).Replace(@"\r\n", "").Replace(@"\n", "").Trim();
                 }
                 return ipStr;
             }
@@ -283,10 +283,10 @@ namespace PELRINIA
         }
         private void ContinueWatch_Tapped(object sender, EventArgs e)
         {
-            ContinueWatchingDTO cwObj = LoadedList.cwList.Where(p => p.poster == SelectedPoster.id).FirstOrDefault();
-            if (cwObj != null)
+            ContinueWatchingDTO entry = LoadedList.cwList.Where(p => p.poster == SelectedPoster.id).FirstOrDefault();
+            if (entry != null)
             {
-                LoadContinueWatch(cwObj);
+                LoadContinueWatch(entry);
             }
         }
         protected async void LoadContinueWatch(Models.ContinueWatchingDTO param)
@@ -303,10 +303,10 @@ namespace PELRINIA
                 FullScreenStatus.ChannelName = param.posterName + " " + episode.Title;
                 FullScreenStatus.fullScreenPressed = true;
                 FullScreenStatus.isLive = false;
-                TimeSpan ttime = TimeSpan.Parse(param.CurrentTime);
+                TimeSpan startTime = TimeSpan.Parse(param.CurrentTime);
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
-                    await Navigation.PushModalAsync(new CustomVideoPlayer(FullScreenStatus.cNameUrl, FullScreenStatus.ChannelName, FullScreenStatus.fullScreenPressed, FullScreenStatus.isLive, FullScreenStatus.ChannelName, episode.Description, SelectedPoster, NextEp, episode, PreviousEp, season, ttime, false));
+                    await Navigation.PushModalAsync(new CustomVideoPlayer(FullScreenStatus.cNameUrl, FullScreenStatus.ChannelName, FullScreenStatus.fullScreenPressed, FullScreenStatus.isLive, FullScreenStatus.ChannelName, episode.Description, SelectedPoster, NextEp, episode, PreviousEp, season, startTime, false));
 
                 }
             }
@@ -390,11 +390,11 @@ namespace PELRINIA
             {
                 await Navigation.PushModalAsync(new CustomVideoPlayer(FullScreenStatus.cNameUrl, SelectedPoster.title, false, false, SelectedPoster.title, SelectedPoster.description, SelectedPoster, null, null, null, CSelectedSeason, new TimeSpan(0, 0, 0), true));
             }
-            catch (Exception exx)
+            catch (Exception ex)
             {
                 Console.WriteLine("====================  PLAYING TRAILER  ========================");
                 Console.WriteLine("===================" + FullScreenStatus.cNameUrl + "=========================");
-                Console.WriteLine("===================" + exx.Message.ToString() + "=========================");
+                Console.WriteLine("===================" + ex.Message.ToString() + "=========================");
                 Console.WriteLine("===============================================================");
             }
         }
@@ -404,8 +404,8 @@ namespace PELRINIA
         {
             try
             {
-                List<LoggedInTable> loggedinuser = await UserService.GetUsers();
-                if (loggedinuser.Count > 0)
+                List<LoggedInTable> users = await UserService.GetUsers();
+                if (users.Count > 0)
                 {
                     if (Added)
                     {
@@ -415,7 +415,7 @@ namespace PELRINIA
                             Slide slide = new Slide();
                             slide.id = SelectedPoster.id;
                             slide.type = SelectedPoster.type;
-                            var addedResult = await MyListService.AddOrRemoveFromList(loggedinuser.FirstOrDefault(), slide);
+                            var addedResult = await MyListService.AddOrRemoveFromList(users.FirstOrDefault(), slide);
                             if (addedResult == "400")
                             {
                                 await AddToListLabel.TranslateTo(-200, 0, 0, Easing.Linear);
@@ -434,7 +434,7 @@ namespace PELRINIA
                         Slide slide = new Slide();
                         slide.id = SelectedPoster.id;
                         slide.type = SelectedPoster.type;
-                        var addedResult = await MyListService.AddOrRemoveFromList(loggedinuser.FirstOrDefault(), slide);
+                        var addedResult = await MyListService.AddOrRemoveFromList(users.FirstOrDefault(), slide);
                         if (addedResult == "200")
                         {
                             await AddToListLabel.TranslateTo(-200, 0, 0, Easing.Linear);

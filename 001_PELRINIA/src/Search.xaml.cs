@@ -49,14 +49,14 @@ namespace PELRINIA
         List<string> getProgramNames()
         {
             List<string> list = null;
-            var req = (HttpWebRequest)WebRequest.Create($"https://www.media-portal.example/api/Poster/GetPosterNames");
+            var request = (HttpWebRequest)WebRequest.Create($"https://www.media-portal.example/api/Poster/GetPosterNames");
 
-            req.Method = "GET";
-            req.Accept = "application/json; charset=utf-8";
+            request.Method = "GET";
+            request.Accept = "application/json; charset=utf-8";
             string strResult;
-            using (var sr = new StreamReader(req.GetResponse().GetResponseStream()))
+            using (var reader = new StreamReader(request.GetResponse().GetResponseStream()))
             {
-                strResult = sr.ReadToEnd();
+                strResult = reader.ReadToEnd();
             }
             list = JsonConvert.DeserializeObject<List<string>>(strResult);
             return list;

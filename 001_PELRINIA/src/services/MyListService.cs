@@ -36,14 +36,14 @@ namespace PELRINIA.services
             // The body is built by concatenation, so token and type are inserted unescaped; a
             // quote or backslash in either yields invalid JSON. Example: id 42, type movie gives
             // "id": 42, "type": "movie".
-            string para = "{" +
+            string body = "{" +
                       "  \"key\": \"" + userdetails.token + "\"," +
                       "  \"user\": " + userdetails.LoggedInId.ToString() + "," +
                       "  \"id\": " + select.id.ToString() + "," +
                      "  \"type\": \"" + select.type + "\"" +
                       "}";
-            var content1 = new StringContent(para, Encoding.UTF8, "application/json");
-            request.Content = content1;
+            var content = new StringContent(body, Encoding.UTF8, "application/json");
+            request.Content = content;
 
             var response = await client.SendAsync(request);
 
@@ -77,14 +77,14 @@ namespace PELRINIA.services
 
             request.Headers.Add("Accept", "*/*");
             request.Headers.Add("User-Agent", "iPhone");
-            string para = "{" +
+            string body = "{" +
                       "\"key\": \"" + userdetails.token + "\"," +
                       "  \"user\": " + userdetails.LoggedInId.ToString() + "," +
                       "  \"id\": " + select.id.ToString() + "," +
                      "  \"type\": \"" + select.type + "\"" +
                       "}";
-            var content1 = new StringContent(para, Encoding.UTF8, "application/json");
-            request.Content = content1;
+            var content = new StringContent(body, Encoding.UTF8, "application/json");
+            request.Content = content;
             // These log lines print the user id and item, not the token.
             Console.WriteLine("------------------------------------------");
             Console.WriteLine("user: " + userdetails.LoggedInId.ToString() + ", id: " + select.id.ToString() + ", type: " + select.type);

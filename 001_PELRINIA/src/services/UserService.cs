@@ -49,8 +49,8 @@ namespace PELRINIA.services
         {
             await Init();
             // Loads every row just to count them.
-            var obj = await db.Table<LoggedInTable>().ToListAsync();
-            return obj.Count;
+            var users = await db.Table<LoggedInTable>().ToListAsync();
+            return users.Count;
         }
     }
 }
