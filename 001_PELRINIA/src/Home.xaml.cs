@@ -133,8 +133,7 @@ namespace PELRINIA
                     responseContent = await reader.ReadToEndAsync();
                 }
             }
-            var ResultFilm = JsonConvert.DeserializeObject<List<Season>>(responseContent);
-            return ResultFilm;
+            return JsonConvert.DeserializeObject<List<Season>>(responseContent);
         }
         /// <summary>
         /// The poster is fetched by the id stored in the continue-watching entry. This uses the
@@ -153,8 +152,7 @@ namespace PELRINIA
                     responseContent = await reader.ReadToEndAsync();
                 }
             }
-            var ResultFilm = JsonConvert.DeserializeObject<PostersList>(responseContent);
-            return ResultFilm;
+            return JsonConvert.DeserializeObject<PostersList>(responseContent);
         }
         private async Task ExecuteSelectCWCommandAsync(ContinueWatchingDTO param)
         {
@@ -341,7 +339,7 @@ namespace PELRINIA
                     request.Headers.Add("User-Agent", "Thunder Client (https://www.thunderclient.com)");
                     var response = await httpClient.SendAsync(request);
                     var jsonString = await response.Content.ReadAsStringAsync();
-                    var data = JsonConvert.DeserializeObject<List<ContinueWatchingDTO>>(jsonString);
+                    JsonConvert.DeserializeObject<List<ContinueWatchingDTO>>(jsonString);
                 }
                 catch (Exception e) { }
             }
@@ -527,8 +525,7 @@ namespace PELRINIA
         }
         protected async Task<bool> CheckAdded(LoggedInTable userdetails, PELRINIA.Models.Slide select)
         {
-            bool myListFlag = await MyListService.CheckAdded(userdetails, select);
-            return myListFlag;
+            return await MyListService.CheckAdded(userdetails, select);
         }
 
         private async void ContinueWatch_Clicked(object sender, EventArgs e)

@@ -88,7 +88,7 @@ namespace PELRINIA
             var response = await client.SendAsync(request);
             response.EnsureSuccessStatusCode();
 
-          var result =  await response.Content.ReadAsStringAsync();
+            await response.Content.ReadAsStringAsync();
 
             await DisplayAlert("تابع", "تم حذف الحساب بنجاح", "موافق");
             // This closes the screen by popping a modal page, as the back button does.

@@ -48,7 +48,6 @@ namespace PELRINIA
         }
         List<string> getProgramNames()
         {
-            List<string> list = null;
             var request = (HttpWebRequest)WebRequest.Create($"https://www.media-portal.example/api/Poster/GetPosterNames");
 
             request.Method = "GET";
@@ -58,8 +57,7 @@ namespace PELRINIA
             {
                 strResult = reader.ReadToEnd();
             }
-            list = JsonConvert.DeserializeObject<List<string>>(strResult);
-            return list;
+            return JsonConvert.DeserializeObject<List<string>>(strResult);
 
 
         }

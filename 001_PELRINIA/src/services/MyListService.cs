@@ -91,9 +91,7 @@ namespace PELRINIA.services
             Console.WriteLine("------------------------------------------");
             var response = await client.SendAsync(request);
 
-            string json = await response.Content.ReadAsStringAsync();
-
-            return json;
+            return await response.Content.ReadAsStringAsync();
         }
 
         /// <summary>
@@ -120,9 +118,7 @@ namespace PELRINIA.services
 
             string json = await response.Content.ReadAsStringAsync();
 
-            MyListsContent para = JsonConvert.DeserializeObject<MyListsContent>(json);
-
-            return para;
+            return JsonConvert.DeserializeObject<MyListsContent>(json);
         }
     }
 }

@@ -31,9 +31,7 @@ namespace PELRINIA.services
 
             string json = await response.Content.ReadAsStringAsync();
             // A non-JSON error body throws here; an empty body returns null.
-            SearchResult detailsobj = JsonConvert.DeserializeObject<SearchResult>(json);
-
-            return detailsobj;
+            return JsonConvert.DeserializeObject<SearchResult>(json);
         }
     }
 }

@@ -41,8 +41,7 @@ namespace PELRINIA.services
         public async static Task<List<LoggedInTable>> GetUsers()
         {
             await Init();
-            var obj=await db.Table<LoggedInTable>().ToListAsync();
-            return obj;
+            return await db.Table<LoggedInTable>().ToListAsync();
         }
 
         public async static Task<int> GetCount()
