@@ -127,9 +127,9 @@ namespace PELRINIA
             MessagingCenter.Send(this, "NoFullScreen");
             MessagingCenter.Send(this, "quitLandScape");
             slider.DragCompleted -= SliderSongPlayDisplay_DragCompleted;
-            ((IPlaybackManager)CrossMediaManager.Current).PositionChanged -= MediaManager_PositionChanged;
-            ((IPlaybackManager)CrossMediaManager.Current).StateChanged -= Current_StateChanged;
-            ((IPlaybackManager)CrossMediaManager.Current).MediaItemFinished -= Current_MediaItemFinished;
+            CrossMediaManager.Current.PositionChanged -= MediaManager_PositionChanged;
+            CrossMediaManager.Current.StateChanged -= Current_StateChanged;
+            CrossMediaManager.Current.MediaItemFinished -= Current_MediaItemFinished;
             base.OnDisappearing();
         }
         /// <summary>
@@ -242,9 +242,9 @@ namespace PELRINIA
 
                 // Handlers are attached on each appearance and detached in OnDisappearing.
                 slider.DragCompleted += SliderSongPlayDisplay_DragCompleted;
-                ((IPlaybackManager)CrossMediaManager.Current).PositionChanged += MediaManager_PositionChanged;
-                ((IPlaybackManager)CrossMediaManager.Current).StateChanged += Current_StateChanged;
-                ((IPlaybackManager)CrossMediaManager.Current).MediaItemFinished += Current_MediaItemFinished;
+                CrossMediaManager.Current.PositionChanged += MediaManager_PositionChanged;
+                CrossMediaManager.Current.StateChanged += Current_StateChanged;
+                CrossMediaManager.Current.MediaItemFinished += Current_MediaItemFinished;
 
 
                 this.isplayerWorking = true;
@@ -281,7 +281,7 @@ namespace PELRINIA
             // The slider value is read as ticks, matching SetupCurrentMediaPositionData and
             // SetupCurrentMediaPlayerState. Storing seconds there would make this seek land near
             // the start.
-            await ((IPlaybackManager)CrossMediaManager.Current).SeekTo(TimeSpan.FromTicks(Convert.ToInt64(((Slider)sender).Value)));
+            await CrossMediaManager.Current.SeekTo(TimeSpan.FromTicks(Convert.ToInt64(((Slider)sender).Value)));
 
 
         }
@@ -413,12 +413,12 @@ namespace PELRINIA
 
         private async void fastforwardGesture_Tapped(object sender, EventArgs e)
         {
-            await ((IPlaybackManager)CrossMediaManager.Current).StepForward();
+            await CrossMediaManager.Current.StepForward();
         }
 
         private async void FastrewindGesture_Tapped(object sender, EventArgs e)
         {
-            await ((IPlaybackManager)CrossMediaManager.Current).StepBackward();
+            await CrossMediaManager.Current.StepBackward();
         }
 
         private async void PlayPauseButtonGesture_Tapped(object sender, EventArgs e)
@@ -695,7 +695,7 @@ namespace PELRINIA
                     CrossMediaManager.Current.KeepScreenOn = true;
                     // A second Play after playing the item resumes playback if it is not already
                     // running.
-                    await ((IPlaybackManager)CrossMediaManager.Current).Play();
+                    await CrossMediaManager.Current.Play();
                     return;
                 }
             }
