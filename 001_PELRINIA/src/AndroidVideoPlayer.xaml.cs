@@ -150,9 +150,9 @@ namespace PELRINIA
             {
                 try
                 {
-                    var v = await MediaManager.CrossMediaManager.Current.Extractor.CreateMediaItem(url);
+                    var item = await MediaManager.CrossMediaManager.Current.Extractor.CreateMediaItem(url);
 
-                    cmm.Source = v;
+                    cmm.Source = item;
                     cmm.IsVisible = true;
                 }
                 catch (Exception ex)

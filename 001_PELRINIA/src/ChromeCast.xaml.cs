@@ -138,10 +138,10 @@ namespace PELRINIA
 				// CastDevices and does not see a swapped collection otherwise.
 				BindingContext = this;
 }
-			catch(Exception s)
+			catch(Exception ex)
 			{
 				Console.WriteLine("=============================");
-				Console.WriteLine(s.Message.ToString());
+				Console.WriteLine(ex.Message.ToString());
 				Console.WriteLine("=============================");
 			}
 		}

@@ -126,7 +126,7 @@ namespace PELRINIA
 
             MessagingCenter.Send(this, "NoFullScreen");
             MessagingCenter.Send(this, "quitLandScape");
-            slider.DragCompleted -= SliderSongPlayDisplay_DragCompleted;
+            slider.DragCompleted -= Slider_DragCompleted;
             CrossMediaManager.Current.PositionChanged -= MediaManager_PositionChanged;
             CrossMediaManager.Current.StateChanged -= Current_StateChanged;
             CrossMediaManager.Current.MediaItemFinished -= Current_MediaItemFinished;
@@ -146,7 +146,7 @@ namespace PELRINIA
             IsPageOpened = false;
             // Substring(0, 8) keeps "hh:mm:ss" from TimeSpan.ToString. It assumes a position under
             // one day; a day part would shift the characters.
-            var ctime = CrossMediaManager.Current.Position.ToString().Substring(0, 8);
+            var time = CrossMediaManager.Current.Position.ToString().Substring(0, 8);
             await CrossMediaManager.Current.Stop();
             MessagingCenter.Send(this, "preventLandScape");
             MessagingCenter.Send(this, "NoFullScreen");
@@ -154,7 +154,7 @@ namespace PELRINIA
             // The page is popped before the position is saved. The saved time was captured above,
             // before Stop, so it is not reset by stopping.
             await Navigation.PopModalAsync(true);
-            await AddToContinueWatchingAsync(ctime);
+            await AddToContinueWatchingAsync(time);
         }
         protected async void loadvideo()
         {
@@ -241,7 +241,7 @@ namespace PELRINIA
                 LblProgramName.Text = ProgTitle;
 
                 // Handlers are attached on each appearance and detached in OnDisappearing.
-                slider.DragCompleted += SliderSongPlayDisplay_DragCompleted;
+                slider.DragCompleted += Slider_DragCompleted;
                 CrossMediaManager.Current.PositionChanged += MediaManager_PositionChanged;
                 CrossMediaManager.Current.StateChanged += Current_StateChanged;
                 CrossMediaManager.Current.MediaItemFinished += Current_MediaItemFinished;
@@ -250,9 +250,9 @@ namespace PELRINIA
                 this.isplayerWorking = true;
 
             }
-            catch (Exception eccc)
+            catch (Exception ex)
             {
-                await DisplayAlert("Error", eccc.Message, "OK");
+                await DisplayAlert("Error", ex.Message, "OK");
 
             }
 
@@ -276,7 +276,7 @@ namespace PELRINIA
 
         }
 
-        private async void SliderSongPlayDisplay_DragCompleted(object sender, EventArgs e)
+        private async void Slider_DragCompleted(object sender, EventArgs e)
         {
             // The slider value is read as ticks, matching SetupCurrentMediaPositionData and
             // SetupCurrentMediaPlayerState. Storing seconds there would make this seek land near
@@ -306,7 +306,7 @@ namespace PELRINIA
                 // stored as 900,000,000.
                 this.slider.Value = currentPlaybackPosition.Ticks;
                 string timeFormat = "hh\\:mm\\:ss";
-                string time = CrossMediaManager.Current.Duration.ToString(timeFormat);
+                string durationText = CrossMediaManager.Current.Duration.ToString(timeFormat);
                 // Both skip buttons are hidden on every position tick and then re-shown by the
                 // branches below. A branch that forgets to set one leaves it hidden.
                 BtnSkipCast.IsVisible = false;
@@ -317,7 +317,7 @@ namespace PELRINIA
                 
 
                 this.LabelPositionZero.Text = currentPlaybackPosition.ToString(timeFormat) ?? "";
-                this.LabelPositionInterval.Text = time ?? "";
+                this.LabelPositionInterval.Text = durationText ?? "";
 
 
                 // Skip buttons appear only when both skipIntro and skipCast parse to more than

@@ -85,7 +85,7 @@ namespace PELRINIA
         async void ChromeCastgesture_Tapped(System.Object sender, System.EventArgs e)
         {
             await MediaManager.CrossMediaManager.Current.Pause();
-            String pp = LiveStreamUrl;
+            String castUrl = LiveStreamUrl;
             if (ChromecastControle.mediaChannel != null)
             {
                 // A loading popup covers the stop call and is popped once the casting state has
@@ -138,7 +138,7 @@ namespace PELRINIA
 
                     }
                 });
-                await Navigation.PushPopupAsync(new ChromeCast(pp));
+                await Navigation.PushPopupAsync(new ChromeCast(castUrl));
 
             }
         }

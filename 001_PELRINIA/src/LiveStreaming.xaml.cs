@@ -47,13 +47,13 @@ namespace PELRINIA
                 if (current == NetworkAccess.Internet)
                 {
                     // Awaited, so the page stays responsive until the channel list has been read.
-                    var LiveChannelsAPI = (HttpWebRequest)WebRequest.Create("https://www.mediaportal.example/api/Channels/GetChannels/");
-                    LiveChannelsAPI.Method = "GET";
-                    LiveChannelsAPI.Accept = "application/json; charset=utf-8";
+                    var request = (HttpWebRequest)WebRequest.Create("https://www.mediaportal.example/api/Channels/GetChannels/");
+                    request.Method = "GET";
+                    request.Accept = "application/json; charset=utf-8";
 
                     string liveChannelJSON;
-                    using (var response2 = await LiveChannelsAPI.GetResponseAsync())
-                    using (var stream = response2.GetResponseStream())
+                    using (var response = await request.GetResponseAsync())
+                    using (var stream = response.GetResponseStream())
                     using (var reader = new StreamReader(stream))
                     {
                         liveChannelJSON = reader.ReadToEnd();
@@ -116,11 +116,11 @@ namespace PELRINIA
         // Check when Internet connection Changed
         private async void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
         {
-            var Acsess = e.NetworkAccess;
+            var access = e.NetworkAccess;
             var profile = e.ConnectionProfiles;
             // Only full internet access re-enables channel choice; local, constrained and unknown
             // access are all handled as offline.
-            if (Acsess == NetworkAccess.Internet)
+            if (access == NetworkAccess.Internet)
             {
                 Connected();
             }
@@ -149,8 +149,8 @@ namespace PELRINIA
             using (var client = new HttpClient())
             {
                 if (headers != null)
-                    foreach (var h in headers)
-                        client.DefaultRequestHeaders.Add(h.Key, h.Value);
+                    foreach (var header in headers)
+                        client.DefaultRequestHeaders.Add(header.Key, header.Value);
                 data = await client.GetByteArrayAsync(url);
             }
             // The whole response is buffered into memory before the stream is returned.
@@ -193,7 +193,7 @@ namespace PELRINIA
             getContent();
             // Channel taps in the list bind to this command through the collection's
             // BindingContext, which is this page.
-            SelectChannelCommand = new Command<LiveModel>(async (LiveModel param) => await ExecuteSelectChannelCommand(param));
+            SelectChannelCommand = new Command<LiveModel>(async (LiveModel channel) => await ExecuteSelectChannelCommand(channel));
             BindingContext = this;
             BtnBackButton.RotateTo(0,250,Easing.SinOut);
             IsControlesVisible = true;
@@ -217,7 +217,7 @@ namespace PELRINIA
             NowNextList = GetSchedule(livePlayer.LastPlaying.title);
             NowNextCollection.ItemsSource = NowNextList;
             visibility = false;
-            SelectChannelCommand = new Command<LiveModel>(async (LiveModel param) => await ExecuteSelectChannelCommand(param));
+            SelectChannelCommand = new Command<LiveModel>(async (LiveModel channel) => await ExecuteSelectChannelCommand(channel));
             BindingContext = this;
             BtnBackButton.RotateTo(0, 250, Easing.SinOut);
             IsControlesVisible = true;
@@ -231,7 +231,7 @@ namespace PELRINIA
             await CrossMediaManager.Current.Pause();
             // The URL is captured before any await so the cast popup gets the stream that was
             // playing when tapped.
-            string Urltemp = LiveStreamUrl;
+            string castUrl = LiveStreamUrl;
             // Check if Chrome cast is already on?
             if (ChromecastControle.mediaChannel != null)
             {
@@ -292,7 +292,7 @@ namespace PELRINIA
                     }
                 });
                 // open cast box
-                await Navigation.PushPopupAsync(new ChromeCast(Urltemp));
+                await Navigation.PushPopupAsync(new ChromeCast(castUrl));
             }
         }
 
@@ -410,7 +410,7 @@ namespace PELRINIA
             await CrossMediaManager.Current.PlayPause();
         }
 
-        private async Task ExecuteSelectChannelCommand(LiveModel param)
+        private async Task ExecuteSelectChannelCommand(LiveModel channel)
         {
             try
             {
@@ -427,25 +427,25 @@ namespace PELRINIA
                     ChromecastControle.sender = null;
                 }
                 // save to stati to remember next time
-                livePlayer.LastPlaying = param;
-                Logo = param.image;
+                livePlayer.LastPlaying = channel;
+                Logo = channel.image;
                 // Create new instance to player
                 await CrossMediaManager.Current.Stop();
                 CrossMediaManager.Current.Dispose();
                 CrossMediaManager.Current.Init();
                 // handling link stream issue
-                LiveStreamUrl = param.sources[0].Url;
+                LiveStreamUrl = channel.sources[0].Url;
 
                
-                var metaData = await CrossMediaManager.Current.Extractor.CreateMediaItem(LiveStreamUrl);
-                metaData.Title = param.title;
-                metaData.Album = param.title;
-                metaData.AlbumArtist = param.title;
-                metaData.Artist = "Live..";
+                var mediaItem = await CrossMediaManager.Current.Extractor.CreateMediaItem(LiveStreamUrl);
+                mediaItem.Title = channel.title;
+                mediaItem.Album = channel.title;
+                mediaItem.AlbumArtist = channel.title;
+                mediaItem.Artist = "Live..";
                 // Throws if the image is not an absolute URI, which leaves the channel unplayed.
-                metaData.AlbumImage = new UriImageSource { Uri = new Uri(param.image), CachingEnabled = true };
-                metaData.Image = metaData.AlbumImage;
-                metaData.DisplayImage = metaData.AlbumImage;
+                mediaItem.AlbumImage = new UriImageSource { Uri = new Uri(channel.image), CachingEnabled = true };
+                mediaItem.Image = mediaItem.AlbumImage;
+                mediaItem.DisplayImage = mediaItem.AlbumImage;
                 // Show the noutificaiton to let you control the player out of the player widnow..
                 CrossMediaManager.Current.Notification.Enabled = true;
                 CrossMediaManager.Current.Notification.ShowNavigationControls = true;
@@ -453,17 +453,17 @@ namespace PELRINIA
                 // than once.
                 CrossMediaManager.Current.StateChanged += Current_StateChanged;
                 // binding player to application
-                videoPlayer.Source = metaData;
+                videoPlayer.Source = mediaItem;
                 videoPlayer.IsVisible = true;
                 NowNextList = null;
                 // Run off the UI thread and awaited, so the static CurrentPlaying values below are
                 // updated once the schedule has arrived.
-                NowNextList = await Task.Run(() => GetSchedule(param.title));
+                NowNextList = await Task.Run(() => GetSchedule(channel.title));
                 NowNextCollection.ItemsSource = NowNextList;
                 // Temp Varibeal to handliung the current scenario for Chrome cast operation
-                CurrentPlaying.Channel = param.title;
+                CurrentPlaying.Channel = channel.title;
                 CurrentPlaying.url = LiveStreamUrl;
-                CurrentPlaying.img = param.image;
+                CurrentPlaying.img = channel.image;
                
             }
             catch (Exception E)
@@ -528,7 +528,7 @@ namespace PELRINIA
                 Console.WriteLine(Channel);
                 Console.WriteLine("===============================");
                 Console.WriteLine("===============================");
-                List<NowNextDTo> NowNextList = new List<NowNextDTo>();
+                List<NowNextDTo> schedule = new List<NowNextDTo>();
                
                 var httpWebRequest = (HttpWebRequest)WebRequest.Create("https://www.mediaportal.example/api/Channels/Schedule/"+ Channel);
                 // The schedule endpoint is called with POST and an explicit zero length, since no
@@ -550,26 +550,26 @@ namespace PELRINIA
 
                 foreach (var item in responseNowNextList)
                 {
-                    NowNextDTo temp = new NowNextDTo();
-                    temp.dayName = item.dayName;
-                    temp.enTime = item.enTime;
-                    temp.program = item.program;
-                    temp.startTime = item.startTime;
-                    temp.title = item.title;
-                    temp.bgColor = "Transparent";
-                    temp.textColor = "White";
-                    NowNextList.Add(temp);
+                    NowNextDTo entry = new NowNextDTo();
+                    entry.dayName = item.dayName;
+                    entry.enTime = item.enTime;
+                    entry.program = item.program;
+                    entry.startTime = item.startTime;
+                    entry.title = item.title;
+                    entry.bgColor = "Transparent";
+                    entry.textColor = "White";
+                    schedule.Add(entry);
 
                 }
 
                 // The first entry is treated as the programme on air now and gets the highlight
                 // colours; an empty response makes this index throw, so the method then returns
                 // null.
-                NowNextList[0].bgColor = "#8c1723";
-                NowNextList[0].textColor = "#8c1723";
+                schedule[0].bgColor = "#8c1723";
+                schedule[0].textColor = "#8c1723";
 
 
-                return NowNextList;
+                return schedule;
             }
             catch (Exception E)
             {

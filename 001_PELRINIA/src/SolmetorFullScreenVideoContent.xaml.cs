@@ -187,8 +187,8 @@ namespace PELRINIA
             string query = "Select * from ContinueWatching";
             // Deletes every local entry for the poster, whatever the season or episode, so at most
             // one show's resume point is kept per poster after this.
-            var Poster = conn.Query<ContinueWatching>(query).FindAll(p => p.poster == selectedPoster.id).ToList();
-            foreach (var item in Poster)
+            var entries = conn.Query<ContinueWatching>(query).FindAll(p => p.poster == selectedPoster.id).ToList();
+            foreach (var item in entries)
             {
                 if (item != null)
                 {
@@ -333,10 +333,10 @@ namespace PELRINIA
                 string query = "Select * from ContinueWatching";
                 // Loads the whole table and filters in memory; only a match on poster, season and
                 // episode is replaced.
-                var existPosterDBDB = conn.Query<ContinueWatching>(query).Find(p => p.poster == selectedPoster.id && p.season == CurrentSeason.Id && p.episode == CCurrentEpisode.Id);
-                if (existPosterDBDB != null)
+                var existing = conn.Query<ContinueWatching>(query).Find(p => p.poster == selectedPoster.id && p.season == CurrentSeason.Id && p.episode == CCurrentEpisode.Id);
+                if (existing != null)
                 {
-                    conn.Delete(existPosterDBDB);
+                    conn.Delete(existing);
 
                 }
                 // One ContinueWatching instance is reused for every insert, so later inserts carry
