@@ -307,11 +307,10 @@ namespace PELRINIA
                 // Position ticks become a DateTime only to format them as HH:mm:ss; a position of
                 // 1:02:05 gives "01:02:05", and a position of 24 hours or more wraps, so 25:00:00
                 // is sent as "01:00:00".
-                var q = new DateTime(MediaManager.CrossMediaManager.Current.Position.Ticks);
-                String qtime = q.ToString("HH:mm:ss");
+                String time = new DateTime(MediaManager.CrossMediaManager.Current.Position.Ticks).ToString("HH:mm:ss");
                 // The JSON is built by concatenation, so a quote or backslash in a title, season
                 // or episode name ends up unescaped in the body; the id is always 0.
-                var httpContent = new StringContent("{  \"id\": " + 0 + ",  \"userId\": " + Models.LoggedInDetails.id + " ,  \"posterName\": \"" + selectedPoster.title + "\",  \"poster\": " + selectedPoster.id + ",  \"seasonName\": \"" + CurrentSeason.Title + "\",  \"season\": " + CurrentSeason.Id + ",  \"episodeName\": \"" + CCurrentEpisode.Title + "\",  \"episode\": " + CCurrentEpisode.Id + ",  \"episodeImage\": \"" + CCurrentEpisode.Image + "\",  \"currentTime\": \"" + qtime + "\"}", Encoding.UTF8, "application/json");
+                var httpContent = new StringContent("{  \"id\": " + 0 + ",  \"userId\": " + Models.LoggedInDetails.id + " ,  \"posterName\": \"" + selectedPoster.title + "\",  \"poster\": " + selectedPoster.id + ",  \"seasonName\": \"" + CurrentSeason.Title + "\",  \"season\": " + CurrentSeason.Id + ",  \"episodeName\": \"" + CCurrentEpisode.Title + "\",  \"episode\": " + CCurrentEpisode.Id + ",  \"episodeImage\": \"" + CCurrentEpisode.Image + "\",  \"currentTime\": \"" + time + "\"}", Encoding.UTF8, "application/json");
                 httpRequestMessage.Content = httpContent;
                 var response = await httpClient.SendAsync(httpRequestMessage);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
@@ -541,15 +540,14 @@ namespace PELRINIA
                     httpRequestMessage.Headers.Add("User-Agent", "Thunder Client (https://www.thunderclient.com)");
                     // Same HH:mm:ss conversion as in removeFromContinueWatch, so both requests
                     // report position in one format.
-                    var q = new DateTime(MediaManager.CrossMediaManager.Current.Position.Ticks);
-                    String qtime = q.ToString("HH:mm:ss");
+                    String time = new DateTime(MediaManager.CrossMediaManager.Current.Position.Ticks).ToString("HH:mm:ss");
                     Console.WriteLine("===========FROM ANDROID VIDEO PLAYER===========");
-                    Console.WriteLine("======" + qtime + "=======");
+                    Console.WriteLine("======" + time + "=======");
                     Console.WriteLine("======" + playerRunning.ToString() + "=======");
                     Console.WriteLine("=======================");
                     // Same body layout as the remove request; the two must stay in step so the
                     // service matches the entry it should drop.
-                    var httpContent = new StringContent("{  \"id\": " + 0 + ",  \"userId\": " + Models.LoggedInDetails.id + " ,  \"posterName\": \"" + selectedPoster.title + "\",  \"poster\": " + selectedPoster.id + ",  \"seasonName\": \"" + CurrentSeason.Title + "\",  \"season\": " + CurrentSeason.Id + ",  \"episodeName\": \"" + CCurrentEpisode.Title + "\",  \"episode\": " + CCurrentEpisode.Id + ",  \"episodeImage\": \"" + CCurrentEpisode.Image + "\",  \"currentTime\": \"" + qtime + "\"}", Encoding.UTF8, "application/json");
+                    var httpContent = new StringContent("{  \"id\": " + 0 + ",  \"userId\": " + Models.LoggedInDetails.id + " ,  \"posterName\": \"" + selectedPoster.title + "\",  \"poster\": " + selectedPoster.id + ",  \"seasonName\": \"" + CurrentSeason.Title + "\",  \"season\": " + CurrentSeason.Id + ",  \"episodeName\": \"" + CCurrentEpisode.Title + "\",  \"episode\": " + CCurrentEpisode.Id + ",  \"episodeImage\": \"" + CCurrentEpisode.Image + "\",  \"currentTime\": \"" + time + "\"}", Encoding.UTF8, "application/json");
                     httpRequestMessage.Content = httpContent;
                     var response = await httpClient.SendAsync(httpRequestMessage);
                     if (response.StatusCode == System.Net.HttpStatusCode.OK)

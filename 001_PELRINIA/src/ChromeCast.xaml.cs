@@ -80,7 +80,7 @@ namespace PELRINIA
 				btnclose.IsVisible = true;
 
 			}
-			catch (Exception s)
+			catch (Exception)
 			{
 				btnclose.IsVisible = true;
 				Activity.IsVisible = false;

@@ -748,7 +748,7 @@ namespace PELRINIA
 
                 }
             }
-            catch (Exception epl)
+            catch (Exception)
             {
 
             }
@@ -793,7 +793,7 @@ namespace PELRINIA
                     ChromecastControle.sender = null;
 
                 }
-                catch (Exception rk)
+                catch (Exception)
                 {
                     // Stop is retried in the catch. If it throws again, casting stays as it was and
                     // the loading popup is closed.
@@ -882,11 +882,7 @@ namespace PELRINIA
 
             try
             {
-                var postersList = this.selectedPoster;
-                var Episode = CCurrentEpisode;
-
-
-                string CWResult = await ContinueWatchService.AddContinueWatc(postersList, CurrentSeason, Episode, currentTime);
+                string CWResult = await ContinueWatchService.AddContinueWatc(this.selectedPoster, CurrentSeason, CCurrentEpisode, currentTime);
                 if (CWResult.Contains("Added")) MessagingCenter.Send(this, "AddedNew");
             }
             catch (Exception e)

@@ -40,7 +40,7 @@ namespace PELRINIA
             if (MediaManager.CrossMediaManager.Current.State == MediaManagerPlayer.MediaPlayerState.Buffering)
             {
                 PlayPauseButton.IsVisible = false;
-                activityIndicator.IsVisible = true; ;
+                activityIndicator.IsVisible = true;
 
             }
             if (MediaManager.CrossMediaManager.Current.State == MediaManagerPlayer.MediaPlayerState.Playing)
@@ -55,8 +55,7 @@ namespace PELRINIA
                 PlayPauseButton.Source = "btnplay.png";
             }
             // Subscribed on every appearance and removed again in OnDisappearing.
-            MediaManager.CrossMediaManager.Current.StateChanged += Current_StateChanged
-;
+            MediaManager.CrossMediaManager.Current.StateChanged += Current_StateChanged;
 
             base.OnAppearing();
 
@@ -102,7 +101,6 @@ namespace PELRINIA
                 }
                 catch (Exception ex)
                 {
-                    Exception exx = ex;
                     try
                     {
                         await ChromecastControle.mediaChannel.StopAsync();
@@ -208,7 +206,7 @@ namespace PELRINIA
                     if (e.State == MediaManager.Player.MediaPlayerState.Buffering)
                     {
                         PlayPauseButton.IsVisible = false;
-                        activityIndicator.IsVisible = true; ;
+                        activityIndicator.IsVisible = true;
 
                     }
                     if (e.State == MediaManager.Player.MediaPlayerState.Playing)

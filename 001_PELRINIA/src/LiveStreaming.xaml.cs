@@ -117,7 +117,6 @@ namespace PELRINIA
         private async void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
         {
             var access = e.NetworkAccess;
-            var profile = e.ConnectionProfiles;
             // Only full internet access re-enables channel choice; local, constrained and unknown
             // access are all handled as offline.
             if (access == NetworkAccess.Internet)
@@ -417,7 +416,7 @@ namespace PELRINIA
                 // Stop Chome cast if it's on
                 if (ChromecastControle.IsCasting)
                 {
-                    await ChromecastControle.mediaChannel.StopAsync(); ;
+                    await ChromecastControle.mediaChannel.StopAsync();
                     ChromecastControle.IsCasting = false;
                     ChromeCastButton.Source = "chromecast.png";
                     ChromecastControle.IsCasting = false;

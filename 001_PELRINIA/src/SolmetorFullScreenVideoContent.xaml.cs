@@ -125,7 +125,7 @@ namespace PELRINIA
                 }
 
             }
-            catch (Exception re)
+            catch (Exception)
             {
             }
         }
@@ -223,7 +223,7 @@ namespace PELRINIA
                 });
 
             }
-            catch (Exception sd)
+            catch (Exception)
             {
             }
         }
@@ -287,7 +287,7 @@ namespace PELRINIA
 
                 await Navigation.PopModalAsync(true);
             }
-            catch (Exception re)
+            catch (Exception)
             {
             }
         }
@@ -304,7 +304,7 @@ namespace PELRINIA
                         WvPlayer.Source = ChannelNameUrl;
 
                     }
-                    catch (Exception erzz)
+                    catch (Exception)
                     {
                     }
                 }
@@ -466,7 +466,7 @@ namespace PELRINIA
                 }
                 }
             }
-            catch (Exception ss)
+            catch (Exception)
             {
 
             }
