@@ -30,7 +30,6 @@ namespace PELRINIA
         private bool IsControlesVisible { get; set; }
         private string Logo { get; set; }
         private List<PostersGroup> posters { get; set; } = new List<PostersGroup>();
-        // Onload Step V
         protected async void getContent()
         {
             try
@@ -79,7 +78,6 @@ namespace PELRINIA
                 await DisplayAlert("Error.", E.Message.ToString(), "OK");
             }
         }
-        // Onload Step VI
         protected override async void OnAppearing()
         {
             // OnDisappearing removes the handler and it is added again here; removing it first keeps
