@@ -16,7 +16,7 @@ namespace PELRINIA
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AndroidVideoPlayer : ContentPage
     {
-        private bool skipintroDsiplayed = false;
+        private bool skipintroDisplayed = false;
         private bool skipcastDisplayed = false;
         private bool backpressed = false;
         private bool fullscreen = false;
@@ -42,7 +42,7 @@ namespace PELRINIA
             Models.PostersList poster, Models.Episode NextEpisode, Models.Episode CurrentEpisode, Models.Episode PreviousEpisode, Models.Season season, TimeSpan seekto,bool istrailer)
         {
             skipcastDisplayed=false ;
-            skipintroDsiplayed=false ;
+            skipintroDisplayed=false ;
             CurrentSeason = season;
             selectedPoster = poster;
             conn = DependencyService.Get<PELRINIA.DB.ISQLite>().getConnection();
@@ -70,7 +70,7 @@ namespace PELRINIA
             LblDescription.Text = description;
             playerRunning = true;
             // Reset so the timer reports position from the start of this page.
-            PELRINIA.Models.IsReturnFromFullScreen.ReturnedFromFullScree = false;
+            PELRINIA.Models.IsReturnFromFullScreen.ReturnedFromFullScreen = false;
             // Null CurrentEpisode means a trailer; the suffix is appended to the title. ProgTitle
             // is not shown on the label here, which already holds the plain title.
             if(CurrentEpisode==null )
@@ -207,7 +207,7 @@ namespace PELRINIA
                         // Past the skip-intro mark: hide the button. skipIntro and skipCast are
                         // parsed on every tick, so a value TimeSpan.Parse rejects throws inside
                         // the timer callback.
-                        if (TimeSpan.Parse(selectedPoster.skipIntro) < MediaManager.CrossMediaManager.Current.Position && skipintroDsiplayed == true &&(!Trailer ))
+                        if (TimeSpan.Parse(selectedPoster.skipIntro) < MediaManager.CrossMediaManager.Current.Position && skipintroDisplayed == true &&(!Trailer ))
                         {
                             FrmSkipIntro.FadeTo(0, 0, Easing.SinIn);
                             FrmSkipIntro.IsVisible = false;
@@ -216,10 +216,10 @@ namespace PELRINIA
 
                         }
                         // Still before the skip-intro mark: show the button once per episode;
-                        // skipintroDsiplayed stops it reappearing on later ticks.
-                        if (TimeSpan.Parse(selectedPoster.skipIntro) > MediaManager.CrossMediaManager.Current.Position && skipintroDsiplayed == false &&(!Trailer ))
+                        // skipintroDisplayed stops it reappearing on later ticks.
+                        if (TimeSpan.Parse(selectedPoster.skipIntro) > MediaManager.CrossMediaManager.Current.Position && skipintroDisplayed == false &&(!Trailer ))
                         {
-                            skipintroDsiplayed = true;
+                            skipintroDisplayed = true;
                             ShowSkipIntro();
 
 
@@ -232,7 +232,7 @@ namespace PELRINIA
                         }
                         // While returning from full screen, position is not reported, so the
                         // full-screen page's report is not overwritten.
-                        if (!PELRINIA.Models.IsReturnFromFullScreen.ReturnedFromFullScree)
+                        if (!PELRINIA.Models.IsReturnFromFullScreen.ReturnedFromFullScreen)
                         {
                             AddToContinueWatching();
 
@@ -275,7 +275,7 @@ namespace PELRINIA
         }
         protected async void ShowSkipIntro()
         {
-            skipintroDsiplayed = true;
+            skipintroDisplayed = true;
             if (MediaManager.CrossMediaManager.Current.Position < TimeSpan.Parse(selectedPoster.skipIntro))
             {
                 await FrmSkipIntro.FadeTo(0, 0, Easing.SinIn);
@@ -347,7 +347,7 @@ namespace PELRINIA
             {
                 if (!Trailer && CurrentSeason.Episodes.Exists(ep => ep.Id == CCurrentEpisode.Id - 1))
                 {
-                    skipintroDsiplayed = false;
+                    skipintroDisplayed = false;
                     skipcastDisplayed = false;
                     GPreviousEpisode = CCurrentEpisode;
                     // Moves to the episode whose Id is one lower, so "next" here means Id - 1; with
@@ -412,7 +412,7 @@ namespace PELRINIA
                 if (!Trailer)
                 {
                     skipcastDisplayed = false;
-                    skipintroDsiplayed = false;
+                    skipintroDisplayed = false;
                     GNextEpisode = CCurrentEpisode;
                     // Mirror of PlayNextEpisode: "previous" is the episode whose Id is one higher.
                     CCurrentEpisode = CurrentSeason.Episodes.Find(ep => ep.Id == CCurrentEpisode.Id + 1);

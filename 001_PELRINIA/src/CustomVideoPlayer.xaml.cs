@@ -882,7 +882,7 @@ namespace PELRINIA
 
             try
             {
-                string CWResult = await ContinueWatchService.AddContinueWatc(this.selectedPoster, CurrentSeason, CCurrentEpisode, currentTime);
+                string CWResult = await ContinueWatchService.AddContinueWatch(this.selectedPoster, CurrentSeason, CCurrentEpisode, currentTime);
                 if (CWResult.Contains("Added")) MessagingCenter.Send(this, "AddedNew");
             }
             catch (Exception e)

@@ -10,7 +10,7 @@ namespace PELRINIA
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LiveFullScreen : ContentPage
     {
-        public string currnetChannel { get; set; }
+        public string currentChannel { get; set; }
         public string currenturl { get; set; }
         public LiveFullScreen()
         {

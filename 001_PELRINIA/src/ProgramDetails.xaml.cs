@@ -48,7 +48,7 @@ namespace PELRINIA
             }
         }
         
-        protected async void getSea()
+        protected async void LoadSeasons()
         {
             seasons = await GetSeasons(SelectedPoster.id);
            
@@ -350,13 +350,13 @@ namespace PELRINIA
 
         protected override bool OnBackButtonPressed()
         {
-            IsReturnFromFullScreen.ReturnedFromFullScree = true;
+            IsReturnFromFullScreen.ReturnedFromFullScreen = true;
             return base.OnBackButtonPressed();
 
         }
         protected override void OnDisappearing()
         {
-            IsReturnFromFullScreen.ReturnedFromFullScree = true;
+            IsReturnFromFullScreen.ReturnedFromFullScreen = true;
             base.OnDisappearing();
         }
         private void BtnFullScreenGest_Tapped(object sender, EventArgs e)

@@ -7,7 +7,7 @@ namespace PELRINIA
         /// <summary>
         /// Static, so every instance and screen shares one list; starts null until assigned.
         /// </summary>
-        public static List<SolberenStream> channelLis { get; set; }
+        public static List<SolberenStream> channelList { get; set; }
 
         public SolberenChannelList()
         {

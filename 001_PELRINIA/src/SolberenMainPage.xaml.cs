@@ -56,11 +56,11 @@ namespace PELRINIA
             // to SolberenStreams and SolberenChannelList.
             alkassonlinestreams = LoadSolberenLiveStreams();
             SolberenStreams.SolberenStreamsList = alkassonlinestreams;
-            // The stream list must be loaded first (line 50), because loadvideo filters it.
+            // The stream list must be loaded first, because loadvideo filters it.
             // loadvideo also sets which channel buttons are visible and what the current-programme
             // view shows, so it has to run after InitializeComponent.
             playvideo(loadvideo());
-            SolberenChannelList.channelLis = alkassonlinestreams;
+            SolberenChannelList.channelList = alkassonlinestreams;
             BtnSendEmail.Clicked += BtnSendEmail_clicked;
         }
         async void BtnSendEmail_clicked(object sender, EventArgs e)

@@ -116,27 +116,27 @@ namespace PELRINIA
                     // Takes the first entry titled "Solberen 1" and passes its body to the channel
                     // page; if no entry has that title, indexing the empty list throws. The cases
                     // below follow the same rule for their own titles.
-                    await Navigation.PushAsync(new SolberenOneMain(SolberenChannelList.channelLis.Where(x => x.title == "Solberen 1").ToList()[0].body.ToString()));
+                    await Navigation.PushAsync(new SolberenOneMain(SolberenChannelList.channelList.Where(x => x.title == "Solberen 1").ToList()[0].body.ToString()));
                     break;
 
                 case "SOLBEREN2":
-                    await Navigation.PushAsync(new SolberenTwoMain(SolberenChannelList.channelLis.Where(x => x.title == "Solberen 2").ToList()[0].body.ToString()));
+                    await Navigation.PushAsync(new SolberenTwoMain(SolberenChannelList.channelList.Where(x => x.title == "Solberen 2").ToList()[0].body.ToString()));
                     break;
 
                 case "SOLBEREN3":
-                    await Navigation.PushAsync(new SolberenThreeMain(SolberenChannelList.channelLis.Where(x => x.title == "Solberen 3").ToList()[0].body.ToString()));
+                    await Navigation.PushAsync(new SolberenThreeMain(SolberenChannelList.channelList.Where(x => x.title == "Solberen 3").ToList()[0].body.ToString()));
                     break;
 
                 case "SOLBEREN4":
-                    await Navigation.PushAsync(new SolberenFourMain(SolberenChannelList.channelLis.Where(x => x.title == "Solberen 4").ToList()[0].body.ToString()));
+                    await Navigation.PushAsync(new SolberenFourMain(SolberenChannelList.channelList.Where(x => x.title == "Solberen 4").ToList()[0].body.ToString()));
                     break;
 
                 case "SOLBEREN5":
-                    await Navigation.PushAsync(new SolberenFiveMain(SolberenChannelList.channelLis.Where(x => x.title == "Solberen 5").ToList()[0].body.ToString()));
+                    await Navigation.PushAsync(new SolberenFiveMain(SolberenChannelList.channelList.Where(x => x.title == "Solberen 5").ToList()[0].body.ToString()));
                     break;
 
                 case "SOLBEREN6":
-                    await Navigation.PushAsync(new SolberenSixMain(SolberenChannelList.channelLis.Where(x => x.title == "Solberen 6").ToList()[0].body.ToString()));
+                    await Navigation.PushAsync(new SolberenSixMain(SolberenChannelList.channelList.Where(x => x.title == "Solberen 6").ToList()[0].body.ToString()));
                     break;
 
                 default:

@@ -263,7 +263,7 @@ namespace PELRINIA
         protected override bool OnBackButtonPressed()
         {
 
-            IsReturnFromFullScreen.ReturnedFromFullScree = true;
+            IsReturnFromFullScreen.ReturnedFromFullScreen = true;
             navigateToHome();
             // Returning true stops the default back handling; navigateToHome pops the modal page
             // itself after saving.
@@ -320,7 +320,7 @@ namespace PELRINIA
         private async void BtnFullScreenGest_Tapped(object sender, EventArgs e)
         {
             await BtnFullScreen.ScaleTo(0.8, 100);
-            IsReturnFromFullScreen.ReturnedFromFullScree = true;
+            IsReturnFromFullScreen.ReturnedFromFullScreen = true;
             navigateToHome();
             await BtnFullScreen.ScaleTo(1.0, 100);
         }

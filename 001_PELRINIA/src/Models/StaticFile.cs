@@ -74,7 +74,7 @@ namespace PELRINIA.Models
     /// </summary>
     public static class IsReturnFromFullScreen
     {
-        public static bool ReturnedFromFullScree { get; set; }
+        public static bool ReturnedFromFullScreen { get; set; }
     }
     public static class LiveStreamFullScreen
     {
@@ -97,7 +97,7 @@ namespace PELRINIA.Models
     /// <summary>
     /// Country chosen on the phone entry screen, held for the whole app session.
     /// </summary>
-    public static class SeleCountry
+    public static class SelectedCountry
     {
         public static string countryFlag { get; set; }
         public static string dialcode { get; set; }

@@ -34,7 +34,7 @@ namespace PELRINIA.services
         /// <summary>
         /// Sends the position like the players' AddWatching request and returns the response body.
         /// </summary>
-        public async static Task<string> AddContinueWatc(PostersList poster, Season season, Episode episode, string currentTime)
+        public async static Task<string> AddContinueWatch(PostersList poster, Season season, Episode episode, string currentTime)
         {
             HttpClient client = new HttpClient();
             var request = new HttpRequestMessage();
