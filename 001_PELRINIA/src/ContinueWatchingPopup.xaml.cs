@@ -18,7 +18,7 @@ namespace PELRINIA
     {
         SQLiteConnection conn;
         List<ContinueWatching> Episodes;
-        List<Genre> SeriesList = new List<Genre>();
+        List<Genre> Genres = new List<Genre>();
         public Command SelectCategoryCommand { get; }
 
         public ContinueWatchingPopup()
@@ -43,7 +43,7 @@ namespace PELRINIA
                 Episode selectedEpisode = selectedSeason.Episodes.Find(e => e.Id == param.episode);
                 // Neighbours are found by episode Id ± 1. Find returns null when there is none, so
                 // the first and last episodes pass a null neighbour to the player.
-                Episode prvEpisode = selectedSeason.Episodes.Find(e => e.Id == param.episode-1);
+                Episode previousEpisode = selectedSeason.Episodes.Find(e => e.Id == param.episode-1);
                 Episode nextEpisode = selectedSeason.Episodes.Find(e => e.Id == param.episode + 1);
 
                 // Compares only the first four characters, so the version string needs at least
@@ -63,7 +63,7 @@ namespace PELRINIA
                 FullScreenStatus.fullScreenPressed = true;
                 FullScreenStatus.isLive = false;
                 // The player is pushed before this popup is removed.
-                await Navigation.PushModalAsync(new CustomVideoPlayer(FullScreenStatus.cNameUrl, FullScreenStatus.ChannelName, FullScreenStatus.fullScreenPressed, FullScreenStatus.isLive, FullScreenStatus.ChannelName, poster.description, poster, nextEpisode,selectedEpisode,prvEpisode,selectedSeason, param.CurrentTime, false));
+                await Navigation.PushModalAsync(new CustomVideoPlayer(FullScreenStatus.cNameUrl, FullScreenStatus.ChannelName, FullScreenStatus.fullScreenPressed, FullScreenStatus.isLive, FullScreenStatus.ChannelName, poster.description, poster, nextEpisode,selectedEpisode,previousEpisode,selectedSeason, param.CurrentTime, false));
                 await Navigation.PopPopupAsync();
             }
             catch (Exception)
@@ -98,9 +98,9 @@ namespace PELRINIA
                 responseString = await reader.ReadToEndAsync();
             }
 
-            SeriesList = JsonConvert.DeserializeObject<List<Genre>>(responseString);
+            Genres = JsonConvert.DeserializeObject<List<Genre>>(responseString);
 
-            foreach (Genre genre in SeriesList ) {
+            foreach (Genre genre in Genres ) {
 
                 foreach (PostersList poster in genre.posters)
 {
@@ -133,9 +133,9 @@ namespace PELRINIA
                 conn.CreateTable<ContinueWatching>();
 
                 // Highest id first, so the most recently saved entries come first.
-                string consulta = "Select * from ContinueWatching order by id desc";
+                string query = "Select * from ContinueWatching order by id desc";
 
-                Episodes = conn.Query<ContinueWatching>(consulta);
+                Episodes = conn.Query<ContinueWatching>(query);
                 listEpisodes.ItemsSource = Episodes;
             }
             catch (Exception)

@@ -106,20 +106,20 @@ namespace PELRINIA
         /// </summary>
         private async Task LoadCountryFlags()
         {
-            var countryFlag = AppConstants.Countries;
+            var countries = AppConstants.Countries;
 
-            if (countryFlag == null || countryFlag.Count == 0)
+            if (countries == null || countries.Count == 0)
             {
-                countryFlag = await _APIServices.GetCountries();
+                countries = await _APIServices.GetCountries();
             }
 
             // On an empty list, the labels and the flag are left blank and the phone field is not
             // focused.
-            if (countryFlag.Count > 0)
+            if (countries.Count > 0)
             {
-                SelectedCountryName.Text = countryFlag[0].Code ?? "";
-                SelectedCountryDialCode.Text = countryFlag[0].DialingCode ?? "";
-                SelectCountryFlag.Source = countryFlag[0].FlagUrl ?? "";
+                SelectedCountryName.Text = countries[0].Code ?? "";
+                SelectedCountryDialCode.Text = countries[0].DialingCode ?? "";
+                SelectCountryFlag.Source = countries[0].FlagUrl ?? "";
 
                 TxtMobile.Focus();
             }
@@ -483,8 +483,8 @@ namespace PELRINIA
                 {
                     //Check Valid Password
 
-                    var isValidPassword = Validations.IsPasswordValid(TxtPassword.Text);
-                    if (!isValidPassword.IsValid)
+                    var passwordValidation = Validations.IsPasswordValid(TxtPassword.Text);
+                    if (!passwordValidation.IsValid)
                     {
                         ShowError(AppResources.Help_InvalidPassword);
                         return;

@@ -163,14 +163,14 @@ namespace PELRINIA
                 request.Headers.Add("Accept", "*/*");
                 request.Headers.Add("User-Agent", Device.RuntimePlatform.ToString());
 
-                var _SendEmail = new sendOtpDto
+                var payload = new sendOtpDto
                 {
                     otp = OTP,
                     email = sendto
                 };
 
                 // Serialize our concrete class into a JSON String
-                var stringPayload = JsonConvert.SerializeObject(_SendEmail);
+                var stringPayload = JsonConvert.SerializeObject(payload);
 
                 // Wrap our JSON inside a StringContent which then can be used by the HttpClient class
                 var httpContent = new StringContent(stringPayload, Encoding.UTF8, "application/json");
