@@ -111,7 +111,7 @@ namespace PELRINIA
                 MessagingCenter.Send<ChangeProfileName>(this, "NameChanged");
             }
 
-            string content = await res.Content.ReadAsStringAsync();
+            await res.Content.ReadAsStringAsync();
         }
     }
 }
