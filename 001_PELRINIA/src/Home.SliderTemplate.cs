@@ -5,7 +5,7 @@ namespace PELRINIA
 {
     public partial class Home : ContentPage
     {
-        private sealed partial class bx
+        private sealed partial class SliderTemplate
         {
             /// <summary>
             /// Builds the view for one templated item; the bindings below resolve against that
