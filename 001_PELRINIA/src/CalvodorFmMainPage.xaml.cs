@@ -109,21 +109,21 @@ namespace PELRINIA
                 await Task.Run(() => xmldoc.Load(reader));
             }
 
-            List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
+            List<SolmetorLiveStreaming> streams = new List<SolmetorLiveStreaming>();
             // The path selects only the root element, so the loop runs at most once and reads the
             // first T child; a missing T makes SelectSingleNode return null and the next line
             // throws.
-            XmlNodeList Tnode = xmldoc.SelectNodes("/ArrayOfT");
-            foreach (XmlNode node in Tnode)
+            XmlNodeList nodes = xmldoc.SelectNodes("/ArrayOfT");
+            foreach (XmlNode node in nodes)
             {
-                SolmetorLiveStreaming ls = new SolmetorLiveStreaming();
-                ls.url = node.SelectSingleNode("T").InnerText;
-                Qtvurl.Add(ls);
+                SolmetorLiveStreaming stream = new SolmetorLiveStreaming();
+                stream.url = node.SelectSingleNode("T").InnerText;
+                streams.Add(stream);
             }
 
             // Only the first matched node is used; an empty list throws here, into OnAppearing's
             // catch.
-            var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(Qtvurl[0].url.ToString());
+            var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(streams[0].url.ToString());
             item.AlbumImage = new Image() { Source = "ico_quranradio.png" };
             item.Title = "Station Radio 88 FM Live..";
             item.Artist = "Station Radio";

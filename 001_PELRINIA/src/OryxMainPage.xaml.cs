@@ -89,19 +89,19 @@ namespace PELRINIA
             xmldoc.XmlResolver = null;
             // Only the first "T" child under the root is read. "/ArrayOfT" matches the root
             // element alone, so the list holds at most one URL. If the root is not "ArrayOfT", the
-            // list is empty and Qtvurl[0] throws, into OnAppearing's catch. The feed is fetched off
+            // list is empty and streams[0] throws, into OnAppearing's catch. The feed is fetched off
             // the UI thread.
             await Task.Run(() => xmldoc.Load("http://admin.example/xmlfiles/live.xml"));
-            List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
-            XmlNodeList Tnode = xmldoc.SelectNodes("/ArrayOfT");
-            foreach (XmlNode node in Tnode)
+            List<SolmetorLiveStreaming> streams = new List<SolmetorLiveStreaming>();
+            XmlNodeList nodes = xmldoc.SelectNodes("/ArrayOfT");
+            foreach (XmlNode node in nodes)
             {
-                SolmetorLiveStreaming ls = new SolmetorLiveStreaming();
-                ls.url = node.SelectSingleNode("T").InnerText;
-                Qtvurl.Add(ls);
+                SolmetorLiveStreaming stream = new SolmetorLiveStreaming();
+                stream.url = node.SelectSingleNode("T").InnerText;
+                streams.Add(stream);
             }
 
-            var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(Qtvurl[0].url.ToString());
+            var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(streams[0].url.ToString());
 
             item.AlbumImage = new Image { Source = "ico_quranradio.png" };
             item.AlbumImageUri = "http://station.example/assets/img/logo-white.png";

@@ -109,21 +109,21 @@ namespace PELRINIA
                 await Task.Run(() => xmldoc.Load(url));
             }
 
-            List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
-            var Tnode = xmldoc.SelectNodes("/ArrayOfT");
-            foreach (XmlNode node in Tnode)
+            List<SolmetorLiveStreaming> streams = new List<SolmetorLiveStreaming>();
+            var nodes = xmldoc.SelectNodes("/ArrayOfT");
+            foreach (XmlNode node in nodes)
 
             {
-                var ls = new SolmetorLiveStreaming()
+                var stream = new SolmetorLiveStreaming()
                 {
                     url = node.SelectSingleNode("T").InnerText,
                 };
 
-                Qtvurl.Add(ls);
+                streams.Add(stream);
             }
 
             var item =
-                await MediaManager.CrossMediaManager.Current.Extractor.CreateMediaItem(Qtvurl[0].url.ToString());
+                await MediaManager.CrossMediaManager.Current.Extractor.CreateMediaItem(streams[0].url.ToString());
 
             item.Title = "Northwind FM Live..";
             item.Artist = "Northwind FM";

@@ -175,33 +175,33 @@ namespace PELRINIA
                 var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore };
                 using (var reader = await Task.Run(() => XmlReader.Create("http://content-host.example/xmlfiles/qurlive.xml", settings)))
                     await Task.Run(() => xmldoc.Load(reader));
-                List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
+                List<SolmetorLiveStreaming> streams = new List<SolmetorLiveStreaming>();
 
                 // Each node matching the root ArrayOfT yields one entry taken from its first T
                 // child.
-                XmlNodeList node = xmldoc.SelectNodes("/ArrayOfT");
-                foreach (XmlNode item in node)
+                XmlNodeList nodes = xmldoc.SelectNodes("/ArrayOfT");
+                foreach (XmlNode node in nodes)
                 {
-                    SolmetorLiveStreaming solmetor = new SolmetorLiveStreaming();
-                    solmetor.url = item.SelectSingleNode("T").InnerText;
-                    Qtvurl.Add(solmetor);
+                    SolmetorLiveStreaming stream = new SolmetorLiveStreaming();
+                    stream.url = node.SelectSingleNode("T").InnerText;
+                    streams.Add(stream);
                 }
 
-                // Only the first entry is used. If no ArrayOfT node matched, Qtvurl is empty and
+                // Only the first entry is used. If no ArrayOfT node matched, streams is empty and
                 // indexing throws, into OnAppearing's catch.
-                var liveStreamingUrL = Qtvurl[0].url.ToString();
-                var item2 = await CrossMediaManager.Current.Extractor.CreateMediaItem(liveStreamingUrL);
-                item2.AlbumImage = new Xamarin.Forms.Image() { Source = "ico_quranradio.png" };
-                item2.AlbumImageUri = "http://station-site.example/images/header/Logo.png";
-                item2.Title = "Quran Radio Live..";
-                item2.Artist = "Quran Radio";
-                item2.MediaType = MediaType.Dash;  
+                var liveStreamingUrL = streams[0].url.ToString();
+                var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(liveStreamingUrL);
+                item.AlbumImage = new Xamarin.Forms.Image() { Source = "ico_quranradio.png" };
+                item.AlbumImageUri = "http://station-site.example/images/header/Logo.png";
+                item.Title = "Quran Radio Live..";
+                item.Artist = "Quran Radio";
+                item.MediaType = MediaType.Dash;  
 
                 // Stop the current player before playing the new item. loadAudio runs on every
                 // OnAppearing, so returning to this page restarts the stream.
                 await CrossMediaManager.Current.Stop();
 
-                await CrossMediaManager.Current.Play(item2);
+                await CrossMediaManager.Current.Play(item);
             
         }
 

@@ -74,18 +74,18 @@ namespace PELRINIA
             {
                 await Task.Run(() => xmldoc.Load(reader));
             }
-            List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
+            List<SolmetorLiveStreaming> streams = new List<SolmetorLiveStreaming>();
             // Selects only the root ArrayOfT element, so the loop runs at most once and the first
             // T child under it supplies the stream URL.
-            XmlNodeList Tnode = xmldoc.SelectNodes("/ArrayOfT");
-            foreach (XmlNode node in Tnode)
+            XmlNodeList nodes = xmldoc.SelectNodes("/ArrayOfT");
+            foreach (XmlNode node in nodes)
             {
-                SolmetorLiveStreaming ls = new SolmetorLiveStreaming();
-                ls.url = node.SelectSingleNode("T").InnerText;
-                Qtvurl.Add(ls);
+                SolmetorLiveStreaming stream = new SolmetorLiveStreaming();
+                stream.url = node.SelectSingleNode("T").InnerText;
+                streams.Add(stream);
             }
-            // Throws if the feed has no ArrayOfT root, because Qtvurl is then empty.
-            var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(Qtvurl[0].url.ToString());
+            // Throws if the feed has no ArrayOfT root, because streams is then empty.
+            var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(streams[0].url.ToString());
             item.AlbumImage = new Image() { Source = "ico_quranradio.png" };
 
             item.AlbumImageUri = "http://radio-station.example/images/header/Logo.png";

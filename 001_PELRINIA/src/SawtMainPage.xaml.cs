@@ -121,23 +121,23 @@ namespace PELRINIA
                 await Task.Run(() => xmldoc.Load(reader));
             }
 
-            List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
+            List<SolmetorLiveStreaming> streams = new List<SolmetorLiveStreaming>();
 
             // The path selects only the root ArrayOfT element, so at most one entry is built,
             // taken from its first T child; a missing T makes SelectSingleNode return null and the
             // InnerText access throw.
-            XmlNodeList Tnode = xmldoc.SelectNodes("/ArrayOfT");
+            XmlNodeList nodes = xmldoc.SelectNodes("/ArrayOfT");
 
-            foreach (XmlNode node in Tnode)
+            foreach (XmlNode node in nodes)
             {
-                SolmetorLiveStreaming ls = new SolmetorLiveStreaming();
-                ls.url = node.SelectSingleNode("T").InnerText;
+                SolmetorLiveStreaming stream = new SolmetorLiveStreaming();
+                stream.url = node.SelectSingleNode("T").InnerText;
 
-                Qtvurl.Add(ls);
+                streams.Add(stream);
             }
             // Only the first parsed entry is used; an empty list makes this index throw, into
             // OnAppearing's catch.
-            var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(Qtvurl[0].url.ToString());
+            var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(streams[0].url.ToString());
             item.AlbumImage = new Image() { Source = "ico_quranradio.png" };
             item.Title = "Coastal Voice Radio Live..";
             item.Artist = "Coastal Voice Radio";

@@ -113,20 +113,20 @@ namespace PELRINIA
                 await Task.Run(() => xmldoc.Load(xmlReader));
             }
 
-            List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
+            List<SolmetorLiveStreaming> streams = new List<SolmetorLiveStreaming>();
             // The path selects root elements, so at most one node is found and its first T child
             // supplies the stream URL; a missing T child makes the next line's InnerText throw.
-            XmlNodeList Tnode = xmldoc.SelectNodes("/ArrayOfT");
-            foreach (XmlNode node in Tnode)
+            XmlNodeList nodes = xmldoc.SelectNodes("/ArrayOfT");
+            foreach (XmlNode node in nodes)
             {
-                SolmetorLiveStreaming ls = new SolmetorLiveStreaming();
-                ls.url = node.SelectSingleNode("T").InnerText;
-                Qtvurl.Add(ls);
+                SolmetorLiveStreaming stream = new SolmetorLiveStreaming();
+                stream.url = node.SelectSingleNode("T").InnerText;
+                streams.Add(stream);
             }
 
             // Only the first parsed entry is played; this throws when the XML held no matching
             // node, into OnAppearing's catch.
-            var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(Qtvurl[0].url.ToString());
+            var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(streams[0].url.ToString());
             item.Title = "SYVOTOR Radio Live..";
             item.Artist = "SYVOTOR Radio";
             item.MediaType = MediaManager.Library.MediaType.RadioStream;

@@ -112,19 +112,19 @@ namespace PELRINIA
             // live-stream XML.
             xmldoc.XmlResolver = null;
             await Task.Run(() => xmldoc.Load("http://radio-admin.example/xmlfiles/urdulive.xml"));
-            List<SolmetorLiveStreaming> Qtvurl = new List<SolmetorLiveStreaming>();
+            List<SolmetorLiveStreaming> streams = new List<SolmetorLiveStreaming>();
 
             // This matches only the root ArrayOfT element, and only its first T child is read. So
             // the list holds at most one URL, and if the root is absent the list is empty and
             // indexing [0] below throws, into OnAppearing's catch.
-            XmlNodeList Tnode = xmldoc.SelectNodes("/ArrayOfT");
-            foreach (XmlNode node in Tnode)
+            XmlNodeList nodes = xmldoc.SelectNodes("/ArrayOfT");
+            foreach (XmlNode node in nodes)
             {
-                SolmetorLiveStreaming ls = new SolmetorLiveStreaming();
-                ls.url = node.SelectSingleNode("T").InnerText;
-                Qtvurl.Add(ls);
+                SolmetorLiveStreaming stream = new SolmetorLiveStreaming();
+                stream.url = node.SelectSingleNode("T").InnerText;
+                streams.Add(stream);
             }
-            var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(Qtvurl[0].url.ToString());
+            var item = await CrossMediaManager.Current.Extractor.CreateMediaItem(streams[0].url.ToString());
 
             item.AlbumImage = new Image() { Source = "ico_quranradio.png" };
             item.AlbumImageUri = "http://station-site.example/images/header/Logo.png";
