@@ -62,9 +62,9 @@ namespace PELRINIA
 
         private async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            // content is null when the tapped item is not an OryxTransmission.
-            OryxTransmission content = e.Item as OryxTransmission;
-            await Navigation.PushPopupAsync(new OryxPopUp(content.Title, content.TimingStart), true);
+            // transmission is null when the tapped item is not an OryxTransmission.
+            OryxTransmission transmission = e.Item as OryxTransmission;
+            await Navigation.PushPopupAsync(new OryxPopUp(transmission.Title, transmission.TimingStart), true);
         }
         protected override async void OnAppearing()
         {
@@ -187,7 +187,7 @@ namespace PELRINIA
 
         private List<OryxTransmission> getInfo()
         {
-            List<OryxTransmission> mMyInfo = new List<OryxTransmission>();
+            List<OryxTransmission> transmissions = new List<OryxTransmission>();
             var request = WebRequest.CreateHttp("http://station.example/json/ts.json");
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
@@ -197,19 +197,19 @@ namespace PELRINIA
             using (var streamReader = new System.IO.StreamReader(response.GetResponseStream()))
             {
                 text = streamReader.ReadToEnd();
-                mMyInfo = JsonConvert.DeserializeObject<List<OryxTransmission>>(text);
+                transmissions = JsonConvert.DeserializeObject<List<OryxTransmission>>(text);
             }
 
-            var s = DateTime.Today;
+            var today = DateTime.Today;
             // DayOfWeek runs from Sunday = 0 to Saturday = 6, so the feed's Day must use the same
             // numbering. On a Monday only entries with Day == 1 are kept.
-            var currentDayOfWeek = (int)s.DayOfWeek;
-            mMyInfo.ForEach(X => X.WebSiteImageURL = "http://station.example/" + X.WebSiteImageURL);
+            var currentDayOfWeek = (int)today.DayOfWeek;
+            transmissions.ForEach(X => X.WebSiteImageURL = "http://station.example/" + X.WebSiteImageURL);
 
-            var qtq = (mMyInfo.Where(y => y.Day == currentDayOfWeek)
+            var todaysSchedule = (transmissions.Where(y => y.Day == currentDayOfWeek)
                  .Select(x => x)
                  .OrderBy(z => z.TimingStart)).ToList();
-            return qtq;
+            return todaysSchedule;
         }
 
         private void sendWhatsapp(string mobilenumber, string msg)

@@ -78,9 +78,9 @@ namespace PELRINIA
 
         private async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var content = e.Item as QrTransmission;
+            var transmission = e.Item as QrTransmission;
             await Navigation.PushPopupAsync(
-                new QrPopup(content.Title, content.Timing), true);
+                new QrPopup(transmission.Title, transmission.Timing), true);
         }
 
         protected override async void OnAppearing()
@@ -205,11 +205,11 @@ namespace PELRINIA
                 xmldoc.Load(apiUrl);
             }
 
-            List<QrTransmission> ply = new List<QrTransmission>();
-            var Tnode = xmldoc.SelectNodes("/ArrayOfT/T");
-            foreach (XmlNode node in Tnode)
+            List<QrTransmission> transmissions = new List<QrTransmission>();
+            var nodes = xmldoc.SelectNodes("/ArrayOfT/T");
+            foreach (XmlNode node in nodes)
             {
-                var ls = new QrTransmission()
+                var transmission = new QrTransmission()
                 {
                     Id = Convert.ToInt32(node.SelectSingleNode("Id").InnerText),
                     Title = node.SelectSingleNode("Title").InnerText,
@@ -222,23 +222,23 @@ namespace PELRINIA
                     FBPost = Convert.ToBoolean(node.SelectSingleNode("FBPost").InnerText)
                 };
 
-                ply.Add(ls);
+                transmissions.Add(transmission);
             }
 
             DateTime today = DateTime.Today;
             int currentDayOfWeek = (int) today.DayOfWeek;
 
-            ply.ForEach(X => X.WSImageUrl = "http://station-site.example/" + X.WSImageUrl);
+            transmissions.ForEach(X => X.WSImageUrl = "http://station-site.example/" + X.WSImageUrl);
 
 
             // Get today's titles only
-            List<QrTransmission> allTitles = (from y in ply where y.Day == currentDayOfWeek
-                                              select y into x
-                                              orderby x.Timing
-                                              select x).ToList();
+            List<QrTransmission> todaysSchedule = (from y in transmissions where y.Day == currentDayOfWeek
+                                                   select y into x
+                                                   orderby x.Timing
+                                                   select x).ToList();
 
 
-            return allTitles;
+            return todaysSchedule;
         }
     }
 }

@@ -140,8 +140,8 @@ namespace PELRINIA
         {
             
             // The cast gives null if the tapped item is not a QurTransmission.
-            var content = e.Item as QurTransmission;
-                await this.Navigation.PushPopupAsync(new QurPopup(content.Title, content.Timing), true);
+            var transmission = e.Item as QurTransmission;
+                await this.Navigation.PushPopupAsync(new QurPopup(transmission.Title, transmission.Timing), true);
 
         }
 
@@ -278,7 +278,7 @@ namespace PELRINIA
 
         private List<QurTransmission> getInfo()
         {
-            List<QurTransmission> xValues = new List<QurTransmission>();
+            List<QurTransmission> transmissions = new List<QurTransmission>();
 
             // This runs off the UI thread from loadSchedule, and any network or parse exception
             // ends in its catch.
@@ -286,12 +286,12 @@ namespace PELRINIA
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
             using (var response = (HttpWebResponse)request.GetResponse())
-            using (var sr = new StreamReader(response.GetResponseStream()))
+            using (var reader = new StreamReader(response.GetResponseStream()))
             {
-                var content = sr.ReadToEnd();
+                var json = reader.ReadToEnd();
                 // The whole response body is read before deserializing into the list that replaces
                 // the empty one above.
-                xValues = JsonConvert.DeserializeObject<List<QurTransmission>>(content);
+                transmissions = JsonConvert.DeserializeObject<List<QurTransmission>>(json);
             }
 
             var today = DateTime.Today;
@@ -299,13 +299,13 @@ namespace PELRINIA
 
             // The feed gives image paths relative to the site root. The prefix is added to every
             // entry before filtering, so each bound image gets a full URL.
-            xValues.ForEach(X => X.WebSiteImageURL = "http://station-site.example/" + X.WebSiteImageURL);
+            transmissions.ForEach(X => X.WebSiteImageURL = "http://station-site.example/" + X.WebSiteImageURL);
             
             // Keep only today's entries. DayOfWeek casts to 0 for Sunday through 6 for Saturday,
             // so on a Tuesday only items with Day == 2 remain, then ordered by Timing.
-            var zValues = ( from x in xValues where x.Day == currentDayOfWeek select x).OrderBy(z => z.Timing).ToList();
+            var todaysSchedule = ( from x in transmissions where x.Day == currentDayOfWeek select x).OrderBy(z => z.Timing).ToList();
                
-            return (zValues);
+            return (todaysSchedule);
 
         }
     }

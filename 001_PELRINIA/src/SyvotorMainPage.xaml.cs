@@ -78,10 +78,10 @@ namespace PELRINIA
 
         private async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            // A tap on an item that is not a SyvotorTransmission leaves content null and the next
+            // A tap on an item that is not a SyvotorTransmission leaves transmission null and the next
             // line throws.
-            SyvotorTransmission content = e.Item as SyvotorTransmission;
-           await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new SyvotorPopup(content.Title, content.TimingStart));
+            SyvotorTransmission transmission = e.Item as SyvotorTransmission;
+           await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new SyvotorPopup(transmission.Title, transmission.TimingStart));
         }
 
         protected override async void OnAppearing()
@@ -216,7 +216,7 @@ namespace PELRINIA
         private List<SyvotorTransmission> getInfo()
         {
 
-            List<SyvotorTransmission> receivedBikes = new List<SyvotorTransmission>();
+            List<SyvotorTransmission> transmissions = new List<SyvotorTransmission>();
             
 
             var request = WebRequest.CreateHttp("http://radio-admin.example/syvotor/json/qbsts.json");
@@ -229,7 +229,7 @@ namespace PELRINIA
             using (var reader = new System.IO.StreamReader(httpResponse.GetResponseStream()))
             {
                 var responseText = reader.ReadToEnd();
-                receivedBikes = JsonConvert.DeserializeObject<List<SyvotorTransmission>>(responseText);
+                transmissions = JsonConvert.DeserializeObject<List<SyvotorTransmission>>(responseText);
             }
 
             DateTime today = DateTime.Today;
@@ -237,12 +237,12 @@ namespace PELRINIA
             // Day is matched against DayOfWeek as an integer, so Sunday is 0 and Saturday is 6.
             // Ordering by TimingStart follows its own type's ordering; for strings, "9:00" sorts
             // after "10:00".
-            List<SyvotorTransmission> res = receivedBikes
+            List<SyvotorTransmission> todaysSchedule = transmissions
     .Where(y => y.Day == currentDayOfWeek)
     .Select(x => x)
     .OrderBy(z => z.TimingStart)
     .ToList();
-             return res;
+             return todaysSchedule;
         }
 
     }

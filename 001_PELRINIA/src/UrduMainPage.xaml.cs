@@ -82,8 +82,8 @@ namespace PELRINIA
 
         async void LVSolmetorSchedule_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            UrduTransmission info = e.Item as UrduTransmission;
-            await Navigation.PushPopupAsync(new UrduPopUp(info.Title, info.TimingStart));
+            UrduTransmission transmission = e.Item as UrduTransmission;
+            await Navigation.PushPopupAsync(new UrduPopUp(transmission.Title, transmission.TimingStart));
         }
 
         protected override async void OnAppearing()
@@ -208,34 +208,34 @@ namespace PELRINIA
 
         private List<UrduTransmission> getInfo()
         {
-            List<UrduTransmission> Urdu = new List<UrduTransmission>();
+            List<UrduTransmission> transmissions = new List<UrduTransmission>();
 
-            var httpWebRequest = (HttpWebRequest)WebRequest.Create("http://radio-admin.example/urdu/json/urduts.json");
-            httpWebRequest.Method = "GET";
-            httpWebRequest.Accept = "application/json; charset=utf-8";
+            var request = (HttpWebRequest)WebRequest.Create("http://radio-admin.example/urdu/json/urduts.json");
+            request.Method = "GET";
+            request.Accept = "application/json; charset=utf-8";
             // This runs off the UI thread from loadSchedule. A network or HTTP failure throws
             // here, into its catch.
-            var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+            var httpResponse = (HttpWebResponse)request.GetResponse();
 
             using (var streamReader = new System.IO.StreamReader(httpResponse.GetResponseStream()))
             {
-                var result = streamReader.ReadToEnd();
-                Urdu = Newtonsoft.Json.JsonConvert.DeserializeObject<List<UrduTransmission>>(result);
+                var json = streamReader.ReadToEnd();
+                transmissions = Newtonsoft.Json.JsonConvert.DeserializeObject<List<UrduTransmission>>(json);
             }
 
             // DayOfWeek counts Sunday as 0 through Saturday as 6. On a Wednesday this filters Day
             // == 3, so the feed must use the same numbering.
-            DateTime dayIndex = DateTime.Today;
-            int currentDayOfWeek = (int)dayIndex.DayOfWeek;
+            DateTime today = DateTime.Today;
+            int currentDayOfWeek = (int)today.DayOfWeek;
 
             // Sorting uses TimingStart's own type ordering. If that field is text, "10:00" sorts
             // before "9:00".
-            List<UrduTransmission> Filter = Urdu.Where(y => y.Day == currentDayOfWeek)
+            List<UrduTransmission> todaysSchedule = transmissions.Where(y => y.Day == currentDayOfWeek)
                                              .Select(x => x)
                                              .OrderBy(z => z.TimingStart)
                                              .ToList();
 
-            return Filter;
+            return todaysSchedule;
         }
     }
 }
