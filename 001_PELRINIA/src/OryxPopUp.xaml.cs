@@ -66,9 +66,9 @@ namespace PELRINIA
 
             // The difference is in seconds scaled by 100, so 30000 means 300 seconds, or 5
             // minutes. A programme 6 minutes away gives 360 × 100 = 36000, which passes.
-            double deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            double difference = (ProgramTime - DateNow).TotalSeconds * 100;
 
-            if (deff > 30000)
+            if (difference > 30000)
             {
                 notificationNumber++;
                 string title = ProgramName;
@@ -85,7 +85,7 @@ namespace PELRINIA
             {
                 // A negative difference means the start minute has already passed today. Zero up
                 // to the threshold means it is too close for this lead time.
-                if (deff < 0.0)
+                if (difference < 0.0)
                 {
                     await DisplayAlert("Oryx Radio Notification", "Selected Program already started", "OK");
                 }
@@ -112,9 +112,9 @@ namespace PELRINIA
 
             // 180000 is 1800 seconds, or 30 minutes, in the same scaled units as the 5-minute
             // handler.
-            double deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            double difference = (ProgramTime - DateNow).TotalSeconds * 100;
 
-            if (deff > 180000)
+            if (difference > 180000)
             {
                 notificationNumber++;
                 string title = ProgramName;
@@ -125,7 +125,7 @@ namespace PELRINIA
             }
             else
             {
-                if (deff < 0.0)
+                if (difference < 0.0)
                 {
                     await DisplayAlert("Oryx Radio Notification", "Selected Program already started", "OK");
                 }
@@ -153,9 +153,9 @@ namespace PELRINIA
 
             // 90000 is 900 seconds, or 15 minutes. A start exactly 15 minutes away gives 90000 and
             // is refused, because the test is strictly greater.
-            double deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            double difference = (ProgramTime - DateNow).TotalSeconds * 100;
 
-            if (deff > 90000)
+            if (difference > 90000)
             {
                 notificationNumber++;
                 string title = ProgramName;
@@ -166,7 +166,7 @@ namespace PELRINIA
             }
             else
             {
-                if (deff < 0.0)
+                if (difference < 0.0)
                 {
                     await DisplayAlert("Oryx Radio Notification", "Selected Program already started", "OK");
                 }

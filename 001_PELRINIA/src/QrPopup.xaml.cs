@@ -46,8 +46,8 @@ namespace PELRINIA
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // The difference is seconds times 100, so each threshold is minutes × 60 × 100. Here
             // 30000 is 300 seconds, which is 5 minutes.
-            var deff = (ProgramTime - DateNow).TotalSeconds * 100;
-            if (deff > 30000)
+            var difference = (ProgramTime - DateNow).TotalSeconds * 100;
+            if (difference > 30000)
             {
                 notificationNumber++;
                 string title = "GARVORA NOW";
@@ -59,7 +59,7 @@ namespace PELRINIA
                 // leave this popup open.
                 await PopupNavigation.Instance.PopAllAsync(true);
             }
-            else if (deff < 0)
+            else if (difference < 0)
             {
                 await DisplayAlert("Qatar Radio Notification", "Selected Program already started", "OK");
             }
@@ -74,9 +74,9 @@ namespace PELRINIA
             string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
             DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
-            var deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            var difference = (ProgramTime - DateNow).TotalSeconds * 100;
             // 180000 / 100 = 1800 seconds, which is 30 minutes.
-            if (deff > 180000)
+            if (difference > 180000)
             {
                 notificationNumber++;
                 string title = "GARVORA NOW";
@@ -84,7 +84,7 @@ namespace PELRINIA
                 notificationManager.ScheduleNotification(title, message, ProgramStart, 30, "QR");
                 await PopupNavigation.Instance.PopAllAsync(true);
             }
-            else if (deff < 0)
+            else if (difference < 0)
             {
                 await DisplayAlert("Qatar Radio Notification", "Selected Program already started", "OK");
             }
@@ -99,9 +99,9 @@ namespace PELRINIA
             string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
             DateTime ProgramTime =Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
-             var deff =(ProgramTime - DateNow).TotalSeconds * 100;
+             var difference =(ProgramTime - DateNow).TotalSeconds * 100;
             // 90000 / 100 = 900 seconds, which is 15 minutes.
-            if (deff>90000)
+            if (difference>90000)
             {
                 notificationNumber++;
                 string title = "GARVORA NOW";
@@ -109,7 +109,7 @@ namespace PELRINIA
                 notificationManager.ScheduleNotification(title, message, ProgramStart, 15, "QR");
                 await PopupNavigation.Instance.PopAllAsync(true);
             }
-            else if (deff < 0)
+            else if (difference < 0)
             {
                 await DisplayAlert("Qatar Radio Notification", "Selected Program already started", "OK");
             }

@@ -47,9 +47,9 @@ namespace PELRINIA
             // and whole minutes, and seconds never count. The gap is in seconds times 100, so
             // 30000 means 300 s, which is 5 minutes. A 14:00 start checked at 13:52 gives 480 s,
             // or 48000, which is enough.
-            double deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            double difference = (ProgramTime - DateNow).TotalSeconds * 100;
             // A gap of exactly 5 minutes is not enough and falls through to the "within" alert.
-            if (deff > 30000)
+            if (difference > 30000)
             {
                 notificationNumber++;
                 string title = "GARVORA NOW";
@@ -63,7 +63,7 @@ namespace PELRINIA
             {
                 // A negative gap means the start minute has passed today; from 0 up to the
                 // threshold it is too close to remind.
-                if (deff < 0)
+                if (difference < 0)
                 {
                     await DisplayAlert("Quran Radio Notification", "Selected Program already started", "OK");
                 }
@@ -83,8 +83,8 @@ namespace PELRINIA
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // 180000 / 100 = 1800 s, which is 30 minutes. A start 20 minutes away gives 120000 and
             // gets the "within 30 minutes" alert.
-            double deff = (ProgramTime - DateNow).TotalSeconds * 100;
-            if (deff > 180000)
+            double difference = (ProgramTime - DateNow).TotalSeconds * 100;
+            if (difference > 180000)
             {
                 notificationNumber++;
                 string title = "GARVORA NOW";
@@ -94,7 +94,7 @@ namespace PELRINIA
             }
             else
             {
-                if (deff < 0)
+                if (difference < 0)
                 {
                     await DisplayAlert("Quran Radio Notification", "Selected Program already started", "OK");
                 }
@@ -111,8 +111,8 @@ namespace PELRINIA
             DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // 90000 / 100 = 900 s, which is 15 minutes.
-            double deff =(ProgramTime - DateNow).TotalSeconds * 100;
-            if (deff >  90000)
+            double difference =(ProgramTime - DateNow).TotalSeconds * 100;
+            if (difference >  90000)
             {
                 notificationNumber++;
                 string title = "GARVORA NOW";
@@ -122,7 +122,7 @@ namespace PELRINIA
             }
             else
             {
-                if (deff < 0)
+                if (difference < 0)
                 {
                     await DisplayAlert("Quran Radio Notification", "Selected Program already started", "OK");
                 }

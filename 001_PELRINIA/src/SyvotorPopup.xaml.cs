@@ -44,9 +44,9 @@ namespace PELRINIA
             // The difference is in hundredths of a second, so 30000 is 300 seconds, or 5 minutes.
             // A start exactly 5 minutes away, or exactly now (0), gets the "within 5 minutes"
             // alert rather than a reminder.
-            var deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            var difference = (ProgramTime - DateNow).TotalSeconds * 100;
 
-            if (deff > 30000)
+            if (difference > 30000)
             {
                 notificationNumber++;
                 string title = ProgramName;
@@ -60,7 +60,7 @@ namespace PELRINIA
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
 
             }
-            else if (deff < 0)
+            else if (difference < 0)
             {
                 await DisplayAlert("SYVOTOR Radio Notification", "Selected Program already started", "OK");
             }
@@ -78,8 +78,8 @@ namespace PELRINIA
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // 180000 hundredths of a second is 1800 seconds, or 30 minutes. Both this threshold
             // and the lead time passed below must change together.
-            var deff = (ProgramTime - DateNow).TotalSeconds * 100;
-            if (deff > 180000)
+            var difference = (ProgramTime - DateNow).TotalSeconds * 100;
+            if (difference > 180000)
             {
                 notificationNumber++;
                 string title = ProgramName;
@@ -90,7 +90,7 @@ namespace PELRINIA
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
 
             }
-            else if(deff < 0)
+            else if(difference < 0)
             {
                 await DisplayAlert("SYVOTOR Radio Notification", "Selected Program already started", "OK");
 
@@ -110,9 +110,9 @@ namespace PELRINIA
             DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + ProgramStart.ToString(), CultureInfo.InvariantCulture);
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // 90000 hundredths of a second is 900 seconds, or 15 minutes.
-            var deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            var difference = (ProgramTime - DateNow).TotalSeconds * 100;
 
-            if (deff > 90000)
+            if (difference > 90000)
             {
                 notificationNumber++;
                 string title = ProgramName;
@@ -123,7 +123,7 @@ namespace PELRINIA
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
 
             }
-            else if (deff < 0)
+            else if (difference < 0)
             {
                 await DisplayAlert("SYVOTOR Radio Notification", "Selected Program already started", "OK");
 

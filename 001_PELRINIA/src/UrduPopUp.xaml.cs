@@ -41,11 +41,11 @@ namespace PELRINIA
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             // The gap is in seconds times 100, so the thresholds below read as minutes times 6000.
             // For example, a 5-minute gap is 300 s, which gives 30000.
-            double deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            double difference = (ProgramTime - DateNow).TotalSeconds * 100;
 
             // A reminder is scheduled only if more than 5 minutes remain. A gap of exactly 5
             // minutes falls through to the "within due time" message.
-            if (deff > 30000)
+            if (difference > 30000)
             {
                 notificationNumber++;
                 var title = ProgramName;
@@ -60,7 +60,7 @@ namespace PELRINIA
             {
                 // A zero gap, meaning the same minute, is not negative, so it gets the "within due
                 // time" message rather than "already started".
-                if (deff < 0)
+                if (difference < 0)
                 {
 
                     await DisplayAlert("Urdu Radio Notification", "Selected Program already started", "OK");
@@ -79,11 +79,11 @@ namespace PELRINIA
             string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
             DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
-            double deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            double difference = (ProgramTime - DateNow).TotalSeconds * 100;
 
             // 180000 is 1800 s, or 30 minutes. The reminder needs strictly more time than its own
             // lead.
-            if (deff > 180000)
+            if (difference > 180000)
             {
                 notificationNumber++;
                 var title = ProgramName;
@@ -93,7 +93,7 @@ namespace PELRINIA
             }
             else
             {
-                if (deff < 0)
+                if (difference < 0)
                 {
 
                     await DisplayAlert("Urdu Radio Notification", "Selected Program already started", "OK");
@@ -111,10 +111,10 @@ namespace PELRINIA
             string time = ProgramStart.ToString("hh:mm tt", CultureInfo.InvariantCulture);
             DateTime ProgramTime = Convert.ToDateTime(TodayDate + " " + time, CultureInfo.InvariantCulture);
             DateTime DateNow = Convert.ToDateTime(DateTime.Now.ToString("MM/dd/yyy", CultureInfo.InvariantCulture) + " " + DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
-            double deff = (ProgramTime - DateNow).TotalSeconds * 100;
+            double difference = (ProgramTime - DateNow).TotalSeconds * 100;
 
             // 90000 is 900 s, or 15 minutes, checked the same way as the 5 and 30 minute buttons.
-            if (deff > 90000)
+            if (difference > 90000)
             {
                 notificationNumber++;
                 var title = ProgramName;
@@ -124,7 +124,7 @@ namespace PELRINIA
             }
             else
             {
-                if (deff < 0)
+                if (difference < 0)
                 {
 
                     await DisplayAlert("Urdu Radio Notification", "Selected Program already started", "OK");
