@@ -192,7 +192,7 @@ namespace PELRINIA
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
             string text;
-            var response = (HttpWebResponse)request.GetResponse();
+            var response = request.GetResponse();
 
             using (var streamReader = new System.IO.StreamReader(response.GetResponseStream()))
             {

@@ -285,7 +285,7 @@ namespace PELRINIA
             var request = WebRequest.CreateHttp("http://station-site.example/json/ts.json");
             request.Method = "GET";
             request.Accept = "application/json; charset=utf-8";
-            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var response = request.GetResponse())
             using (var reader = new StreamReader(response.GetResponseStream()))
             {
                 var json = reader.ReadToEnd();

@@ -224,7 +224,7 @@ namespace PELRINIA
             request.Accept = "application/json; charset=utf-8";
             // This runs off the UI thread from loadSchedule, and a failed request throws into its
             // catch.
-            var httpResponse = (HttpWebResponse)request.GetResponse();
+            var httpResponse = request.GetResponse();
 
             using (var reader = new System.IO.StreamReader(httpResponse.GetResponseStream()))
             {

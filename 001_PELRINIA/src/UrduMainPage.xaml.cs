@@ -215,7 +215,7 @@ namespace PELRINIA
             request.Accept = "application/json; charset=utf-8";
             // This runs off the UI thread from loadSchedule. A network or HTTP failure throws
             // here, into its catch.
-            var httpResponse = (HttpWebResponse)request.GetResponse();
+            var httpResponse = request.GetResponse();
 
             using (var streamReader = new System.IO.StreamReader(httpResponse.GetResponseStream()))
             {
