@@ -39,12 +39,12 @@ namespace PELRINIA
                 // to send, and completion does not mean delivery.
                 await Email.ComposeAsync(message);
             }
-            catch (FeatureNotSupportedException fbsEx)
+            catch (FeatureNotSupportedException)
             {
                 // Email is not supported on this device
                 await DisplayAlert("Sending Email..", "Email Cannot send fromthe device..", "OK");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Some other exception occurred
                 await DisplayAlert("Sending Email..", "An error occured while sending email", "OK");

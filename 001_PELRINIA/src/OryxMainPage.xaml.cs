@@ -225,7 +225,7 @@ namespace PELRINIA
                 Device.OpenUri(new Uri(url));
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Without the chat app the link cannot open, and the tap does nothing.
             }

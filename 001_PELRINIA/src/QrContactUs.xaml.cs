@@ -38,12 +38,12 @@ namespace PELRINIA
                 // mail was sent.
                 await Xamarin.Essentials.Email.ComposeAsync(message);
             }
-            catch (Xamarin.Essentials.FeatureNotSupportedException fbsEx)
+            catch (Xamarin.Essentials.FeatureNotSupportedException)
             {
                 // FeatureNotSupportedException means this device has no way to compose mail.
                 await DisplayAlert("Sending Email..", "Email Cannot send fromthe device..", "OK");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 await DisplayAlert("Sending Email..", "An error occured while sending email", "OK");
                 // Some other exception occurred

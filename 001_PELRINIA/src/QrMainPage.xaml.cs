@@ -65,11 +65,11 @@ namespace PELRINIA
                 var message = new SmsMessage(TxtSMS.Text, new[] {"90000"});
                 await Sms.ComposeAsync(message);
             }
-            catch (FeatureNotSupportedException ex)
+            catch (FeatureNotSupportedException)
             {
                 await DisplayAlert("Sending Message..", "Device Not Supporting SMS Service", "OK");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 await DisplayAlert("Sending Message..", "An Error occured while sending the message", "OK");
 

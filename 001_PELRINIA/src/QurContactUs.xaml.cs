@@ -40,14 +40,14 @@ namespace PELRINIA
                 // user may still cancel, so completing here does not mean the message was sent.
                 await Email.ComposeAsync(message);
             }
-            catch (FeatureNotSupportedException fbsEx)
+            catch (FeatureNotSupportedException)
             {
                 // FeatureNotSupportedException is caught before the general Exception, otherwise
                 // the unsupported-device message would never show.
                 await DisplayAlert("Sending Email..", "Email Cannot send fromthe device..", "OK");
                 // Email is not supported on this device
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 await DisplayAlert("Sending Email..", "An error occured while sending email", "OK");
                 // Some other exception occurred

@@ -87,7 +87,7 @@ namespace PELRINIA
                     url += "&text=" + msg;
                 Device.OpenUri(new Uri(url));
             }
-            catch(Exception ex)
+            catch(Exception)
             {
                 // Without the chat app the link cannot open, and the tap does nothing.
             }
@@ -124,12 +124,12 @@ namespace PELRINIA
                 var message = new SmsMessage(TxtSMS.Text, new[] { "10000"});
                 await Sms.ComposeAsync(message);
             }
-            catch (FeatureNotSupportedException ex)
+            catch (FeatureNotSupportedException)
             {
                 await DisplayAlert("Sending Message..", "Device Not Supporting SMS Service", "OK");
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 await DisplayAlert("Sending Message..", "An Error occured while sending the message", "OK");
             }

@@ -110,7 +110,7 @@ namespace PELRINIA
                     url += "&text=" + msg;
                 Device.OpenUri(new Uri(url));
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Without the chat app the link cannot open, and the tap does nothing.
             }

@@ -38,11 +38,11 @@ namespace PELRINIA
                 // message there.
                 await Email.ComposeAsync(message);
             }
-            catch (FeatureNotSupportedException ex)
+            catch (FeatureNotSupportedException)
             {
                 await DisplayAlert("Sending Email..", "Email Cannot send fromthe device..", "OK");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 await DisplayAlert("Sending Email..", "An error occured while sending email", "OK");
             }

@@ -69,11 +69,11 @@ namespace PELRINIA
                 var Message = new SmsMessage(TxtSMS.Text, new[] { "00000" });
                 await Sms.ComposeAsync(Message);
             }
-            catch (FeatureNotSupportedException ex)
+            catch (FeatureNotSupportedException)
             {
                 await this.DisplayAlert("Sending Message..", "Device Not Supporting SMS Service", "OK");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 await this.DisplayAlert("Sending Message..", "An Error occured while sending the message", "OK");
 
