@@ -18,10 +18,10 @@ namespace PELRINIA
         {
             InitializeComponent();
 
-            IStatusBar s = DependencyService.Get<IStatusBar>();
-            if (s != null)
+            IStatusBar statusBar = DependencyService.Get<IStatusBar>();
+            if (statusBar != null)
             {
-                s.SetStatusBarColor(Color.FromHex("#1d5a93"));
+                statusBar.SetStatusBarColor(Color.FromHex("#1d5a93"));
             }
 
             //Click Events
