@@ -57,16 +57,16 @@ namespace PELRINIA
         {
             try
             {
-                List<string> receipient = new List<string>();
-                receipient.Add("feedback@radio.example");
-                List<string> bccreceipient = new List<string>();
-                bccreceipient.Add("media@broadcaster.example");
+                List<string> recipients = new List<string>();
+                recipients.Add("feedback@radio.example");
+                List<string> bccRecipients = new List<string>();
+                bccRecipients.Add("media@broadcaster.example");
                 EmailMessage message = new EmailMessage
                 {
                     Subject = "GARVORA NOW Complaints and Suggestions",
                     Body = TxtSMS.Text,
-                    To = receipient,
-                    Bcc = bccreceipient,
+                    To = recipients,
+                    Bcc = bccRecipients,
                 };
                 // This opens the device mail composer with the text filled in; the message is sent
                 // only if the user sends it from there.

@@ -23,16 +23,16 @@ namespace PELRINIA
             {
                 // The station inbox is the visible recipient while the media manager is
                 // blind-copied.
-                List<string> receipient = new List<string>();
-                receipient.Add("info@radio-station.example");
-                List<string> bccreceipient = new List<string>();
-                bccreceipient.Add("mediamanager@media-company.example");
+                List<string> recipients = new List<string>();
+                recipients.Add("info@radio-station.example");
+                List<string> bccRecipients = new List<string>();
+                bccRecipients.Add("mediamanager@media-company.example");
                 var message = new EmailMessage
                 {
                     Subject = "GARVORA NOW Sggestions and Complaints",
                     Body = TxtSMS.Text,
-                    To = receipient, // The email of the recipient
-                    Bcc = bccreceipient
+                    To = recipients, // The email of the recipient
+                    Bcc = bccRecipients
                 };
 
                 // ComposeAsync only opens the device mail composer; the user still decides whether

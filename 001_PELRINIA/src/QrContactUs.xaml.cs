@@ -19,19 +19,19 @@ namespace PELRINIA
         {
             try
             {
-                List<string> receipient = new List<string>();
-                receipient.Add("info@radio.example");
+                List<string> recipients = new List<string>();
+                recipients.Add("info@radio.example");
 
-                List<string> bccreceipient = new List<string>();
-                bccreceipient.Add("mediamanager@media.example");
+                List<string> bccRecipients = new List<string>();
+                bccRecipients.Add("mediamanager@media.example");
                 // Body takes the editor text as typed, including empty or null when nothing was
                 // entered.
                 var message = new Xamarin.Essentials.EmailMessage
                 {
                     Subject = "GARVORA NOW Sggestions and Complaints",
                     Body = TxtSMS.Text,
-                    To = receipient,
-                    Bcc = bccreceipient
+                    To = recipients,
+                    Bcc = bccRecipients
                 };
 
                 // ComposeAsync only opens the device's mail composer; returning does not mean the

@@ -23,17 +23,17 @@ namespace PELRINIA
 
             try
             {
-                List<String> receipient = new List<String>();
-                receipient.Add("info@radio.example");
+                List<String> recipients = new List<String>();
+                recipients.Add("info@radio.example");
                 
-                List<String> bccreceipient = new List<String>();
-                bccreceipient.Add("mediamanager@media.example");
+                List<String> bccRecipients = new List<String>();
+                bccRecipients.Add("mediamanager@media.example");
                 var message = new EmailMessage
                 {
                     Subject = "GARVORA NOW",
                     Body = TxtSMS.Text,
-                    To = receipient,
-                    Bcc = bccreceipient
+                    To = recipients,
+                    Bcc = bccRecipients
                     
                 };
                 // ComposeAsync opens the device mail composer and returns once it is shown; the

@@ -58,11 +58,11 @@ namespace PELRINIA
             try
             {
 
-                List<string> receipient = new List<string>(); //create new list for email recepient addresses
-                receipient.Add("info@radio-station.example"); //add email to the list
+                List<string> recipients = new List<string>(); //create new list for email recepient addresses
+                recipients.Add("info@radio-station.example"); //add email to the list
 
-                List<string> bccreceipient = new List<string>(); //create new list for bccemail recepient addresses
-                bccreceipient.Add("media@broadcaster.example"); //add email to the list
+                List<string> bccRecipients = new List<string>(); //create new list for bccemail recepient addresses
+                bccRecipients.Add("media@broadcaster.example"); //add email to the list
 
 
                 // ComposeAsync only opens the device's mail composer; the user still sends the
@@ -71,8 +71,8 @@ namespace PELRINIA
                 {
                     Subject = "Station Complaints and Suggestions",
                     Body = TxtSMS.Text,
-                    To = receipient,
-                    Bcc = bccreceipient
+                    To = recipients,
+                    Bcc = bccRecipients
                 };
 
                 await Xamarin.Essentials.Email.ComposeAsync(message);

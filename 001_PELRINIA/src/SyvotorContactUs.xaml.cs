@@ -23,16 +23,16 @@ namespace PELRINIA
         {
             try
             {
-                List<string> receipient = new List<string>();
-                receipient.Add("info@radiostation.example");
-                List<string> bccreceipient = new List<string>();
-                bccreceipient.Add("mediamanager@mediacorp.example");
+                List<string> recipients = new List<string>();
+                recipients.Add("info@radiostation.example");
+                List<string> bccRecipients = new List<string>();
+                bccRecipients.Add("mediamanager@mediacorp.example");
                 var message = new EmailMessage
                 {
                     Subject = "GARVORA NOW Sggestions and Complaints",
                     Body = TxtSMS.Text,
-                    To = receipient,
-                    Bcc = bccreceipient,
+                    To = recipients,
+                    Bcc = bccRecipients,
                 };
                 // Opens the device's mail composer, so the listener still sends or discards the
                 // message there.

@@ -28,17 +28,17 @@ namespace PELRINIA
         {
             try
             {
-                List<string> receipient = new List<string>();
-                receipient.Add("info@radio.example");
-                List<string> bccreceipient = new List<string>();
-                bccreceipient.Add("media@station.example");
+                List<string> recipients = new List<string>();
+                recipients.Add("info@radio.example");
+                List<string> bccRecipients = new List<string>();
+                bccRecipients.Add("media@station.example");
 
                 var message = new EmailMessage
                 {
                     Subject = "GARVORA NOW Sggestions and Complaints",
                     Body = TxtSMS.Text,
-                    To = receipient,
-                    Bcc = bccreceipient
+                    To = recipients,
+                    Bcc = bccRecipients
                 };
 
                 // Completes once the mail composer opens. The user sends it there, so success here
