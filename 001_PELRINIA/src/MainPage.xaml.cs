@@ -204,7 +204,7 @@ namespace PELRINIA
 
 
 
-            await Navigation.PushAsync(new ParyerTimeMainPage());
+            await Navigation.PushAsync(new PrayerTimeMainPage());
             await Navigation.PopPopupAsync();
            
         }

@@ -9,6 +9,6 @@ namespace PELRINIA.Renderers
         /// <summary>
         /// Plain property, so changes raise no property-changed notification.
         /// </summary>
-        public bool IsFoucs { get; set; }
+        public bool IsFocus { get; set; }
     }
 }

@@ -9,9 +9,9 @@ using Newtonsoft.Json;
 namespace PELRINIA
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ParyerTimeMainPage : ContentPage
+    public partial class PrayerTimeMainPage : ContentPage
     {
-        public ParyerTimeMainPage()
+        public PrayerTimeMainPage()
         {
             InitializeComponent();
             DependencyService.Get<IStatusBar>()?.SetStatusBarColor(Color.FromHex("#a42252"));
